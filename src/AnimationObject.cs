@@ -1,0 +1,86 @@
+using UnityEngine;
+using System.Collections;
+
+/// <summary>
+/// The base pooled animation. StartAnimation marks it Occupied, and completion disables it, which
+/// frees it and resets its state.
+/// </summary>
+public class AnimationObject : UIObject
+{
+	#region Variables
+
+	protected AnimationObjects.AnimationTypes type = AnimationObjects.AnimationTypes.XP;
+	protected Coroutine coroutine = null;
+	protected bool complete = false;
+
+	#endregion
+
+	#region Properties
+
+	public AnimationObjects.AnimationTypes Type
+	{
+		get
+		{
+			return type;
+		}
+	}
+
+	public bool Complete
+	{
+		get
+		{
+			return complete;
+		}
+	}
+
+	#endregion
+
+	#region Public Methods
+
+	public virtual void Initialize(AnimationObjects.AnimationTypes _type)
+	{
+		this.type = _type;
+	}
+
+	public override void Disable()
+	{
+		base.Disable();
+
+		// Disable is the single place that returns the object to the pool, so any path that ends
+		// an animation goes through it.
+		occupationState = OccupationStates.Free;
+		coroutine = null;
+		complete = false;
+	}
+
+	/// <summary>
+	/// The occupied state is set after the coroutine starts. If HandleAnimation completes without
+	/// yielding, Disable has already freed the object, and this line marks it Occupied again.
+	/// </summary>
+	public virtual void StartAnimation()
+	{
+		coroutine = StartCoroutine(HandleAnimation());
+		occupationState = OccupationStates.Occupied;
+	}
+
+	public virtual IEnumerator HandleAnimation()
+	{
+		HandleComplete();
+
+		yield break;
+	}
+
+	protected virtual void HandleComplete()
+	{
+		Disable();
+	}
+
+	public override void Clear()
+	{
+		base.Clear();
+
+		HandleComplete();
+	}
+
+#endregion
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Share challenge that relies entirely on the base behaviour.
+/// </summary>
+public class StaticDailyChallengeObjectiveShare : StaticDailyChallengeObjective {
+
+    public StaticDailyChallengeObjectiveShare() {
+    }
+}
