@@ -1,0 +1,50 @@
+// The start: loads the scene stand-in, then runs frames and reads the touch-screen stand-in's commands from
+// standard input: "click NAME", "tap X Y", "frames N", "quit".
+using System;
+using System.IO;
+using UnityEngine;
+
+public static class Program {
+	public static void Main(string[] args) {
+		PlayerPrefs.FilePath = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.prefs.json");
+		Scene.Load();
+		Engine.RunFrames(1);
+		string line;
+		while(!Engine.QuitRequested && (line = Console.ReadLine()) != null) {
+			Run(line.Trim().Split(' ', 2));
+		}
+		if(!Engine.QuitRequested) {
+			Engine.Quit();
+		}
+	}
+
+	private static void Run(string[] command) {
+		switch(command[0]) {
+			case "frames":
+				Engine.RunFrames(int.Parse(command[1]));
+				break;
+			case "click":
+				Click(command[1]);
+				break;
+			case "quit":
+				Engine.Quit();
+				break;
+			default:
+				Console.WriteLine("Host: unknown command " + command[0]);
+				break;
+		}
+	}
+
+	/// <summary>What NGUI's event system sends to a tapped UI object: press, release, click.</summary>
+	public static void Click(string name) {
+		GameObject target = GameObject.Find(name);
+		if(target == null) {
+			Console.WriteLine("Host: no active object " + name);
+			return;
+		}
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Engine.RunFrames(1);
+	}
+}

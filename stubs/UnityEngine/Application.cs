@@ -1,0 +1,29 @@
+// Stand-in for UnityEngine.Application, Screen and SystemInfo (Unity engine): fixed plain values of a player on this machine.
+namespace UnityEngine {
+	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, WindowsWebPlayer, WindowsEditor, IPhonePlayer, Android, FlashPlayer }
+
+	public static class Application {
+		public static bool isEditor { get { return false; } }
+		public static bool isPlaying { get { return true; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
+		public static int targetFrameRate = -1;
+		public static bool runInBackground;
+
+		public static void Quit() {
+			Engine.Quit();
+		}
+
+		public static void CaptureScreenshot(string fileName) {
+		}
+	}
+
+	public static class Screen {
+		public static int width { get { return 1024; } }
+		public static int height { get { return 768; } }
+	}
+
+	public static class SystemInfo {
+		public static string deviceModel { get { return "Stand-in player"; } }
+		public static string deviceUniqueIdentifier { get { return "00000000-0000-0000-0000-000000000000"; } }
+	}
+}

@@ -1,0 +1,40 @@
+// Stand-in for UnityEngine.Debug (Unity engine): the log goes to the console.
+using System;
+
+namespace UnityEngine {
+	public static class Debug {
+		public static void Log(object message) {
+			Console.WriteLine(message);
+		}
+
+		public static void Log(object message, Object context) {
+			Log(message);
+		}
+
+		public static void LogWarning(object message) {
+			Console.WriteLine("Warning: " + message);
+		}
+
+		public static void LogWarning(object message, Object context) {
+			LogWarning(message);
+		}
+
+		public static void LogError(object message) {
+			Console.WriteLine("Error: " + message);
+		}
+
+		public static void LogError(object message, Object context) {
+			LogError(message);
+		}
+
+		public static void LogException(Exception exception) {
+			Console.WriteLine("Exception: " + exception);
+		}
+
+		public static void DrawLine(Vector3 start, Vector3 end, Color color) {
+		}
+
+		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) {
+		}
+	}
+}
