@@ -10,7 +10,7 @@ public static class Program {
 		Scene.Load();
 		Engine.RunFrames(1);
 		string line;
-		while(!Engine.QuitRequested && (line = Console.ReadLine()) != null) {
+		while(!Engine.QuitRequested && (line = System.Console.ReadLine()) != null) {
 			Run(line.Trim().Split(' ', 2));
 		}
 		if(!Engine.QuitRequested) {
@@ -30,7 +30,7 @@ public static class Program {
 				Engine.Quit();
 				break;
 			default:
-				Console.WriteLine("Host: unknown command " + command[0]);
+				System.Console.WriteLine("Host: unknown command " + command[0]);
 				break;
 		}
 	}
@@ -39,7 +39,7 @@ public static class Program {
 	public static void Click(string name) {
 		GameObject target = GameObject.Find(name);
 		if(target == null) {
-			Console.WriteLine("Host: no active object " + name);
+			System.Console.WriteLine("Host: no active object " + name);
 			return;
 		}
 		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);

@@ -9,11 +9,16 @@ namespace UnityEngine {
 		public static int targetFrameRate = -1;
 		public static bool runInBackground;
 
+		/// <summary>This player has no browser to open the page in.</summary>
+		public static void OpenURL(string url) {
+		}
+
 		public static void Quit() {
 			Engine.Quit();
 		}
 
-		public static void CaptureScreenshot(string fileName) {
+		/// <summary>Nothing is drawn, so there is no screen to save.</summary>
+		public static void CaptureScreenshot(string fileName, int superSize) {
 		}
 	}
 

@@ -30,7 +30,11 @@ namespace UnityEngine {
 
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute {
+		internal readonly Type type;
+
+		/// <summary>AddComponent adds a component of the type first, if the object has none.</summary>
 		public RequireComponent(Type type) {
+			this.type = type;
 		}
 	}
 

@@ -35,18 +35,6 @@ namespace UnityEngine {
 			return owner.GetComponent(type);
 		}
 
-		public Component GetComponent(string type) {
-			return owner.GetComponent(type);
-		}
-
-		public T[] GetComponents<T>() {
-			return owner.GetComponents<T>();
-		}
-
-		public T GetComponentInChildren<T>() {
-			return owner.GetComponentInChildren<T>();
-		}
-
 		public T[] GetComponentsInChildren<T>() {
 			return owner.GetComponentsInChildren<T>();
 		}
@@ -61,30 +49,6 @@ namespace UnityEngine {
 
 		public void SendMessage(string methodName, object value) {
 			owner.SendMessage(methodName, value);
-		}
-
-		public void SendMessage(string methodName, object value, SendMessageOptions options) {
-			owner.SendMessage(methodName, value, options);
-		}
-
-		public void SendMessage(string methodName, SendMessageOptions options) {
-			owner.SendMessage(methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName) {
-			owner.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object value) {
-			owner.BroadcastMessage(methodName, value);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options) {
-			owner.BroadcastMessage(methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName, object value, SendMessageOptions options) {
-			owner.BroadcastMessage(methodName, value, options);
 		}
 	}
 
@@ -103,10 +67,6 @@ namespace UnityEngine {
 					Engine.CallMessage(mb, value ? "OnEnable" : "OnDisable");
 				}
 			}
-		}
-
-		public bool isActiveAndEnabled {
-			get { return isEnabled && owner != null && owner.activeInHierarchy; }
 		}
 	}
 }

@@ -7,24 +7,12 @@ namespace UnityEngine {
 			Console.WriteLine(message);
 		}
 
-		public static void Log(object message, Object context) {
-			Log(message);
-		}
-
 		public static void LogWarning(object message) {
 			Console.WriteLine("Warning: " + message);
 		}
 
-		public static void LogWarning(object message, Object context) {
-			LogWarning(message);
-		}
-
 		public static void LogError(object message) {
 			Console.WriteLine("Error: " + message);
-		}
-
-		public static void LogError(object message, Object context) {
-			LogError(message);
 		}
 
 		public static void LogException(Exception exception) {
@@ -32,9 +20,6 @@ namespace UnityEngine {
 		}
 
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) {
-		}
-
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) {
 		}
 	}
 }

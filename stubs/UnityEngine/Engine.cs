@@ -29,11 +29,12 @@ namespace UnityEngine {
 			invocations.Clear();
 			pendingDestroys.Clear();
 			Time.Reset();
+			Input.Reset();
 			QuitRequested = false;
 			PlayerPrefs.Reload();
 		}
 
-		/// <summary>One frame: Start, Update, Invoke, coroutines, LateUpdate, then the destroys that are due.</summary>
+		/// <summary>One frame: Start, Update, Invoke, coroutines, LateUpdate, then the destroys that are due and the end of this frame's input.</summary>
 		public static void Frame() {
 			List<MonoBehaviour> behaviours = Behaviours();
 			foreach(MonoBehaviour mb in behaviours) {
@@ -77,6 +78,7 @@ namespace UnityEngine {
 				pendingDestroys.Remove(due);
 				Object.DestroyImmediate(due.Key);
 			}
+			Input.EndFrame();
 			Time.Advance();
 		}
 
@@ -221,14 +223,6 @@ namespace UnityEngine {
 		#region Invoke
 		internal static void Invoke(MonoBehaviour owner, string methodName, float delay, float repeatRate) {
 			invocations.Add(new Invocation { owner = owner, methodName = methodName, time = Time.time + delay, repeatRate = repeatRate });
-		}
-
-		internal static void CancelInvoke(MonoBehaviour owner, string methodName) {
-			invocations.RemoveAll(i => i.owner == owner && (methodName == null || i.methodName == methodName));
-		}
-
-		internal static bool IsInvoking(MonoBehaviour owner, string methodName) {
-			return invocations.Any(i => i.owner == owner && i.methodName == methodName);
 		}
 		#endregion
 	}

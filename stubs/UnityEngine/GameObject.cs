@@ -16,9 +16,6 @@ namespace UnityEngine {
 		public int layer;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") {
-		}
-
 		public GameObject(string name) {
 			this.name = name;
 			AddComponentInternal(new Transform());
@@ -31,12 +28,6 @@ namespace UnityEngine {
 		private GameObject(string name, bool inScene) {
 			this.name = name;
 			this.inScene = inScene;
-		}
-
-		public GameObject(string name, params Type[] types) : this(name) {
-			foreach(Type type in types) {
-				AddComponent(type);
-			}
 		}
 
 		public Transform transform {
@@ -127,7 +118,13 @@ namespace UnityEngine {
 			return (T)AddComponent(typeof(T));
 		}
 
+		/// <summary>Adds the components the type requires ([RequireComponent]) first, as Unity does.</summary>
 		public Component AddComponent(Type type) {
+			foreach(RequireComponent required in type.GetCustomAttributes(typeof(RequireComponent), true)) {
+				if(GetComponent(required.type) == null) {
+					AddComponent(required.type);
+				}
+			}
 			Component c = (Component)Activator.CreateInstance(type, true);
 			AddComponentInternal(c);
 			if(inScene && activeInHierarchy && c is MonoBehaviour mb) {
@@ -159,14 +156,6 @@ namespace UnityEngine {
 			return components.FirstOrDefault(c => type.IsInstanceOfType(c));
 		}
 
-		public Component GetComponent(string type) {
-			return components.FirstOrDefault(c => c.GetType().Name == type);
-		}
-
-		public Component[] GetComponents(Type type) {
-			return components.Where(c => type.IsInstanceOfType(c)).ToArray();
-		}
-
 		public T[] GetComponents<T>() {
 			return components.OfType<T>().ToArray();
 		}
@@ -181,10 +170,6 @@ namespace UnityEngine {
 
 		public T[] GetComponentsInChildren<T>(bool includeInactive) {
 			return TreeNodes().Where(go => includeInactive || go.activeInHierarchy).SelectMany(go => go.components.OfType<T>()).ToArray();
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
-			return TreeNodes().Where(go => includeInactive || go.activeInHierarchy).SelectMany(go => go.GetComponents(type)).ToArray();
 		}
 		#endregion
 
@@ -223,14 +208,6 @@ namespace UnityEngine {
 			if(!received && options == SendMessageOptions.RequireReceiver) {
 				Debug.LogError("SendMessage " + methodName + " has no receiver!");
 			}
-		}
-
-		public void BroadcastMessage(string methodName) {
-			BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object value) {
-			BroadcastMessage(methodName, value, SendMessageOptions.RequireReceiver);
 		}
 
 		public void BroadcastMessage(string methodName, SendMessageOptions options) {

@@ -15,6 +15,7 @@ namespace UnityEngine
 		public static float Acos(float f) { return (float)Math.Acos(f); }
 		public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
 		public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
+		public static float Exp(float power) { return (float)Math.Exp(power); }
 
 		public static float Abs(float f) { return Math.Abs(f); }
 		public static int Abs(int value) { return Math.Abs(value); }
@@ -31,6 +32,11 @@ namespace UnityEngine
 			return value;
 		}
 
+		public static float Clamp01(float value)
+		{
+			return Clamp(value, 0f, 1f);
+		}
+
 		public static float Lerp(float a, float b, float t)
 		{
 			t = t < 0f ? 0f : (t > 1f ? 1f : t);
@@ -44,6 +50,12 @@ namespace UnityEngine
 			float delta = t - (float)Math.Floor(t / 360f) * 360f;
 			if (delta > 180f) delta -= 360f;
 			return delta;
+		}
+
+		// Lerp the shorter way round the circle, t clamped to [0, 1].
+		public static float LerpAngle(float a, float b, float t)
+		{
+			return a + DeltaAngle(a, b) * Clamp01(t);
 		}
 
 		public static float Round(float f) { return (float)Math.Round(f); }

@@ -43,10 +43,6 @@ namespace UnityEngine {
 			return routine == null ? null : Engine.StartCoroutine(this, routine, methodName);
 		}
 
-		public void StopCoroutine(IEnumerator routine) {
-			Engine.StopCoroutine(this, routine);
-		}
-
 		public void StopCoroutine(Coroutine routine) {
 			Engine.StopCoroutine(this, routine);
 		}
@@ -61,30 +57,10 @@ namespace UnityEngine {
 		#endregion
 
 		#region Invoke
-		public void Invoke(string methodName, float time) {
-			Engine.Invoke(this, methodName, time, -1f);
-		}
-
 		public void InvokeRepeating(string methodName, float time, float repeatRate) {
 			Engine.Invoke(this, methodName, time, repeatRate);
 		}
-
-		public void CancelInvoke() {
-			Engine.CancelInvoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName) {
-			Engine.CancelInvoke(this, methodName);
-		}
-
-		public bool IsInvoking(string methodName) {
-			return Engine.IsInvoking(this, methodName);
-		}
 		#endregion
-
-		public static void print(object message) {
-			Debug.Log(message);
-		}
 	}
 
 	public class YieldInstruction {

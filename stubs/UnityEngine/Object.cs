@@ -90,16 +90,6 @@ namespace UnityEngine {
 		public static T FindObjectOfType<T>() where T : Object {
 			return FindObjectOfType(typeof(T)) as T;
 		}
-
-		public static Object[] FindObjectsOfType(Type type) {
-			List<Object> found = new List<Object>();
-			foreach(GameObject go in GameObject.SceneObjects()) {
-				if(go.activeInHierarchy) {
-					found.AddRange(go.GetComponents(type));
-				}
-			}
-			return found.ToArray();
-		}
 		#endregion
 
 		#region Instantiate

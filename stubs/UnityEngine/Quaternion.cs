@@ -65,6 +65,16 @@ namespace UnityEngine
 			return f >= 360f ? 0f : f + 0f;
 		}
 
+		// Straight blend, t clamped to [0, 1], along the shorter way round, then normalized.
+		public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
+		{
+			t = t < 0f ? 0f : (t > 1f ? 1f : t);
+			float sign = a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w < 0f ? -1f : 1f;
+			Quaternion q = new Quaternion(a.x + (sign * b.x - a.x) * t, a.y + (sign * b.y - a.y) * t, a.z + (sign * b.z - a.z) * t, a.w + (sign * b.w - a.w) * t);
+			float n = (float)Math.Sqrt(q.x * q.x + q.y * q.y + q.z * q.z + q.w * q.w);
+			return n > 0f ? new Quaternion(q.x / n, q.y / n, q.z / n, q.w / n) : identity;
+		}
+
 		public static Quaternion Inverse(Quaternion rotation)
 		{
 			float n = rotation.x * rotation.x + rotation.y * rotation.y + rotation.z * rotation.z + rotation.w * rotation.w;

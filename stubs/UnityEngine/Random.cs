@@ -1,13 +1,19 @@
-// Stand-in for UnityEngine.Random (Unity engine): seeded pseudo-random numbers; InitState reseeds for repeatable runs.
+// Stand-in for UnityEngine.Random (Unity engine): pseudo-random numbers from a fixed seed, so runs repeat.
 namespace UnityEngine
 {
 	public static class Random
 	{
-		private static System.Random generator = new System.Random(0);
+		private static readonly System.Random generator = new System.Random(0);
 
-		public static void InitState(int seed)
+		// A point inside the circle of radius 1, evenly spread over its area.
+		public static Vector2 insideUnitCircle
 		{
-			generator = new System.Random(seed);
+			get
+			{
+				float angle = Range(0f, 2f * Mathf.PI);
+				float radius = Mathf.Sqrt(Range(0f, 1f));
+				return new Vector2(radius * Mathf.Cos(angle), radius * Mathf.Sin(angle));
+			}
 		}
 
 		// Both ends can come out.

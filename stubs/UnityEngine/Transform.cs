@@ -30,10 +30,6 @@ namespace UnityEngine {
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform newParent) {
-			SetParent(newParent, true);
-		}
-
 		/// <summary>Keeps the world position, rotation and scale when worldPositionStays is set.</summary>
 		public void SetParent(Transform newParent, bool worldPositionStays) {
 			if(newParent == parentTransform) {
@@ -81,6 +77,11 @@ namespace UnityEngine {
 			return current;
 		}
 
+		/// <summary>The older name of Find.</summary>
+		public Transform FindChild(string path) {
+			return Find(path);
+		}
+
 		public IEnumerator GetEnumerator() {
 			return new List<Transform>(children).GetEnumerator();
 		}
@@ -117,16 +118,20 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>Setting it turns the object to look along the direction, keeping world up.</summary>
 		public Vector3 forward {
 			get { return rotation * new Vector3(0f, 0f, 1f); }
+			set { rotation = Quaternion.LookRotation(value); }
 		}
 
-		public Vector3 up {
-			get { return rotation * new Vector3(0f, 1f, 0f); }
+		/// <summary>Maps world space into this object's local space (position, rotation and scale of the whole chain).</summary>
+		public Matrix4x4 worldToLocalMatrix {
+			get { return LocalToWorld().inverse; }
 		}
 
-		public Vector3 right {
-			get { return rotation * new Vector3(1f, 0f, 0f); }
+		private Matrix4x4 LocalToWorld() {
+			Matrix4x4 local = Matrix4x4.TRS(localPosition, localRotation, localScale);
+			return parentTransform == null ? local : parentTransform.LocalToWorld() * local;
 		}
 
 		public Vector3 TransformPoint(Vector3 point) {
@@ -148,16 +153,18 @@ namespace UnityEngine {
 			return Quaternion.Inverse(rotation) * direction;
 		}
 
+		/// <summary>Moves along the object's own axes.</summary>
 		public void Translate(Vector3 translation) {
-			Translate(translation, Space.Self);
+			position += TransformDirection(translation);
 		}
 
-		public void Translate(Vector3 translation, Space relativeTo) {
-			position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
-		}
-
-		public void Rotate(Vector3 eulers) {
-			localRotation = localRotation * Quaternion.Euler(eulers);
+		/// <summary>Turns by the Euler angles about the object's own axes or the world axes.</summary>
+		public void Rotate(Vector3 eulers, Space relativeTo) {
+			if(relativeTo == Space.Self) {
+				localRotation = localRotation * Quaternion.Euler(eulers);
+			} else {
+				rotation = Quaternion.Euler(eulers) * rotation;
+			}
 		}
 
 		private static float Divide(float a, float b) {

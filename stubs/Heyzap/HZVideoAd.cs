@@ -1,0 +1,32 @@
+// Stand-in for Heyzap.HZVideoAd (the Heyzap ads plug-in): video interstitials; no ad is available, so a fetch reports "fetch_failed" and a show "failed".
+namespace Heyzap {
+	public static class HZVideoAd {
+		public delegate void AdDisplayListener(string state, string tag);
+
+		const string DefaultTag = "default";
+
+		static AdDisplayListener listener;
+
+		public static void setDisplayListener(AdDisplayListener displayListener) {
+			listener = displayListener;
+		}
+
+		public static bool isAvailable() {
+			return false;
+		}
+
+		public static void fetch() {
+			Report("fetch_failed");
+		}
+
+		public static void show() {
+			Report("failed");
+		}
+
+		static void Report(string state) {
+			if (listener != null) {
+				listener(state, DefaultTag);
+			}
+		}
+	}
+}

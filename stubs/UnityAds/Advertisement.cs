@@ -1,0 +1,26 @@
+// Stand-in for UnityEngine.Advertisements.Advertisement (the Unity Ads plug-in): this platform has no Unity Ads, so no zone is ever ready and a show ends as failed.
+namespace UnityEngine.Advertisements {
+	public static class Advertisement {
+		/// <summary>
+		/// Unity Ads runs on phones only; this desktop platform is not supported.
+		/// </summary>
+		public static bool isSupported {
+			get { return false; }
+		}
+
+		public static bool allowPrecache { get; set; }
+
+		public static void Initialize(string appId, bool testMode) {
+		}
+
+		public static bool isReady(string zoneId) {
+			return false;
+		}
+
+		public static void Show(string zoneId, ShowOptions options) {
+			if (options != null && options.resultCallback != null) {
+				options.resultCallback(ShowResult.Failed);
+			}
+		}
+	}
+}
