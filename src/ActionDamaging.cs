@@ -38,7 +38,7 @@ public class ActionDamaging : CharacterAction
 				{
 					num = targetEntity.HitPoints;
 				}
-				counterProgressBarFloater = targetEntity.FloaterData.Add(FloaterObjects.FloaterTypes.CounterProgressBarFloater, "COUNTERPROGRESSBARFLOATER", ButtonFloater.ButtonFloaterTypes.Action, hasHolder: false, silent: false) as CounterProgressBarFloater;
+				counterProgressBarFloater = targetEntity.FloaterData.Add(FloaterObjects.FloaterTypes.CounterProgressBarFloater, "COUNTERPROGRESSBARFLOATER", ButtonFloater.ButtonFloaterTypes.Action) as CounterProgressBarFloater;
 				counterProgressBarFloater.UpdateLabels("DAMAGING", num + " / " + targetEntity.HitPoints);
 				// The bar animates from the current fraction to the projected fraction over the
 				// same length as the action.
@@ -55,7 +55,7 @@ public class ActionDamaging : CharacterAction
 	{
 		// The floater is removed before damage is applied, so it must be non-null here; Handle
 		// only runs after a successful Initialize.
-		counterProgressBarFloater.Entity.FloaterData.Remove(counterProgressBarFloater.ID);
+		counterProgressBarFloater.Entity.FloaterData.Remove(counterProgressBarFloater.ID, false);
 		counterProgressBarFloater.UpdateFloater(null, Vector3.zero);
 		counterProgressBarFloater = null;
 		// Damage comes from the player's equipped item at this moment, which can differ from the
@@ -66,7 +66,7 @@ public class ActionDamaging : CharacterAction
 		{
 			Manager<AchievementsManager>.Instance.HandleStoneRemoved();
 			GameResources.CreateParticle("DUSTPUFFMEDIUM", null, objectTileData.EntityObject.CachedTransform.position + new Vector3(0f, 0.39f, 0f), ParticleHandler.ParticleMode.Destroy, 1.5f);
-			objectTileData.EntityObject.RemoveObject(immediately: true, showparticles: true, "DESTROYROCK");
+			objectTileData.EntityObject.RemoveObject(true, true, "DESTROYROCK");
 		}
 		else
 		{

@@ -28,7 +28,7 @@ public class ActionDestroying : CharacterAction
 		}
 		// Only plants get the weed destruction particle; other entities pass an empty particle
 		// name.
-		targetEntity.RemoveObject(immediately: true, showparticles: true, (targetEntity.Plant != null) ? "DESTROYWEED" : string.Empty);
+		targetEntity.RemoveObject(true, true, (targetEntity.Plant != null) ? "DESTROYWEED" : string.Empty);
 		base.Handle();
 	}
 }

@@ -86,7 +86,7 @@ public class ActionDigging : CharacterAction
 				}
 				// Only adult plants yield their resource item; it is created at the tile and the
 				// last created item is stored.
-				if (resourceItem != null && objectTileData.EntityObject.Plant.CurrentStage.GrowthState == PlantData.GrowthStates.Adult)
+				if (resourceItem != null && objectTileData.EntityObject.Plant.CurrentStage.GrowthState == PlantStageData.GrowthStates.Adult)
 				{
 					Manager<GameManager>.Instance.ItemSystem.CreateItem(resourceItem.ID, Mathf.RoundToInt(targetPosition.x), Mathf.RoundToInt(targetPosition.z));
 					Manager<GameManager>.Instance.ItemSystem.StoreItem(Manager<GameManager>.Instance.ItemSystem.Objects.Last());

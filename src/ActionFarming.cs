@@ -31,7 +31,7 @@ public class ActionFarming : CharacterAction
 		}
 		else if (!targetEntity.Item.IsQuickPurchasable)
 		{
-			targetEntity.Item.RemoveObject(immediately: true);
+			targetEntity.Item.RemoveObject(true);
 		}
 		((Player)character).UpdateInteraction();
 		Manager<AudioManager>.Instance.Play("crop-seed");

@@ -49,10 +49,10 @@ public class ActionFishing : CharacterAction
 			character.EquipedItem.GetAnimation().Play(animation);
 			if (Manager<GameManager>.Instance.InputSystem.IsTouchOrMouseInteractionAllowed())
 			{
-				Manager<GameManager>.Instance.CameraSystem.GameCameraFollow.StartDifferentFocus(new Vector3(targetPosition.x, 0f, targetPosition.z));
+				Manager<GameManager>.Instance.CameraSystem.GameCameraFollow.StartDifferentFocus(new Vector3(targetPosition.x, 0f, targetPosition.z), length);
 			}
 			Manager<AudioManager>.Instance.Play("hengel-zwaaien");
-			Manager<MenuManager>.Instance.InGameMenu.HandleFishing(value: true);
+			Manager<MenuManager>.Instance.InGameMenu.HandleFishing(true);
 		}
 		else
 		{
@@ -102,7 +102,7 @@ public class ActionFishing : CharacterAction
 	private void ShowNeutralAd()
 	{
 		Manager<GameManager>.Instance.FishSystem.WatchingFishAd = true;
-		Manager<AdvertisementManager>.Instance.ShowAd(AdvertisementType.RewardedVideo, isInteractive: true, FishCaughtWithAd, AdvertisementRewardType.Neutral, null, "Get a fish", "Watch an offer and get a fish!");
+		Manager<AdvertisementManager>.Instance.ShowAd(AdvertisementType.RewardedVideo, true, FishCaughtWithAd, AdvertisementRewardType.Neutral, null, "Get a fish", "Watch an offer and get a fish!");
 	}
 
 	public void ShowHelperAd()
@@ -111,7 +111,7 @@ public class ActionFishing : CharacterAction
 		if (Manager<DataManager>.Instance.Options.HandleAutomaticAds)
 		{
 			Manager<GameManager>.Instance.FishSystem.WatchingFishAd = true;
-			Manager<AdvertisementManager>.Instance.ShowAd(AdvertisementType.RewardedVideo, isInteractive: true, FishCaughtWithAd, AdvertisementRewardType.Helper, ShowHelperAdCancelled, "Need help?", "Watch this message and get", "1 fish", "Get help now!");
+			Manager<AdvertisementManager>.Instance.ShowAd(AdvertisementType.RewardedVideo, true, FishCaughtWithAd, AdvertisementRewardType.Helper, ShowHelperAdCancelled, "Need help?", "Watch this message and get", "1 fish", "Get help now!");
 		}
 	}
 
@@ -197,7 +197,7 @@ public class ActionFishing : CharacterAction
 			}
 			Manager<MenuManager>.Instance.Set<Popup>("FishCaughtPopup");
 			((FishCaughtPopup)Manager<MenuManager>.Instance.Get<Popup>("FishCaughtPopup")).UpdatePanel(fishItem, isNewRecord: true, !flag);
-			Manager<MenuManager>.Instance.InGameMenu.HandleFishing(value: false);
+			Manager<MenuManager>.Instance.InGameMenu.HandleFishing(false);
 			Manager<GameManager>.Instance.Player.CharacterActions.TargetPosition = Vector3.zero;
 			character.EquipedItem.GetAnimation().Play("fishcancel");
 			// Jumps the rod's cancel clip to its last frame so the rod snaps back to rest.
@@ -213,7 +213,7 @@ public class ActionFishing : CharacterAction
 		}
 		else if (character.AnimationComponent.Current == "fishcancel")
 		{
-			Manager<MenuManager>.Instance.InGameMenu.HandleFishing(value: false);
+			Manager<MenuManager>.Instance.InGameMenu.HandleFishing(false);
 			Manager<GameManager>.Instance.Player.CharacterActions.TargetPosition = Vector3.zero;
 			Manager<GameManager>.Instance.Player.IsUsingRod = false;
 		}

@@ -30,7 +30,7 @@ public class ActionIndicator : AreaIndicator {
 				// STATIC
 
 				if( character.EquipedItem.CurrentStage.EquipmentData.Action == ItemEquipmentData.Actions.Catching ) {
-					StaticButtonFloater staticButtonFloater = Manager<MenuManager>.Instance.FloaterObjects.GetFloater( FloaterObjects.FloaterTypes.AnimatedButtonFloater, Manager<GameManager>.Instance.Player.EquipedItem.ID ) as StaticButtonFloater;
+					StaticButtonFloater staticButtonFloater = Manager<MenuManager>.Instance.FloaterObjects.GetFloater( FloaterObjects.FloaterTypes.AnimatedButtonFloater, Manager<GameManager>.Instance.Player.EquipedItem.ID, null, ButtonFloater.ButtonFloaterTypes.Equipment ) as StaticButtonFloater;
 					( (Player) character ).CharacterActions.SetTargetGridPosition( ( (Player) character ).EquipedItem );
 					// TargetPosition is read after SetTargetGridPosition has run, so it holds the
 					// tile just computed for the equipped item.
@@ -38,7 +38,7 @@ public class ActionIndicator : AreaIndicator {
 					staticButtonFloater.WorldPosition = ( (Player) character ).CharacterActions.SetTargetGridPosition( ( (Player) character ).EquipedItem );
 
 				} else {
-					EquipmentButtonFloater movableButtonFloater = Manager<MenuManager>.Instance.FloaterObjects.GetFloater( FloaterObjects.FloaterTypes.AnimatedButtonFloater, Manager<GameManager>.Instance.Player.EquipedItem.ID ) as EquipmentButtonFloater;
+					EquipmentButtonFloater movableButtonFloater = Manager<MenuManager>.Instance.FloaterObjects.GetFloater( FloaterObjects.FloaterTypes.AnimatedButtonFloater, Manager<GameManager>.Instance.Player.EquipedItem.ID, null, ButtonFloater.ButtonFloaterTypes.Equipment ) as EquipmentButtonFloater;
 
 					if( movableButtonFloater != null ) {
 
@@ -131,7 +131,7 @@ public class ActionIndicator : AreaIndicator {
 	protected override void UpdateTarget() {
 
 		// IS HANDLING MOVEMENT
-		if( ( (Player) character ).EquipedItem != null && Manager<MenuManager>.Instance.FloaterObjects.GetFloater( FloaterObjects.FloaterTypes.AnimatedButtonFloater, Manager<GameManager>.Instance.Player.EquipedItem.ID ) != null && Manager<MenuManager>.Instance.FloaterObjects.GetFloater( FloaterObjects.FloaterTypes.AnimatedButtonFloater, Manager<GameManager>.Instance.Player.EquipedItem.ID ).IsMovableButtonFloaterType && ( (MovableButtonFloater) Manager<MenuManager>.Instance.FloaterObjects.GetFloater( FloaterObjects.FloaterTypes.AnimatedButtonFloater, Manager<GameManager>.Instance.Player.EquipedItem.ID ) ).IsHandlingMovement ) {
+		if( ( (Player) character ).EquipedItem != null && Manager<MenuManager>.Instance.FloaterObjects.GetFloater( FloaterObjects.FloaterTypes.AnimatedButtonFloater, Manager<GameManager>.Instance.Player.EquipedItem.ID, null, ButtonFloater.ButtonFloaterTypes.Equipment ) != null && Manager<MenuManager>.Instance.FloaterObjects.GetFloater( FloaterObjects.FloaterTypes.AnimatedButtonFloater, Manager<GameManager>.Instance.Player.EquipedItem.ID, null, ButtonFloater.ButtonFloaterTypes.Equipment ).IsMovableButtonFloaterType && ( (MovableButtonFloater) Manager<MenuManager>.Instance.FloaterObjects.GetFloater( FloaterObjects.FloaterTypes.AnimatedButtonFloater, Manager<GameManager>.Instance.Player.EquipedItem.ID, null, ButtonFloater.ButtonFloaterTypes.Equipment ) ).IsHandlingMovement ) {
 			return;
 		}
 

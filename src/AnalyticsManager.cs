@@ -32,7 +32,7 @@ public class AnalyticsManager : Manager<AnalyticsManager> {
 
         // Slot 0 holds the App Store build string and slot 1 the other store. A testing build gets
         // a trailing T, for example 1.2 becomes 1.2T.
-        GameAnalytics.SettingsGA.Build[BuildProfile.Instance.StoreVersion == BuildProfile.StoreType.AppStore ? 0 : 1] = BuildProfile.Instance.VersionNumber + (BuildProfile.Instance.BuildVersion == BuildProfile.BuildVersions.TestingOnly ? "T" : string.Empty);
+        GameAnalytics.SettingsGA.Build[BuildProfile.Instance.StoreVersion == BuildProfile.StoreType.AppStore ? 0 : 1] = BuildProfile.Instance.VersionNumber + (BuildProfile.Instance.BuildVersion == BuildProfile.BuildType.Development ? "T" : string.Empty);
     }
 
     /// <summary>

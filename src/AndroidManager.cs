@@ -10,7 +10,7 @@ public class AndroidManager : MonoBehaviour
 
 	private void Awake()
 	{
-		if (BuildProfile.Instance.Platform != BuildProfile.PlatformType.Android)
+		if (BuildProfile.Instance.Platform != BuildProfile.BuildPlatform.Android)
 		{
 			return;
 		}

@@ -39,7 +39,7 @@ public class AppLovinProvider : AdvertisementProvider
         AppLovin.InitializeSdk();
     }
 
-	public override bool HasCached(AdvertisementType type)
+	public override bool HasCached(AdvertisementType type, AdvertisementRewardType rType = AdvertisementRewardType.Standard)
 	{
 		bool hasCached = false;
 		// The SDK is queried at most once per CacheRefreshTime seconds per type; in between the
@@ -58,7 +58,7 @@ public class AppLovinProvider : AdvertisementProvider
 				}
 			}
 
-            LastCacheResult[type] = new System.Collections.Generic.KeyValuePair<System.DateTime, bool>(System.DateTime.UtcNow.AddSeconds(Manager<AdvertisementManager>.Instance.CacheRefreshTime), hasCached);
+            LastCacheResult[type] = new System.Collections.Generic.KeyValuePair<System.DateTime, bool>(System.DateTime.UtcNow.AddSeconds(AdvertisementManager.CacheRefreshTime), hasCached);
 
 			if(Manager<AdvertisementManager>.Instance.DebugMode)
 				Debug.Log(string.Format("[{0}>HasCached] Type: {1} Result: {2}", name, type, hasCached));
@@ -69,7 +69,7 @@ public class AppLovinProvider : AdvertisementProvider
 		return hasCached;
 	}
 
-	public override void CacheAds(AdvertisementType type)
+	public override void CacheAds(AdvertisementType type, AdvertisementRewardType rType = AdvertisementRewardType.Standard)
 	{
 		if(Manager<AdvertisementManager>.Instance.DebugMode)
 			Debug.Log(string.Format("[{0}>CacheAds] Type: {1}", name, type));
@@ -94,7 +94,7 @@ public class AppLovinProvider : AdvertisementProvider
 		}
 	}
 
-	public override void ShowAd(AdvertisementType type, bool forced)
+	public override void ShowAd(AdvertisementType type, bool forced, AdvertisementRewardType rType = AdvertisementRewardType.Standard, System.Action cancelled = null, params object[] objects)
 	{
 		// A forced show skips the readiness check and calls the SDK even when nothing is reported
 		// as loaded.

@@ -22,7 +22,9 @@ public class Button : UIObject
 	{
 		Active,
 		Inactive,
-		Pressed
+		Pressed,
+		// Other screens name the same states after the enabled/disabled look.
+		Default = Active, Normal = Active, Enabled = Active, Hover = Active, Disabled = Inactive
 	}
 
 	#endregion

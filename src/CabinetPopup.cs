@@ -123,7 +123,7 @@ public class CabinetPopup : CollectionPopup
 
                     if ( freeBadge.Stacks == 0 )
                     {
-                        freeBadge.UpdateInformation();
+                        freeBadge.UpdateInformation(false);
                     }
                     else
                     {
@@ -194,7 +194,7 @@ public class CabinetPopup : CollectionPopup
             if ( cabinetPage >= cabinetPageCount )
             {
                 // This pulls a page past the end back to the last page.
-                cabinetPage = (cabinetPageCount - 1).Min();
+                cabinetPage = (cabinetPageCount - 1).Min(0);
             }
         }
 

@@ -100,7 +100,7 @@ public class CatalogueCurrencyBadge : CatalogueObjectBadge
 		{
 			// The label is only set here when purchasable; otherwise UpdateTimer writes the
 			// remaining time into it.
-			buyLocalizedObject.UpdateLabel(inAppPurchase.PurchaseType == InAppPurchase.PurchaseTypes.Default ? "BUY_BUTTON" : "WATCH_BUTTON");
+			buyLocalizedObject.UpdateLabel(inAppPurchase.PurchaseType == InAppPurchase.PurchaseTypes.Store ? "BUY_BUTTON" : "WATCH_BUTTON");
 		}
 
 		// It is started by name, so no handle is kept; every new call starts another loop.
@@ -117,7 +117,7 @@ public class CatalogueCurrencyBadge : CatalogueObjectBadge
 		cachedGemsMeshFilter.sharedMesh = Manager<InAppPurchaseManager>.Instance.CurrencyPurchases[inAppPurchase.ProductId].CatalogueMesh;
 
 		// Ad offers show no price; the "Ad" marker is shown in its place.
-		cachedLabels["Price"].text = inAppPurchase.PurchaseType == InAppPurchase.PurchaseTypes.Default ? inAppPurchase.Price : string.Empty;
+		cachedLabels["Price"].text = inAppPurchase.PurchaseType == InAppPurchase.PurchaseTypes.Store ? inAppPurchase.Price : string.Empty;
 		cachedTransforms["Ad"].gameObject.SetActive(inAppPurchase.PurchaseType == InAppPurchase.PurchaseTypes.Ad);
 
 		UpdateCurrencyObjects();
@@ -141,7 +141,7 @@ public class CatalogueCurrencyBadge : CatalogueObjectBadge
 			}
 			else
 			{
-				buyLocalizedObject.UpdateLabel(inAppPurchase.PurchaseType == InAppPurchase.PurchaseTypes.Default ? "BUY_BUTTON" : "WATCH_BUTTON");
+				buyLocalizedObject.UpdateLabel(inAppPurchase.PurchaseType == InAppPurchase.PurchaseTypes.Store ? "BUY_BUTTON" : "WATCH_BUTTON");
 				buyButton.UpdateState(Button.States.Active);
 			}
 			

@@ -71,6 +71,13 @@ public class CatalogueObjectBadge : UIObject
 	}
 	
 	/// <summary>
+	/// Resets the badge; the base badge holds nothing to reset, subclasses clear their content.
+	/// </summary>
+	public virtual void Reset()
+	{
+	}
+
+	/// <summary>
 	/// Clears currency objects.
 	/// </summary>
 	protected void ClearCurrencyObjects()

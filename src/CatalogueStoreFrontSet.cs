@@ -87,7 +87,7 @@ public class CatalogueStoreFrontSet : BaseClass
     Types type = Types.Category;
     [ReadOnly(true), HideInInspector]
     string storeType = "CATALOGUE";
-    [SerializeField, ReadOnlyField("categoryPath"), HideInInspector]
+    [SerializeField, ReadOnly(false, "categoryPath"), HideInInspector]
     string categoryPath = string.Empty;
     bool selectContent = false;
     [SerializeField, ReadOnly(true)]

@@ -253,6 +253,7 @@ public class Character : Entity
 	{
 		navigationTarget = target;
 		navigationSettings = settings;
+		handlePath.CurrentSettings = settings;
 		mode = Modes.Navigating;
 		UpdateSpeed(baseSpeed);
 	}

@@ -33,7 +33,7 @@ public class ChartboostProvider : AdvertisementProvider
        	ChartboostSDK.Chartboost.didCompleteRewardedVideo  += OnRewardedVideoCompleteEvent;
     }
 
-	public override bool HasCached(AdvertisementType type)
+	public override bool HasCached(AdvertisementType type, AdvertisementRewardType rType = AdvertisementRewardType.Standard)
 	{
 		bool hasCached = false;
 		// Same throttle as the other providers: the SDK is asked again only after CacheRefreshTime
@@ -50,7 +50,7 @@ public class ChartboostProvider : AdvertisementProvider
 					case AdvertisementType.RewardedVideo: hasCached = ChartboostSDK.CBExternal.hasRewardedVideo(ChartboostSDK.CBLocation.Default); break;
 				}
 			}
-			LastCacheResult[type] = new System.Collections.Generic.KeyValuePair<System.DateTime, bool>(System.DateTime.UtcNow.AddSeconds(Manager<AdvertisementManager>.Instance.CacheRefreshTime), hasCached);
+			LastCacheResult[type] = new System.Collections.Generic.KeyValuePair<System.DateTime, bool>(System.DateTime.UtcNow.AddSeconds(AdvertisementManager.CacheRefreshTime), hasCached);
 
 			if(Manager<AdvertisementManager>.Instance.DebugMode)
 				Debug.Log(string.Format("[{0}>HasCached] Type: {1} Result: {2}", name, type, hasCached));
@@ -61,7 +61,7 @@ public class ChartboostProvider : AdvertisementProvider
 		return hasCached;
 	}
 
-	public override void CacheAds(AdvertisementType type)
+	public override void CacheAds(AdvertisementType type, AdvertisementRewardType rType = AdvertisementRewardType.Standard)
 	{
 		if(Manager<AdvertisementManager>.Instance.DebugMode)
 			Debug.Log(string.Format("[{0}>CacheAds] Type: {1}", name, type));
@@ -85,7 +85,7 @@ public class ChartboostProvider : AdvertisementProvider
 		}
 	}
 
-	public override void ShowAd(AdvertisementType type, bool forced)
+	public override void ShowAd(AdvertisementType type, bool forced, AdvertisementRewardType rType = AdvertisementRewardType.Standard, System.Action cancelled = null, params object[] objects)
 	{
 		// Forced shows bypass HasCached, so the SDK can be asked to show an ad it has not loaded.
 		if(forced || HasCached(type))

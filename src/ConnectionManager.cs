@@ -152,7 +152,7 @@ public class ConnectionManager : Manager<ConnectionManager>
                 if (!string.IsNullOrEmpty(www.text))
                 {
                     //Set the server time
-                    double unixTime = www.text.Parse<double>();
+                    double unixTime = www.text.Parse<double>(0);
                     // A zero or unparsable time counts as failure and falls through to the
                     // NoConnection message, the same as a network error.
                     if (unixTime != 0)

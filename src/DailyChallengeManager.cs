@@ -173,7 +173,7 @@ public class DailyChallengeManager : Manager<DailyChallengeManager> {
 	public void RefreshChallenges(bool automaticRefresh = true) {
         // Automatic refreshes are free; a manual one only proceeds if the currency transaction
         // succeeds, otherwise nothing changes.
-        if (automaticRefresh || Manager<DataManager>.Instance.PlayerData.Currency.HandleTransaction(BuildProfile.Instance.PearlsActive ? Currency.Types.Pearls : Currency.Types.Coins, RefreshAmount, false)) {
+        if (automaticRefresh || Manager<DataManager>.Instance.PlayerData.Currency.HandleTransaction(BuildProfile.Instance.PearlsActive ? Currency.Types.Pearls : Currency.Types.Gems, RefreshAmount, false)) {
 			challengeEndDate = GetNearestTimeSlot(automaticRefresh);
 			UpdateTime();
 			// Each cleared challenge is deactivated before new ones are picked so it can be picked

@@ -95,10 +95,10 @@ public class DailyChallengeObjective : RENVEVIAScriptableObject {
                 isChanged = false;
             }
 
-            // Feedback only escalates here; once FeedbackCompleted is set, further changes do not
+            // Feedback only escalates here; once Complete is set, further changes do not
             // lower it.
-            if(Manager<DailyChallengeManager>.Instance.FeedbackState < DailyChallengeManager.FeedbackStates.FeedbackCompleted)
-                Manager<DailyChallengeManager>.Instance.FeedbackState = isCompleted ? DailyChallengeManager.FeedbackStates.FeedbackCompleted : DailyChallengeManager.FeedbackStates.FeedbackActive;
+            if(Manager<DailyChallengeManager>.Instance.FeedbackState < DailyChallengeManager.FeedbackStates.Complete)
+                Manager<DailyChallengeManager>.Instance.FeedbackState = isCompleted ? DailyChallengeManager.FeedbackStates.Complete : DailyChallengeManager.FeedbackStates.Updated;
         }
     }
 

@@ -158,7 +158,7 @@ public class DailyRewardBadge : RewardBadge
 			UpdateBadge(Currency.Types.SpeedUps, reward.SpeedUpReward);
 			return;
 		}
-		int itemId = reward.RewardedItems.First().ID;
+		string itemId = reward.RewardedItems.First().ID;
 		UpdateBadge(Manager<GameManager>.Instance.ItemSystem.Resources.Objects[itemId].Component, reward.RewardedItems.First().Stacks);
 	}
 

@@ -29,7 +29,7 @@ public class DynamicDailyChallengeObjective : DailyChallengeObjective {
     /// </summary>
     protected virtual void CreateObjective(Hashtable saveData = null) { amount = saveData.IsFilled() ? HandleData.StringToInt(1, saveData.Get("Amount")) : Amount; }
 
-    protected List<Item> GetAvailableItemIds(System.Predicate<Item> match, List<ItemCategoryData> categories) { return categories.IsFilled() ? Manager<QuestManager>.Instance.GetSpecificItems(match, categories.ToArray()) : Manager<QuestManager>.Instance.GetItems(match); }
+    protected List<Item> GetAvailableItemIds(System.Predicate<Item> match, List<ItemCategoryData> categories = null) { return categories.IsFilled() ? Manager<QuestManager>.Instance.GetSpecificItems(match, categories.ToArray()) : Manager<QuestManager>.Instance.GetItems(match); }
     protected string GetRandomItemId(List<Item> items) { return items.RandomEntry().ID; }
 
     protected List<DynamicQuestCategory> GetAvailableItemCategories(System.Predicate<Item> match, List<ItemCategoryData> categories) { return categories.IsFilled() ? Manager<QuestManager>.Instance.GetSpecificCategories(match, categories.ToArray()) : Manager<QuestManager>.Instance.GetCategories(match); }

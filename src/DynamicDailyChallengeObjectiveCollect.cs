@@ -54,10 +54,7 @@ public class DynamicDailyChallengeObjectiveCollect : DynamicDailyChallengeObject
 
 	public override bool IsValid(Hashtable saveData)
 	{
-		DynamicDailyChallengeObjectiveCollect.FilterTypes savedFilterType = (DynamicDailyChallengeObjectiveCollect.FilterTypes)((int)HandleData.StringToInt(0, new string[]
-		{
-			saveData.Get("FilterType")
-		}));
+		DynamicDailyChallengeObjectiveCollect.FilterTypes savedFilterType = (DynamicDailyChallengeObjectiveCollect.FilterTypes)((int)HandleData.StringToInt(0, saveData.Get("FilterType")));
 		if (savedFilterType == DynamicDailyChallengeObjectiveCollect.FilterTypes.Specific)
 		{
 			// IsValid also refreshes the cached lists, so a restored objective always sees current
@@ -122,10 +119,7 @@ public class DynamicDailyChallengeObjectiveCollect : DynamicDailyChallengeObject
 		// left behind. On a restore they come from save data instead.
 		if (saveData.IsFilled())
 		{
-			this.filterType = (DynamicDailyChallengeObjectiveCollect.FilterTypes)((int)HandleData.StringToInt(0, new string[]
-			{
-				saveData.Get("FilterType")
-			}));
+			this.filterType = (DynamicDailyChallengeObjectiveCollect.FilterTypes)((int)HandleData.StringToInt(0, saveData.Get("FilterType")));
 		}
 		switch (this.filterType)
 		{

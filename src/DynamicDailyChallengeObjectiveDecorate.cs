@@ -58,10 +58,7 @@ public class DynamicDailyChallengeObjectiveDecorate : DynamicDailyChallengeObjec
 
 	public override bool IsValid(Hashtable saveData)
 	{
-		DynamicDailyChallengeObjectiveDecorate.FilterTypes savedFilterType = (DynamicDailyChallengeObjectiveDecorate.FilterTypes)((int)HandleData.StringToInt(0, new string[]
-		{
-			saveData.Get("FilterType")
-		}));
+		DynamicDailyChallengeObjectiveDecorate.FilterTypes savedFilterType = (DynamicDailyChallengeObjectiveDecorate.FilterTypes)((int)HandleData.StringToInt(0, saveData.Get("FilterType")));
 		if (savedFilterType == DynamicDailyChallengeObjectiveDecorate.FilterTypes.Specific)
 		{
 			this.availableItems = base.GetAvailableItemIds(this.match, this.categories);
@@ -124,10 +121,7 @@ public class DynamicDailyChallengeObjectiveDecorate : DynamicDailyChallengeObjec
 		base.CreateObjective(null);
 		if (saveData.IsFilled())
 		{
-			this.filterType = (DynamicDailyChallengeObjectiveDecorate.FilterTypes)((int)HandleData.StringToInt(0, new string[]
-			{
-				saveData.Get("FilterType")
-			}));
+			this.filterType = (DynamicDailyChallengeObjectiveDecorate.FilterTypes)((int)HandleData.StringToInt(0, saveData.Get("FilterType")));
 		}
 		switch (this.filterType)
 		{

@@ -240,7 +240,7 @@ public class EquipmentButton : UIObject
 
 	void ShowNeutralAd()
 	{
-        Manager<AdvertisementManager>.Instance.ShowAd(AdvertisementType.RewardedVideo, true, HandleRefill, AdvertisementRewardType.Neutral, null, new object[] { "Stamina refill", "Watch an offer and get a stamina refill!" });
+        Manager<AdvertisementManager>.Instance.ShowAd(AdvertisementType.RewardedVideo, true, () => HandleRefill(), AdvertisementRewardType.Neutral, null, new object[] { "Stamina refill", "Watch an offer and get a stamina refill!" });
 	}
 
 	void ShowHelperAd()
@@ -248,7 +248,7 @@ public class EquipmentButton : UIObject
 		if (!Manager<DataManager>.Instance.Options.HandleAutomaticAds)
 			return;
 
-		Manager<AdvertisementManager>.Instance.ShowAd(AdvertisementType.RewardedVideo, true, HandleRefill, AdvertisementRewardType.Helper, null, new object[] { "Need help?", "Watch this message and get", "Stamina refill", "Get help now!" });
+		Manager<AdvertisementManager>.Instance.ShowAd(AdvertisementType.RewardedVideo, true, () => HandleRefill(), AdvertisementRewardType.Helper, null, new object[] { "Need help?", "Watch this message and get", "Stamina refill", "Get help now!" });
 	}
 
 	/// <summary>

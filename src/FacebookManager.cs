@@ -398,7 +398,7 @@ public class FacebookManager : Manager<FacebookManager> {
 	}
 	
 	public void Logout() {	
-		if (BuildProfile.Instance.BuildVersion==BuildProfile.Build.Prototype && IsLoggedIn) {
+		if (BuildProfile.Instance.BuildVersion==BuildProfile.BuildType.Development && IsLoggedIn) {
 			if (handleAppRequests!=null) {
 				StopCoroutine("HandleAppRequests");
 			}

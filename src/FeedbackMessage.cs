@@ -53,7 +53,9 @@ public class FeedbackMessage : Message
 		BecomeVIPPlatypus,
 		DownloadPlatypusDLC,
 		PurchaseSuccessfulSpeedups,
-		ReadCollectable
+		ReadCollectable,
+		ExchangeSuccessfulGems,
+		ExchangeSuccessfulPearls
 	}
 	
 	private MessageTypes messageType = MessageTypes.InventoryFull;

@@ -486,7 +486,7 @@ public class FullTouchControls : Controls {
   }
 
   private void UpdateMovingItem(Item itemToMove) {
-    if (Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.None) {
+    if (Manager<MenuManager>.Instance.InGameMenu.MenuMode == InGameMenu.MenuModes.Default) {
       Manager<MenuManager>.Instance.InGameMenu.MenuMode = InGameMenu.MenuModes.ToolMode;
       Manager<TutorialManager>.Instance.CheckConditions(TutorialStep.Condition.OpenToolMode);
     }

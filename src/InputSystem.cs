@@ -10,7 +10,8 @@ public class InputSystem : MonoBehaviour {
 		Touch = 1 << 0,
 		Mouse = 1 << 1,
 		Controller = 1 << 2,
-		Keyboard = 1 << 3
+		Keyboard = 1 << 3,
+		None = 0
 	}
 
     public PreferredInputDevice SelectedPreferredControls { get { return preferredInputDevice; } set { preferredInputDevice = value; } }
@@ -35,7 +36,7 @@ public class InputSystem : MonoBehaviour {
     /// alternatePosition means "use lastInputPosition", so the screen origin itself cannot be
     /// passed as an alternate.
     /// </summary>
-    public Vector3 CameraPlaneIntersection(bool update, bool forceUpdate = false, bool isWaterPlane = false, Vector3 alternatePosition = default(Vector3)) {
+    public Vector3 CameraPlaneIntersection(bool update = true, bool forceUpdate = false, bool isWaterPlane = false, Vector3 alternatePosition = default(Vector3)) {
     	if (update) {
 	    	UpdateTouches(forceUpdate);
 	    	cameraPlaneIntersection = RaycastPlane(alternatePosition != default(Vector3)? alternatePosition : lastInputPosition, Manager<GameManager>.Instance.CameraSystem.GameCameraFollow.Plane(isWaterPlane));

@@ -165,7 +165,7 @@ public class InsectSystem : SavableHashtableSystem {
 		if (Random.Range(0, 2) < 1) {
 			SpawnRandomInsect(Insect.InsectTypes.CRAWLING);
 		} else {
-			List<Plant> attractingPlants = Manager<GameManager>.Instance.PlantSystem.Objects.FindAll(p => p.Data.Category == Plant.Categories.FLOWER && p.CurrentStage.FlowerData.AttractedInsects.IsFilled() && p.CurrentStage.FlowerData.CanAttractInsects);
+			List<Plant> attractingPlants = Manager<GameManager>.Instance.PlantSystem.Objects.FindAll(p => p.Data.Category == PlantData.Categories.Flower && p.CurrentStage.FlowerData.AttractedInsects.IsFilled() && p.CurrentStage.FlowerData.CanAttractInsects);
 			if (attractingPlants.Count == 0) {
 				SpawnRandomInsect(Insect.InsectTypes.FLYING);
 			} else {

@@ -146,7 +146,7 @@ public static class IntExtensions {
 	/// at most two units are shown. Example: 3725 seconds with the default units gives "01:02" as
 	/// hours and minutes.
 	/// </summary>
-	public static string FormatTime(this int seconds, TimeNotations timeNotation, string seperator = ":", params TimeModes[] timeModes) {
+	public static string FormatTime(this int seconds, TimeNotations timeNotation = TimeNotations.Seperator, string seperator = ":", params TimeModes[] timeModes) {
 		formatBuilder.Clear();
 		
 		if(timeModes.IsEmpty()) {

@@ -32,10 +32,10 @@ public class Item : Entity
     public bool IsSelected { get { return isSelected; } set { isSelected = value; } }
     public Currency.Types SelectedCurrency { get { return selectedCurrency; } set { selectedCurrency = value; } }
     /// <summary>
-    /// The price follows the chosen currency: Gem reads the processed catalogue gem price, and any
+    /// The price follows the chosen currency: Gems reads the processed catalogue gem price, and any
     /// other currency falls back to the pearl price.
     /// </summary>
-    public int SelectedAmount { get { return selectedCurrency == Currency.Types.Gem ? CurrentStage.StoreData.ProcessedCatalogueGemPrice : CurrentStage.StoreData.ProcessedCataloguePearlPrice; } }
+    public int SelectedAmount { get { return selectedCurrency == Currency.Types.Gems ? CurrentStage.StoreData.ProcessedCatalogueGemPrice : CurrentStage.StoreData.ProcessedCataloguePearlPrice; } }
     public bool IsResourceComponent { get { return isResourceComponent; } set { isResourceComponent = value; } }
     /// <summary>
     /// Only the resource copy of an item can be quick-purchased, and only when its data allows
@@ -206,7 +206,7 @@ public class Item : Entity
         GameManager.Instance.Player.UpdateMixing();
         GameManager.Instance.Player.EquipedItem = null;
         GameManager.Instance.Player.EquipAnimation = string.Empty;
-        MenuManager.Instance.InGameMenu.EquipmentButton.UpdateEquipment();
+        MenuManager.Instance.InGameMenu.EquipmentButton.UpdateEquipment(null);
 
         Disable();
     }

@@ -6,7 +6,8 @@ using UnityEngine;
 public class NPC : Character {
 	public enum NPCRole {
 		Main = 0,
-		Side = 1
+		Side = 1,
+		Crafter = 2
 	}
 	public enum NPCType {
 		Moose = 0,
@@ -25,7 +26,10 @@ public class NPC : Character {
 		Platypus = 13,
 		Corgi = 14,
 		PigMale = 15,
-		RacoonMale = 16
+		RacoonMale = 16,
+		Sway = 17,
+		Merlin = 18,
+		None = -1
 	}
 	public enum BehaviourType {
 		IdleHold = 0,

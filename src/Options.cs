@@ -322,8 +322,8 @@ public class Options : SavableHashtable {
         automaticAds = HandleData.StringToBool(true, saveData.Get("AutomaticAds"));
         showMoreRewardedAds = HandleData.StringToBool(false, saveData.Get("ShowMoreRewardedAds"));
 
-        // An unreadable or missing device name restores Gamepad.
-        preferredInputDevice = HandleData.StringToEnum(InputSystem.PreferredInputDevice.Gamepad, saveData.Get("PreferredInputDevice"));
+        // An unreadable or missing device name restores Controller.
+        preferredInputDevice = HandleData.StringToEnum(InputSystem.PreferredInputDevice.Controller, saveData.Get("PreferredInputDevice"));
 
         UpdateMusic();
     }

@@ -224,7 +224,7 @@ public class OutfitTab : StoreTab<CatalogueBadge> {
 		scrollViewList.Add(delegate(ScrollViewObject<CatalogueBadge> b) {
 			b.Enable();
 		}, delegate(ScrollViewObject<CatalogueBadge> b) {
-			b.UpdateBadge(item);
+			((CatalogueBadge)b).UpdateBadge(item);
 		});
 	}
 
@@ -234,7 +234,7 @@ public class OutfitTab : StoreTab<CatalogueBadge> {
 		scrollViewList.Add(delegate(ScrollViewObject<CatalogueBadge> b) {
 			b.Enable();
 		}, delegate(ScrollViewObject<CatalogueBadge> b) {
-			b.UpdateBadge(item, currencyType, price);
+			((CatalogueBadge)b).UpdateBadge(item, currencyType, price);
 		});
 	}
 
@@ -242,7 +242,7 @@ public class OutfitTab : StoreTab<CatalogueBadge> {
 		scrollViewList.Insert(index, delegate(ScrollViewObject<CatalogueBadge> b) {
 			b.Enable();
 		}, delegate(ScrollViewObject<CatalogueBadge> b) {
-			b.UpdateBadge(inAppPurchase, isVIP);
+			((CatalogueBadge)b).UpdateBadge(inAppPurchase, isVIP);
 		});
 	}
 
@@ -250,7 +250,7 @@ public class OutfitTab : StoreTab<CatalogueBadge> {
 		scrollViewList.Insert(index, delegate(ScrollViewObject<CatalogueBadge> b) {
 			b.Enable();
 		}, delegate(ScrollViewObject<CatalogueBadge> b) {
-			b.UpdateBadge(converter);
+			((CatalogueBadge)b).UpdateBadge(converter);
 		});
 	}
 
@@ -258,7 +258,7 @@ public class OutfitTab : StoreTab<CatalogueBadge> {
 		scrollViewList.Insert(scrollViewList.Count, delegate(ScrollViewObject<CatalogueBadge> b) {
 			b.Enable();
 		}, delegate(ScrollViewObject<CatalogueBadge> b) {
-			b.UpdateBadge(set);
+			((CatalogueBadge)b).UpdateBadge(set);
 		});
 	}
 

@@ -10,9 +10,9 @@ public class PlatformManager : SA_Singleton<PlatformManager>
 
 	private void Awake()
 	{
-		// The two checks are independent, so an Android_Steam build whose store is Steam gets both
+		// The two checks are independent, so an Android build whose store is Steam gets both
 		// the Android and the Steam components.
-		if (BuildProfile.Instance.Platform == BuildProfile.PlatformType.Android_Steam)
+		if (BuildProfile.Instance.Platform == BuildProfile.BuildPlatform.Android)
 		{
 			this.InititializeAndroidComponents();
 		}

@@ -56,7 +56,7 @@ public class PlayerHeadPreview : UIObject
 				outfitMeshFilters[index].sharedMesh = null;
 			}
 			
-			if (outfit != null && outfit.CurrentStage.InformationData.OutfitData.OutfitType == ItemInformationData.OutfitTypes.Head)
+			if (outfit != null && outfit.CurrentStage.InformationData.OutfitData.OutfitType == ItemOutfitData.OutfitTypes.Headgear)
 			{
 				// Divides the inventory offset by the scale to place the head in the preview's
 				// unscaled space, e.g. a position of 0.5 with a scale of 2 gives 0.25. If no head

@@ -118,9 +118,9 @@ public class QuickInventory : QuickMenu<QuickInventoryButton>
 	{
 		get
 		{
-			// Relies on enum order: every world up to IslandHouse allows dropping, plus Tent;
+			// Relies on enum order: every world up to Playerhouse allows dropping, plus Tent;
 			// reordering World3D.Worlds changes this.
-			return Manager<GameManager>.Instance.Player.World3D.World<=World3D.Worlds.IslandHouse||Manager<GameManager>.Instance.Player.World3D.World==World3D.Worlds.Tent;
+			return Manager<GameManager>.Instance.Player.World3D.World<=World3D.Worlds.Playerhouse||Manager<GameManager>.Instance.Player.World3D.World==World3D.Worlds.Tent;
 		}
 	}
 

@@ -230,7 +230,7 @@ public class SettingsContent : UIObject
 	{
 		string key = "ControllerEnabled";
 		Button button = buttons[key];
-		// None has no readable enum name, so it is shown as fixed text; Keyboard and Controller
+		// None is shown as fixed text; Keyboard and Controller
 		// show their enum names.
 		localizedObjects[key].GetComponent<UILabel>().text = Manager<DataManager>.Instance.Options.PreferredInputDevice == InputSystem.PreferredInputDevice.None ? 
 				"No Preference" : Manager<DataManager>.Instance.Options.PreferredInputDevice.ToString();

@@ -1,4 +1,4 @@
-using OpenGraph;
+using static OpenGraph;
 using UnityEngine;
 
 /// <summary>

@@ -198,9 +198,9 @@ public static class StringExtensions
 			return string.Empty;
 		}
 		
-		// Only NARGS packs fill the price and duration tokens. FormatTime receives Duration * 60,
+		// Only store packs fill the price and duration tokens. FormatTime receives Duration * 60,
 		// so 90 becomes 5400.
-		if (starterPack.PackType == StarterPack.PromotionPackType.NARGS)
+		if (starterPack.PackType == StarterPack.PackTypes.Store)
 		{
 			mString = mString.Replace("[currentTier]", starterPack.CurrentPurchase.Price);
 			mString = mString.Replace("[previousTier]", starterPack.PreviousPurchase.Price);
@@ -256,7 +256,7 @@ public static class StringExtensions
 	/// <param name='url'>
 	/// The full url to decode parameters from
 	/// </param>
-	public static Dictionary<string, string> DecodeQueryParameters(string url)
+	public static Dictionary<string, string> DecodeQueryParameters(this string url)
 	{
 		// Needs an absolute URL, or the Uri constructor throws. "a=b=c" gives a → "b=c", "flag"
 		// gives an empty value, and a repeated key makes ToDictionary throw.
@@ -285,7 +285,7 @@ public static class StringExtensions
 	/// <param name='url'>
 	/// URL.
 	/// </param>
-	public static string DecodeUrlString(string url)
+	public static string DecodeUrlString(this string url)
 	{
 		// Unescapes until the text stops changing, so "%2520" becomes "%20" and then a space.
 		string newUrl;

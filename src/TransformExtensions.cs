@@ -23,7 +23,7 @@ public static class TransformExtensions
 		transform.localScale = data.Scale;
 	}
 	
-	public static void SetLocal(this Transform transform, TransformData data, bool keepPosition)
+	public static void SetLocal(this Transform transform, TransformData data, bool keepPosition = false)
 	{
 		if (data == null)
 		{

@@ -121,7 +121,7 @@ public class WorldMapMenu : Menu
 	{
 		// Copies the NPC values into a new list before filtering. Keeps crafters and NPCs who give
 		// an active quest.
-		foreach (NPC n in new List<NPC>(Manager<GameManager>.Instance.NPCs.Values).FindAll(n => n.Role == NPC.Roles.Crafter || Manager<QuestManager>.Instance.ActiveQuestTrees.Find(t => t.QuestGiver == n.npcType) != null))
+		foreach (NPC n in new List<NPC>(Manager<GameManager>.Instance.NPCs.Values).FindAll(n => n.Role == NPC.NPCRole.Crafter || Manager<QuestManager>.Instance.ActiveQuestTrees.Find(t => t.QuestGiver == n.npcType) != null))
 		{
 			NPC npc = n;
 			

@@ -48,7 +48,7 @@ public class UnityAdsProvider : AdvertisementProvider
 				Debug.Log(string.Format("[{0}>InitializeProvider] Failed to initialized Advertisement", name));
     }
 
-	public override bool HasCached(AdvertisementType type)
+	public override bool HasCached(AdvertisementType type, AdvertisementRewardType rType = AdvertisementRewardType.Standard)
 	{
 		bool hasCached = false;
 		// Readiness is cached for CacheRefreshTime seconds; unlike the other providers the editor
@@ -61,7 +61,7 @@ public class UnityAdsProvider : AdvertisementProvider
 				case AdvertisementType.RewardedVideo: hasCached = UnityEngine.Advertisements.Advertisement.isReady(REWARDEDVIDEOZONE); break;
 			}
 		
-			LastCacheResult[type] = new System.Collections.Generic.KeyValuePair<System.DateTime, bool>(System.DateTime.UtcNow.AddSeconds(Manager<AdvertisementManager>.Instance.CacheRefreshTime), hasCached);
+			LastCacheResult[type] = new System.Collections.Generic.KeyValuePair<System.DateTime, bool>(System.DateTime.UtcNow.AddSeconds(AdvertisementManager.CacheRefreshTime), hasCached);
 
 			if(Manager<AdvertisementManager>.Instance.DebugMode)
 				Debug.Log(string.Format("[{0}>HasCached] Type: {1} Result: {2}", name, type, hasCached));
@@ -72,7 +72,7 @@ public class UnityAdsProvider : AdvertisementProvider
 		return hasCached;
 	}
 
-	public override void CacheAds(AdvertisementType type)
+	public override void CacheAds(AdvertisementType type, AdvertisementRewardType rType = AdvertisementRewardType.Standard)
 	{
 		if(Manager<AdvertisementManager>.Instance.DebugMode)
 			Debug.Log(string.Format("[{0}>CacheAds] Type: {1}", name, type));
@@ -81,7 +81,7 @@ public class UnityAdsProvider : AdvertisementProvider
 		Data[type].CanCache = false;
 	}
 
-	public override void ShowAd(AdvertisementType type, bool forced)
+	public override void ShowAd(AdvertisementType type, bool forced, AdvertisementRewardType rType = AdvertisementRewardType.Standard, System.Action cancelled = null, params object[] objects)
 	{
 		if(forced || HasCached(type))
 		{

@@ -1,12 +1,13 @@
 // The start: loads the scene stand-in, then runs frames and reads the touch-screen stand-in's commands from
-// standard input: "click NAME", "tap X Y", "frames N", "quit".
+// standard input: "click NAME", "tap X Y", "frames N", "quit". An argument names the PlayerPrefs file.
 using System;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 
 public static class Program {
 	public static void Main(string[] args) {
-		PlayerPrefs.FilePath = Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.prefs.json");
+		PlayerPrefs.FilePath = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.prefs.json");
 		Scene.Load();
 		Engine.RunFrames(1);
 		string line;
@@ -26,6 +27,10 @@ public static class Program {
 			case "click":
 				Click(command[1]);
 				break;
+			case "tap":
+				string[] xy = command[1].Split(' ');
+				Tap(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+				break;
 			case "quit":
 				Engine.Quit();
 				break;
@@ -33,6 +38,17 @@ public static class Program {
 				System.Console.WriteLine("Host: unknown command " + command[0]);
 				break;
 		}
+	}
+
+	/// <summary>A touch at the screen point: it begins in one frame and ends in the next.</summary>
+	public static void Tap(Vector2 point) {
+		Input.mousePosition = point;
+		Input.touches = new[] { new Touch { position = point, phase = TouchPhase.Began } };
+		Engine.RunFrames(1);
+		Input.touches = new[] { new Touch { position = point, phase = TouchPhase.Ended } };
+		Input.ReleaseMouseButton(0);
+		Engine.RunFrames(1);
+		Input.touches = new Touch[0];
 	}
 
 	/// <summary>What NGUI's event system sends to a tapped UI object: press, release, click.</summary>

@@ -6,25 +6,51 @@ using System.Reflection;
 using UnityEngine;
 
 public static class Scene {
+	private static readonly string[] screenBases = { "Menu", "Popup", "Message", "Transition" };
+	private static readonly string[] hudParts = { "BaseObjectMenu", "FloaterObjects", "AnimationObjects" };
+
 	/// <summary>
 	/// A fresh player: empties the loop, then makes a "Managers" object with one child per manager
-	/// class, named after the class, and gives null [SerializeField] references a fresh object.
+	/// class and a "UI Root" with one object per screen class (from Resources/Scene/UI/NAME when
+	/// its children are described there), each named after its class. Null [SerializeField]
+	/// references get a fresh object; then the scene wakes, as a loaded scene does.
 	/// </summary>
 	public static void Load() {
 		Engine.Reset();
-		Assembly game = Assembly.Load("Game");
-		GameObject managers = new GameObject("Managers");
-		foreach(Type type in game.GetTypes().Where(IsManager).OrderBy(t => t.Name, StringComparer.Ordinal)) {
-			GameObject child = new GameObject(type.Name);
-			child.transform.SetParent(managers.transform, false);
-			Wire(child.AddComponent(type));
+		Type[] types = Assembly.Load("Game").GetTypes().Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition).OrderBy(t => t.Name, StringComparer.Ordinal).ToArray();
+		GameObject managers = Root("Managers");
+		foreach(Type type in types.Where(t => Derives(t, "Manager`1"))) {
+			Child(managers.transform, type.Name).AddComponent(type);
 		}
+		GameObject ui = Root("UI Root");
+		ui.AddComponent(Type.GetType("UIRoot, Stubs"));
+		foreach(Type type in types.Where(t => screenBases.Any(b => Derives(t, b)) || hudParts.Contains(t.Name))) {
+			GameObject prefab = Resources.Load<GameObject>("Scene/UI/" + type.Name);
+			if(prefab != null) {
+				GameObject.Instantiate(prefab, ui.transform).name = type.Name;
+			} else {
+				Child(ui.transform, type.Name).AddComponent(type);
+			}
+		}
+		foreach(GameObject root in new[] { managers, ui }) {
+			foreach(MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true)) {
+				Wire(component);
+			}
+		}
+		managers.SetActive(true);
+		ui.SetActive(true);
 	}
 
-	private static bool IsManager(Type type) {
+	private static GameObject Root(string name) {
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go;
+	}
+
+	private static bool Derives(Type type, string baseName) {
 		for(Type t = type.BaseType; t != null; t = t.BaseType) {
-			if(t.IsGenericType && t.GetGenericTypeDefinition().Name == "Manager`1") {
-				return !type.IsAbstract && !type.IsGenericTypeDefinition;
+			if(t.Name == baseName) {
+				return true;
 			}
 		}
 		return false;
@@ -38,17 +64,17 @@ public static class Scene {
 					continue;
 				}
 				if(field.FieldType == typeof(GameObject)) {
-					field.SetValue(component, Child(component, field.Name));
+					field.SetValue(component, Child(component.transform, field.Name));
 				} else if(typeof(Component).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract) {
-					field.SetValue(component, field.FieldType == typeof(Transform) ? Child(component, field.Name).transform : Child(component, field.Name).AddComponent(field.FieldType));
+					field.SetValue(component, field.FieldType == typeof(Transform) ? Child(component.transform, field.Name).transform : Child(component.transform, field.Name).AddComponent(field.FieldType));
 				}
 			}
 		}
 	}
 
-	private static GameObject Child(Component parent, string name) {
+	private static GameObject Child(Transform parent, string name) {
 		GameObject go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
+		go.transform.SetParent(parent, false);
 		return go;
 	}
 }

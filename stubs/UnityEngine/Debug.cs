@@ -4,19 +4,19 @@ using System;
 namespace UnityEngine {
 	public static class Debug {
 		public static void Log(object message) {
-			Console.WriteLine(message);
+			System.Console.WriteLine(message);
 		}
 
 		public static void LogWarning(object message) {
-			Console.WriteLine("Warning: " + message);
+			System.Console.WriteLine("Warning: " + message);
 		}
 
 		public static void LogError(object message) {
-			Console.WriteLine("Error: " + message);
+			System.Console.WriteLine("Error: " + message);
 		}
 
 		public static void LogException(Exception exception) {
-			Console.WriteLine("Exception: " + exception);
+			System.Console.WriteLine("Exception: " + exception);
 		}
 
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) {

@@ -52,12 +52,6 @@ namespace UnityEngine
 			return delta;
 		}
 
-		// Lerp the shorter way round the circle, t clamped to [0, 1].
-		public static float LerpAngle(float a, float b, float t)
-		{
-			return a + DeltaAngle(a, b) * Clamp01(t);
-		}
-
 		public static float Round(float f) { return (float)Math.Round(f); }
 		public static int RoundToInt(float f) { return (int)Math.Round(f); }
 		public static int FloorToInt(float f) { return (int)Math.Floor(f); }

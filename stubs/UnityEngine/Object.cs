@@ -101,14 +101,6 @@ namespace UnityEngine {
 			return (T)Instantiate((Object)original, null);
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-			Object copy = Instantiate(original, null);
-			Transform t = copy is GameObject go ? go.transform : ((Component)copy).transform;
-			t.position = position;
-			t.rotation = rotation;
-			return copy;
-		}
-
 		/// <summary>
 		/// A copy of a game object with its children and components; fields that point into the
 		/// copied hierarchy point at the copies, as Unity's serializer does.

@@ -5,17 +5,6 @@ namespace UnityEngine
 	{
 		private static readonly System.Random generator = new System.Random(0);
 
-		// A point inside the circle of radius 1, evenly spread over its area.
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				float angle = Range(0f, 2f * Mathf.PI);
-				float radius = Mathf.Sqrt(Range(0f, 1f));
-				return new Vector2(radius * Mathf.Cos(angle), radius * Mathf.Sin(angle));
-			}
-		}
-
 		// Both ends can come out.
 		public static float Range(float minInclusive, float maxInclusive)
 		{
