@@ -24,7 +24,7 @@ public static class Scene {
 		}
 		GameObject ui = Root("UI Root");
 		ui.AddComponent(Type.GetType("UIRoot, Stubs"));
-		foreach(Type type in types.Where(t => screenBases.Any(b => Derives(t, b)) || hudParts.Contains(t.Name))) {
+		foreach(Type type in types.Where(t => (screenBases.Any(b => Derives(t, b)) && !screenBases.Contains(t.Name)) || hudParts.Contains(t.Name))) {
 			GameObject prefab = Resources.Load<GameObject>("Scene/UI/" + type.Name);
 			if(prefab != null) {
 				GameObject.Instantiate(prefab, ui.transform).name = type.Name;

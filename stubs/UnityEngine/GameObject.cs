@@ -229,8 +229,7 @@ namespace UnityEngine {
 			copy.tag = tag;
 			map[this] = copy;
 			foreach(Component c in components) {
-				Component cc = c is Transform t ? t.CopyLocal() : (Component)c.ShallowCopy();
-				cc.ResetForCopy();
+				Component cc = c is Transform t ? t.CopyLocal() : (Component)Create(c.GetType());
 				copy.AddComponentInternal(cc);
 				map[c] = cc;
 			}

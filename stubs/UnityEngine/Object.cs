@@ -102,25 +102,29 @@ namespace UnityEngine {
 		}
 
 		/// <summary>
-		/// A copy of a game object with its children and components; fields that point into the
-		/// copied hierarchy point at the copies, as Unity's serializer does.
+		/// A copy of a game object with its children and components, made as Unity's serializer makes
+		/// it: each copy is a new object whose serialized fields (public or [SerializeField]; the
+		/// stand-ins' own fields all) take the original's values, nested [Serializable] objects, arrays
+		/// and lists copied deeply; references into the copied hierarchy point at the copies.
 		/// </summary>
 		public static Object Instantiate(Object original, Transform parent) {
 			if(original is Component comp) {
 				GameObject copied = (GameObject)Instantiate(comp.gameObject, parent);
 				return copied.GetComponent(comp.GetType());
 			}
+			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			if(!(original is GameObject source)) {
-				Object o = (Object)original.MemberwiseClone();
+				Object o = (Object)Create(original.GetType());
+				CopyFields(original, o, map, 0);
 				o.name = original.name + "(Clone)";
 				return o;
 			}
-			Dictionary<Object, Object> map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
 			GameObject root = source.CopyTree(map);
 			root.name = source.name + "(Clone)";
-			foreach(Object copy in map.Values) {
-				if(copy is Component c && !(c is Transform)) {
-					RemapFields(c, map);
+			foreach(KeyValuePair<Object, Object> pair in map) {
+				if(pair.Key is Component c && !(c is Transform)) {
+					CopyFields(c, pair.Value, map, 0);
+					((Component)pair.Value).ResetForCopy();
 				}
 			}
 			root.transform.SetParent(parent, false);
@@ -128,41 +132,54 @@ namespace UnityEngine {
 			return root;
 		}
 
-		internal Object ShallowCopy() {
-			return (Object)MemberwiseClone();
+		internal static object Create(Type type) {
+			return type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+				? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
 		}
 
-		private static void RemapFields(object target, Dictionary<Object, Object> map) {
-			for(Type type = target.GetType(); type != null && type != typeof(Component); type = type.BaseType) {
+		private static readonly object skip = new object();
+
+		private static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth) {
+			for(Type type = source.GetType(); type != null && type != typeof(Object) && type != typeof(Component); type = type.BaseType) {
+				bool standIn = type.Assembly == typeof(Object).Assembly;
 				foreach(FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					object value = field.GetValue(target);
-					object remapped = Remap(value, map);
-					if(!ReferenceEquals(value, remapped)) {
-						field.SetValue(target, remapped);
+					if(standIn || (!field.IsInitOnly && !field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField))))) {
+						object value = Copy(field.GetValue(source), map, depth, standIn);
+						if(value != skip) {
+							field.SetValue(target, value);
+						}
 					}
 				}
 			}
 		}
 
-		private static object Remap(object value, Dictionary<Object, Object> map) {
+		private static object Copy(object value, Dictionary<Object, Object> map, int depth, bool standIn) {
+			if(value == null || value is string || value.GetType().IsValueType) {
+				return value;
+			}
 			if(value is Object o) {
 				return map.TryGetValue(o, out Object copy) ? copy : o;
 			}
-			if(value is Array array && !(value is string)) {
-				Array copy = (Array)array.Clone();
+			if(value is Array array) {
+				Array copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
 				for(int i = 0; i < copy.Length; i++) {
-					copy.SetValue(Remap(copy.GetValue(i), map), i);
+					copy.SetValue(Copy(array.GetValue(i), map, depth, standIn), i);
 				}
 				return copy;
 			}
-			if(value is IList list && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>)) {
+			if(value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>)) {
 				IList copy = (IList)Activator.CreateInstance(value.GetType());
-				foreach(object item in list) {
-					copy.Add(Remap(item, map));
+				foreach(object item in (IList)value) {
+					copy.Add(Copy(item, map, depth, standIn));
 				}
 				return copy;
 			}
-			return value;
+			if((value.GetType().IsSerializable || value.GetType().Assembly == typeof(Object).Assembly) && !(value is Delegate) && !(value is IDictionary) && depth < 10) {
+				object copy = Create(value.GetType());
+				CopyFields(value, copy, map, depth + 1);
+				return copy;
+			}
+			return standIn ? value : skip;
 		}
 		#endregion
 	}

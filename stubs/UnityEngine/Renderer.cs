@@ -26,7 +26,7 @@ namespace UnityEngine {
 
 		/// <summary>The renderer's own instance of this material, as Renderer.material makes it.</summary>
 		internal Material Copy() {
-			Material copy = (Material)ShallowCopy();
+			Material copy = (Material)Instantiate(this);
 			copy.colors = new Dictionary<string, Color>(colors);
 			copy.name = name + " (Instance)";
 			return copy;
