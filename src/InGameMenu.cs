@@ -292,6 +292,14 @@ public class InGameMenu : Menu
 		Manager<MenuManager>.Instance.FloaterObjects.Disable();
 	}
 	
+	/// <summary>
+	/// Leaving the game while the island is shown saves it first.
+	/// </summary>
+	private void OnApplicationQuit()
+	{
+		StartCoroutine(Manager<GameManager>.Instance.QuitGame());
+	}
+
 	public override void UpdateDragCamera()
 	{
 		inventoryButton.QuickInventory.UpdateDragCamera();

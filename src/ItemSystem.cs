@@ -134,6 +134,20 @@ public class ItemSystem : ObjectSystem<Item>
 
 	#region World
 	/// <summary>
+	/// A new item carries its model from the start, so its materials and textures can be read at
+	/// once (the house's floors and walls take theirs before they are placed).
+	/// </summary>
+	public override Item CreateObject(string id, bool fromData = false, bool storeObject = false)
+	{
+		Item item = base.CreateObject(id, fromData, storeObject);
+		if (item != null)
+		{
+			item.CreateItemAppearence();
+		}
+		return item;
+	}
+
+	/// <summary>
 	/// Makes an item and places it on tile x, z of the world on the layer.
 	/// </summary>
 	public Item CreateItem(string id, int x, int z, int layer = 0, bool fromData = false, bool animate = false)

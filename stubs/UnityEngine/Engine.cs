@@ -90,11 +90,14 @@ namespace UnityEngine {
 
 		/// <summary>What the player does on quit: OnApplicationQuit on every script, then the prefs are written.</summary>
 		public static void Quit() {
+			if(QuitRequested) {
+				return;
+			}
+			QuitRequested = true;
 			foreach(MonoBehaviour mb in Behaviours()) {
 				CallMessage(mb, "OnApplicationQuit");
 			}
 			PlayerPrefs.Save();
-			QuitRequested = true;
 		}
 
 		private static List<MonoBehaviour> Behaviours() {

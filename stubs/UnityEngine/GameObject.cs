@@ -126,6 +126,7 @@ namespace UnityEngine {
 				}
 			}
 			Component c = (Component)Activator.CreateInstance(type, true);
+			Object.FillSerialized(c, 0);
 			AddComponentInternal(c);
 			if(inScene && activeInHierarchy && c is MonoBehaviour mb) {
 				mb.Activate();

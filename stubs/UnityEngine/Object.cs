@@ -139,11 +139,41 @@ namespace UnityEngine {
 
 		private static readonly object skip = new object();
 
+		private static bool Serialized(FieldInfo field) {
+			return !field.IsInitOnly && !field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField)));
+		}
+
+		/// <summary>
+		/// What Unity's serializer gives a new script or asset: serialized fields of the game's own
+		/// types that are null hold an empty string, array or list, or a new [Serializable] object.
+		/// </summary>
+		internal static void FillSerialized(object target, int depth) {
+			for(Type type = target.GetType(); type != null && type.Assembly != typeof(Object).Assembly; type = type.BaseType) {
+				foreach(FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
+					Type t = field.FieldType;
+					if(!Serialized(field) || field.GetValue(target) != null || typeof(Object).IsAssignableFrom(t) || typeof(Delegate).IsAssignableFrom(t)) {
+						continue;
+					}
+					if(t == typeof(string)) {
+						field.SetValue(target, "");
+					} else if(t.IsArray) {
+						field.SetValue(target, Array.CreateInstance(t.GetElementType(), 0));
+					} else if(t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) {
+						field.SetValue(target, Activator.CreateInstance(t));
+					} else if(t.IsClass && !t.IsAbstract && t.IsSerializable && depth < 7) {
+						object value = Create(t);
+						FillSerialized(value, depth + 1);
+						field.SetValue(target, value);
+					}
+				}
+			}
+		}
+
 		private static void CopyFields(object source, object target, Dictionary<Object, Object> map, int depth) {
 			for(Type type = source.GetType(); type != null && type != typeof(Object) && type != typeof(Component); type = type.BaseType) {
 				bool standIn = type.Assembly == typeof(Object).Assembly;
 				foreach(FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if(standIn || (!field.IsInitOnly && !field.IsNotSerialized && (field.IsPublic || field.IsDefined(typeof(SerializeField))))) {
+					if(standIn || Serialized(field)) {
 						object value = Copy(field.GetValue(source), map, depth, standIn);
 						if(value != skip) {
 							field.SetValue(target, value);
