@@ -5,7 +5,7 @@ using UnityEngine;
 /// A popup that lists what a reward gives, one badge a kind: XP, gems, pearls, speed ups and
 /// every rewarded item. Subclasses pick the reward and when it is handed out.
 /// </summary>
-public class RewardPopup : Popup
+public abstract class RewardPopup : Popup
 {
 	#region Inspector Variables
 

@@ -10,20 +10,24 @@ public class UIToggle : MonoBehaviour {
 	private bool mIsActive;
 	private bool mStarted;
 
+	/// <summary>Before Start a value only changes the starting value, as in NGUI.</summary>
 	public bool value {
-		get {
-			if(!mStarted) {
-				mStarted = true;
-				mIsActive = startsActive;
-			}
-			return mIsActive;
-		}
+		get { return mStarted ? mIsActive : startsActive; }
 		set {
-			if(this.value != value) {
+			if(!mStarted) {
+				startsActive = value;
+			} else if(mIsActive != value) {
 				mIsActive = value;
 				EventDelegate.Execute(onChange);
 			}
 		}
+	}
+
+	/// <summary>At start the toggle takes its starting value and tells its listeners.</summary>
+	void Start() {
+		mStarted = true;
+		mIsActive = !startsActive;
+		value = startsActive;
 	}
 
 	/// <summary>Puts the toggle back on its starting value.</summary>

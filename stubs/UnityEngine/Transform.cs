@@ -68,7 +68,7 @@ namespace UnityEngine {
 		/// <summary>A descendant by name or path ("Child/Grandchild"), active or not.</summary>
 		public Transform Find(string path) {
 			Transform current = this;
-			foreach(string part in path.Split('/')) {
+			foreach(string part in path.Split('/', System.StringSplitOptions.RemoveEmptyEntries)) {
 				current = current.children.Find(c => c.name == part);
 				if(current == null) {
 					return null;
