@@ -152,8 +152,8 @@ public class TutorialManager : Manager<TutorialManager>
 	}
 
 	/// <summary>
-	/// The intro is over: the limits end, quests are offered and the game is saved for the first
-	/// time.
+	/// The intro is over: the limits end, the NPCs come out, quests are offered and the game is
+	/// saved for the first time.
 	/// </summary>
 	private void EndIntroTutorial()
 	{
@@ -163,6 +163,7 @@ public class TutorialManager : Manager<TutorialManager>
 
 		Manager<MenuManager>.Instance.InGameMenu.TextBar.Disable();
 		Manager<AnalyticsManager>.Instance.CompleteTutorialStep("IntroTutorial");
+		Manager<GameManager>.Instance.UpdateNPCs();
 		Manager<QuestManager>.Instance.HandleNewQuestsCheck();
 
 		HandleData.SaveGame();

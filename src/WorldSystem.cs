@@ -117,8 +117,8 @@ public class WorldSystem : MonoBehaviour
 
 	#region Building
 	/// <summary>
-	/// Puts the worlds in the scene: the island's sea, terrain and collision ground, and the
-	/// interiors (with a dark plane under each) at their offsets.
+	/// Puts the worlds in the scene: the island's sea, terrain and collision ground, the
+	/// interiors (with a dark plane under each) at their offsets, and the NPCs at their homes.
 	/// </summary>
 	public void Build()
 	{
@@ -140,6 +140,32 @@ public class WorldSystem : MonoBehaviour
 		{
 			interiors = (GameObject)Instantiate(Resources.Load(INTERIORS_PATH));
 			interiors.name = "AllInteriors";
+		}
+
+		CreateNPCs();
+	}
+
+	/// <summary>
+	/// Makes every NPC of GameResources.NPCs in its home world, on the tile under its prefab
+	/// position, and registers it with the GameManager. An NPC waits inactive until
+	/// GameManager.UpdateNPCs activates it after the startup popups.
+	/// </summary>
+	private void CreateNPCs()
+	{
+		foreach (ObjectResourceData<NPC> data in GameResources.NPCs.Objects.Values)
+		{
+			NPC npc = ((GameObject)Instantiate(data.Prefab, FindWorld3D(data.Component.HomeWorldType).ObjectHolder)).GetComponent<NPC>();
+			npc.name = data.Prefab.name;
+			npc.World3D = npc.HomeWorld;
+			npc.CachedTransform.position = GridData.GetGridPosition(npc.WorldLayer, npc.CachedTransform.position, false);
+			npc.ActivateNPC(false);
+
+			Manager<GameManager>.Instance.NPCs.Add(npc.npcType, npc);
+			Manager<GameManager>.Instance.NPCsByString.Add(npc.GetID(), npc);
+			if (npc.Outside)
+			{
+				Manager<GameManager>.Instance.OutsideNPCs.Add(npc);
+			}
 		}
 	}
 	#endregion

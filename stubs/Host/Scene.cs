@@ -11,8 +11,8 @@ public static class Scene {
 
 	/// <summary>
 	/// A fresh player: empties the loop, then makes a "Managers" object with one child per manager
-	/// class and a "UI Root" with one object per screen class (from Resources/Scene/UI/NAME when
-	/// its children are described there), each named after its class. Null [SerializeField]
+	/// class and a "UI Root" with one object per screen class, each named after its class (from
+	/// Resources/Scene/Managers/NAME or Scene/UI/NAME where the scene's values are described). Null [SerializeField]
 	/// references get a fresh object; then the scene wakes, as a loaded scene does.
 	/// </summary>
 	public static void Load() {
@@ -20,17 +20,12 @@ public static class Scene {
 		Type[] types = Assembly.Load("Game").GetTypes().Where(t => !t.IsAbstract && !t.IsGenericTypeDefinition).OrderBy(t => t.Name, StringComparer.Ordinal).ToArray();
 		GameObject managers = Root("Managers");
 		foreach(Type type in types.Where(t => Derives(t, "Manager`1"))) {
-			Child(managers.transform, type.Name).AddComponent(type);
+			Add(managers.transform, "Scene/Managers/", type);
 		}
 		GameObject ui = Root("UI Root");
 		ui.AddComponent(Type.GetType("UIRoot, Stubs"));
 		foreach(Type type in types.Where(t => (screenBases.Any(b => Derives(t, b)) && !screenBases.Contains(t.Name)) || hudParts.Contains(t.Name))) {
-			GameObject prefab = Resources.Load<GameObject>("Scene/UI/" + type.Name);
-			if(prefab != null) {
-				GameObject.Instantiate(prefab, ui.transform).name = type.Name;
-			} else {
-				Child(ui.transform, type.Name).AddComponent(type);
-			}
+			Add(ui.transform, "Scene/UI/", type);
 		}
 		foreach(GameObject root in new[] { managers, ui }) {
 			foreach(MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true)) {
@@ -39,6 +34,16 @@ public static class Scene {
 		}
 		managers.SetActive(true);
 		ui.SetActive(true);
+	}
+
+	/// <summary>The object of a class: from its prefab in the folder when one is there, else a bare one.</summary>
+	private static void Add(Transform parent, string folder, Type type) {
+		GameObject prefab = Resources.Load<GameObject>(folder + type.Name);
+		if(prefab != null) {
+			GameObject.Instantiate(prefab, parent).name = type.Name;
+		} else {
+			Child(parent, type.Name).AddComponent(type);
+		}
 	}
 
 	private static GameObject Root(string name) {

@@ -1,0 +1,94 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+
+public class StartGameTests {
+	private const string NewGameToIsland = "frames 300\nclick LoadingBarButton\nframes 900\n";
+	// The screen point of the intro's target tile, seen through the game camera.
+	private const string TapIntroTarget = "tap 833.4 330.1\nframes 600\n";
+
+	[Fact]
+	public void ANewGameLoadsToTheIslandWithThePlayerInTheHouseAndBeginsTheIntro() {
+		PlayerPrefs.FilePath = null;
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+
+		GameManager game = Manager<GameManager>.Instance;
+		Assert.Equal(GameManager.GameState.INGAME, game.CurrentGameState);
+		Assert.Equal(World3D.Worlds.Playerhouse, game.Player.World3D.World);
+		Assert.Same(Manager<MenuManager>.Instance.InGameMenu, Manager<MenuManager>.Instance.Menus.Current);
+		Assert.True(Manager<TutorialManager>.Instance.IntroTutorial);
+		Assert.False(HandleData.HasSaveData);
+	}
+
+	[Fact]
+	public void AFinishedIntroIsSavedOnQuitAndTheNextStartLoadsTheSameGame() {
+		string prefs = TempPrefs();
+		string first = Run(prefs, NewGameToIsland + TapIntroTarget + "quit\n");
+		Assert.Contains("[TutorialManager] Intro tutorial completed", first);
+		JsonElement saved = Save(prefs);
+
+		string second = Run(prefs, NewGameToIsland + "quit\n");
+		Assert.Contains("sessions: 2, first session: False", second);
+		Assert.DoesNotContain("Start intro tutorial", second);
+		Assert.Contains("[SET MENU]", second);
+		JsonElement resaved = Save(prefs);
+		foreach(string part in new[] { "EntitySystem", "PlantSystem", "StructureSystem", "TutorialManager", "QuestManager" }) {
+			Assert.Equal(Sorted(saved.GetProperty(part)), Sorted(resaved.GetProperty(part)));
+		}
+		foreach(string part in new[] { "House", "Currency", "Gender" }) {
+			Assert.Equal(Sorted(saved.GetProperty("DataManager").GetProperty("PlayerData").GetProperty(part)), Sorted(resaved.GetProperty("DataManager").GetProperty("PlayerData").GetProperty(part)));
+		}
+	}
+
+	[Fact]
+	public void ABrokenSaveStopsTheLoadingAndIsNotOverwritten() {
+		string prefs = TempPrefs();
+		File.WriteAllText(prefs, "{\"ints\":{},\"floats\":{},\"strings\":{\"SaveData\":\"not a save\"}}");
+		string log = Run(prefs, NewGameToIsland + "quit\n");
+		Assert.Contains("[HANDLE SAVE DATA]", log);
+		Assert.DoesNotContain("[INITIALIZE CATALOGUE BADGES]", log);
+		Assert.DoesNotContain("[SET MENU]", log);
+		Assert.Contains("not a save", File.ReadAllText(prefs));
+	}
+
+	private static string TempPrefs() {
+		return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+	}
+
+	/// <summary>The saved value as text with its keys in order, as tables keep no order.</summary>
+	private static string Sorted(JsonElement value) {
+		switch(value.ValueKind) {
+			case JsonValueKind.Object:
+				return "{" + string.Join(",", value.EnumerateObject().OrderBy(p => p.Name, StringComparer.Ordinal).Select(p => p.Name + ":" + Sorted(p.Value))) + "}";
+			case JsonValueKind.Array:
+				return "[" + string.Join(",", value.EnumerateArray().Select(Sorted)) + "]";
+			default:
+				return value.GetRawText();
+		}
+	}
+
+	private static JsonElement Save(string prefs) {
+		string record = JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("strings").GetProperty(HandleData.SAVE_ID).GetString();
+		return JsonDocument.Parse(record).RootElement.Clone();
+	}
+
+	/// <summary>Starts the game as its own process, as a player does, and returns what it printed.</summary>
+	private static string Run(string prefs, string commands) {
+		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+		start.ArgumentList.Add(prefs);
+		using Process process = Process.Start(start);
+		process.StandardInput.Write(commands);
+		process.StandardInput.Close();
+		string output = process.StandardOutput.ReadToEnd();
+		process.WaitForExit();
+		return output;
+	}
+}
