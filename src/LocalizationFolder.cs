@@ -26,12 +26,6 @@ public class LocalizationFolder {
 	private string loadedPath = string.Empty;
 	#endregion
 
-	#region Member Properties
-	public string FolderName {
-		get { return folderName; }
-	}
-	#endregion
-
 	#region Methods
 	public LocalizationFolder(string _folderName) {
 		folderName = _folderName;

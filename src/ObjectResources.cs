@@ -17,7 +17,6 @@ public class ObjectResources<T> where T : Entity {
 		Load();
 	}
 
-	public string Folder { get { return folder; } }
 	public Dictionary<string, ObjectResourceData<T>> Objects { get { return objects; } }
 
 	/// <summary>

@@ -37,11 +37,6 @@ public class Player : Character
 			set { targetPosition = value; }
 		}
 
-		public CharacterAction CurrentAction
-		{
-			get { return currentAction; }
-		}
-
 		/// <summary>
 		/// Aims the equipment at the tile in front of the player, or at the tile of the given
 		/// position; the target is zero when the equipment has nothing to do there.
