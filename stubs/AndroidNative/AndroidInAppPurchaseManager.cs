@@ -1,4 +1,4 @@
-// Stand-in for AndroidInAppPurchaseManager (Stan's Assets Android Native plug-in): Google Play billing with nothing paid; only a test's SetTestPurchase lets a purchase through.
+// Stand-in for AndroidInAppPurchaseManager (Stan's Assets Android Native plug-in): Google Play billing with nothing paid.
 using System;
 using System.Collections.Generic;
 
@@ -17,24 +17,11 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 	public static Action<BillingResult> ActionProductConsumed = delegate { };
 	#endregion
 
-	/// <summary>
-	/// SKUs a test has paid for; each lets one purchase call succeed.
-	/// </summary>
-	static readonly List<string> testPurchases = new List<string>();
-
 	readonly List<string> productIds = new List<string>();
-	readonly Dictionary<string, GooglePurchaseTemplate> owned = new Dictionary<string, GooglePurchaseTemplate>();
 	readonly AndroidInventory _inventory = new AndroidInventory();
 
 	public AndroidInventory inventory {
 		get { return _inventory; }
-	}
-
-	/// <summary>
-	/// For tests only: the next purchase of this SKU is paid, as if the player had confirmed it in the store.
-	/// </summary>
-	public static void SetTestPurchase(string sku) {
-		testPurchases.Add(sku);
 	}
 
 	public void addProduct(string sku) {
@@ -53,35 +40,18 @@ public class AndroidInAppPurchaseManager : SA_Singleton<AndroidInAppPurchaseMana
 	}
 
 	/// <summary>
-	/// Nothing is paid here: the store closes as cancelled by the user, unless a test paid for this SKU.
-	/// A SKU never added with addProduct is unknown to the store.
+	/// Nothing is paid here: the store closes as cancelled by the user. A SKU never added with
+	/// addProduct is unknown to the store.
 	/// </summary>
 	public void purchase(string SKU, string developerPayload) {
-		if (!productIds.Contains(SKU)) {
-			ActionProductPurchased(new BillingResult(RESULT_ITEM_UNAVAILABLE, "Item unavailable.", new GooglePurchaseTemplate(SKU, developerPayload, GooglePurchaseState.CANCELED)));
-			return;
-		}
-		if (!testPurchases.Remove(SKU)) {
-			ActionProductPurchased(new BillingResult(RESULT_USER_CANCELED, "User canceled.", new GooglePurchaseTemplate(SKU, developerPayload, GooglePurchaseState.CANCELED)));
-			return;
-		}
-		GooglePurchaseTemplate paid = new GooglePurchaseTemplate(SKU, developerPayload, GooglePurchaseState.PURCHASED);
-		paid.token = "test-token-" + SKU;
-		paid.signature = "test-signature";
-		owned[SKU] = paid;
-		ActionProductPurchased(new BillingResult(RESULT_OK, "Purchase successful.", paid));
+		bool known = productIds.Contains(SKU);
+		ActionProductPurchased(new BillingResult(known ? RESULT_USER_CANCELED : RESULT_ITEM_UNAVAILABLE, known ? "User canceled." : "Item unavailable.", new GooglePurchaseTemplate(SKU, developerPayload, GooglePurchaseState.CANCELED)));
 	}
 
 	/// <summary>
-	/// Only an owned purchase can be consumed; anything else answers "item not owned".
+	/// Nothing was bought, so nothing can be consumed.
 	/// </summary>
 	public void consume(string SKU) {
-		GooglePurchaseTemplate paid;
-		if (!owned.TryGetValue(SKU, out paid)) {
-			ActionProductConsumed(new BillingResult(RESULT_ITEM_NOT_OWNED, "Item not owned.", new GooglePurchaseTemplate(SKU, string.Empty, GooglePurchaseState.CANCELED)));
-			return;
-		}
-		owned.Remove(SKU);
-		ActionProductConsumed(new BillingResult(RESULT_OK, "Consume successful.", paid));
+		ActionProductConsumed(new BillingResult(RESULT_ITEM_NOT_OWNED, "Item not owned.", new GooglePurchaseTemplate(SKU, string.Empty, GooglePurchaseState.CANCELED)));
 	}
 }

@@ -16,9 +16,9 @@ public class GooglePurchaseTemplate {
 	public string originalJson { get; private set; }
 
 	/// <summary>
-	/// The store's receipt token and signature; only a purchase the store made carries them.
+	/// The store's receipt token and signature; the stand-in store makes no purchase, so none.
 	/// </summary>
-	public string token { get; internal set; }
+	public string token { get; private set; }
 
-	public string signature { get; internal set; }
+	public string signature { get; private set; }
 }
