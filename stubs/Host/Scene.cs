@@ -12,7 +12,8 @@ public static class Scene {
 	/// <summary>
 	/// A fresh player: empties the loop, then makes a "Managers" object with one child per manager
 	/// class and a "UI Root" with one object per screen class, each named after its class (from
-	/// Resources/Scene/Managers/NAME or Scene/UI/NAME where the scene's values are described). Null [SerializeField]
+	/// Resources/Scene/Managers/NAME or Scene/UI/NAME where the scene's values are described), and one per
+	/// other screen of Scene/UI (a popup opened by name, of a base class). Null [SerializeField]
 	/// references get a fresh object; then the scene wakes, as a loaded scene does.
 	/// </summary>
 	public static void Load() {
@@ -26,6 +27,9 @@ public static class Scene {
 		ui.AddComponent(Type.GetType("UIRoot, Stubs"));
 		foreach(Type type in types.Where(t => (screenBases.Any(b => Derives(t, b)) && !screenBases.Contains(t.Name)) || hudParts.Contains(t.Name))) {
 			Add(ui.transform, "Scene/UI/", type);
+		}
+		foreach(GameObject prefab in Resources.LoadAll<GameObject>("Scene/UI").Where(p => ui.transform.Find(p.name) == null)) {
+			GameObject.Instantiate(prefab, ui.transform).name = prefab.name;
 		}
 		foreach(GameObject root in new[] { managers, ui }) {
 			foreach(MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true)) {
