@@ -167,11 +167,24 @@ public class ItemSystem : ObjectSystem<Item>
 	/// </summary>
 	public override void PlaceObject(Item item, int x, int z, int layer)
 	{
+		WorldData worldData = Manager<GameManager>.Instance.WorldSystem.GetWorld3DFromLayer(layer).WorldData;
+		ObjectTileData tile = worldData.IsValid(x, z) ? worldData.ObjectTileDataLayer[x, z] : null;
+		Item surface = tile != null && tile.IsFlatSurface && item.CurrentStage.WorldData.IsPlacable ? tile.EntityObject.Item : null;
+
 		base.PlaceObject(item, x, z, layer);
 
 		item.CreateItemAppearence();
 		item.UpdateAppearance();
 		item.CachedTransform.position = GridToWorld(x, z, layer) + item.CachedTransform.localPosition;
+
+		// An item set on a flat surface lies on top of it, linked to it; the tile stays the
+		// surface's.
+		if (surface != null && surface != item)
+		{
+			worldData.ObjectTileDataLayer[x, z] = tile;
+			item.CurrentStage.WorldData.UpdateLinkedItem(surface, item);
+			item.CachedTransform.position += new Vector3(0f, surface.CurrentStage.WorldData.SurfaceOffset, 0f);
+		}
 	}
 
 	/// <summary>
@@ -206,6 +219,11 @@ public class ItemSystem : ObjectSystem<Item>
 		int x = GridData.SanitizeX(targetPosition.x, layer);
 		int z = GridData.SanitizeZ(targetPosition.z, layer);
 
+		if (item != null && item.Data.Collection != null && item.Data.Collection.Objects.Contains(item))
+		{
+			Manager<MenuManager>.Instance.QuickInventory.RemoveItem(item);
+		}
+
 		Item dropped = TakeOne(item);
 		if (dropped == null)
 		{
@@ -218,8 +236,9 @@ public class ItemSystem : ObjectSystem<Item>
 	}
 
 	/// <summary>
-	/// Puts the item to use at TargetPosition: a seed or bulb becomes its plant there; any other
-	/// item is set down like a drop.
+	/// Puts the item to use at TargetPosition: a floor or wallpaper covers the room of the house
+	/// there (the one it replaces goes back to the inventory), a seed or bulb becomes its plant
+	/// there; any other item is set down like a drop.
 	/// </summary>
 	public void DeployItem(Item item)
 	{
@@ -228,7 +247,23 @@ public class ItemSystem : ObjectSystem<Item>
 			return;
 		}
 
-		if (item.CurrentStage.WorldData.CreatesPlant)
+		if (item.CurrentStage.IsDeployable)
+		{
+			RoomData room = Manager<DataManager>.Instance.PlayerData.House.GetRoomData(targetPosition);
+			if (room != null)
+			{
+				if (item.CurrentStage.DecorationData.DecorationType == ItemDecorationData.DecorationTypes.Wallpaper)
+				{
+					room.WallDeployer = item;
+				}
+				else
+				{
+					room.FloorDeployer = item;
+				}
+				HandleData.SaveGame();
+			}
+		}
+		else if (item.CurrentStage.WorldData.CreatesPlant)
 		{
 			int layer = Manager<GameManager>.Instance.Player.WorldLayer;
 			Plant plant = Manager<GameManager>.Instance.PlantSystem.CreateObject(item.CurrentStage.WorldData.PlantCreatedID, GridData.SanitizeX(targetPosition.x, layer), GridData.SanitizeZ(targetPosition.z, layer), layer);
@@ -315,6 +350,12 @@ public class ItemSystem : ObjectSystem<Item>
 
 		targetPosition = _targetPosition;
 
+		// A floor or wallpaper is not set down but covers the room.
+		if (action == Character.Actions.Dropping && item.CurrentStage.IsDeployable)
+		{
+			action = Character.Actions.Deploying;
+		}
+
 		if (useAnimation)
 		{
 			return Manager<GameManager>.Instance.Player.CharacterActions.StartAction(action, item);
@@ -326,6 +367,9 @@ public class ItemSystem : ObjectSystem<Item>
 				return DropItem(item) != null;
 			case Character.Actions.Burying:
 				return BuryItem(item);
+			case Character.Actions.Deploying:
+				DeployItem(item);
+				return true;
 			default:
 				return Manager<GameManager>.Instance.Player.CharacterActions.HandleAction(action, item);
 		}
