@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using Pathfinding;
 
 /// <summary>
 /// Base of the player and the NPCs: an entity that walks, turns, navigates to points, plays its
@@ -116,8 +117,10 @@ public class Character : Entity
 	private float linearWalkSpeed;
 
 	private Vector3 navigationTarget;
+	private List<Vector3> navigationPath;
 	private HandlePath.PathSettings navigationSettings;
 	private HandlePath handlePath;
+	private Seeker seeker;
 	#endregion
 
 	#region Properties
@@ -168,6 +171,11 @@ public class Character : Entity
 		if (handlePath == null)
 		{
 			handlePath = gameObject.AddComponent<HandlePath>();
+		}
+		seeker = GetComponent<Seeker>();
+		if (seeker == null)
+		{
+			seeker = gameObject.AddComponent<Seeker>();
 		}
 		targetAngle = cachedTransform.eulerAngles.y;
 	}
@@ -221,13 +229,22 @@ public class Character : Entity
 	}
 
 	/// <summary>
-	/// Walks straight to the navigation target; once there the character stops and, when the
-	/// settings ask, looks at their point.
+	/// Walks the path to the navigation target, point by point; once at its end the character
+	/// stops and, when the settings ask, looks at their point.
 	/// </summary>
 	protected virtual void UpdateNavigation()
 	{
-		Vector3 offset = navigationTarget - cachedTransform.position;
+		Vector3 point = navigationPath != null && navigationPath.Count > 0 ? navigationPath[0] : navigationTarget;
+		Vector3 offset = point - cachedTransform.position;
 		offset.y = 0f;
+
+		if (offset.sqrMagnitude < 0.01f && navigationPath != null && navigationPath.Count > 1)
+		{
+			navigationPath.RemoveAt(0);
+			point = navigationPath[0];
+			offset = point - cachedTransform.position;
+			offset.y = 0f;
+		}
 
 		if (offset.sqrMagnitude < 0.01f)
 		{
@@ -241,13 +258,16 @@ public class Character : Entity
 			return;
 		}
 
-		LookAtTargetPoint(navigationTarget, 0f);
-		// The last step is shortened so the character stops on the target.
+		// The path turns at its points, so the character faces the next one at once.
+		LookAtPoint(point);
+		// The last step to a point is shortened so the character stops on it.
 		speed = Mathf.Min(baseSpeed, offset.magnitude / Mathf.Max(Time.deltaTime, 0.0001f));
 	}
 
 	/// <summary>
-	/// Walks to the target; the settings say what to do on arrival.
+	/// Walks to the target along the path the A* grid finds around obstacles (to the walkable
+	/// point nearest it); without a path the character stays. The settings say what to do on
+	/// arrival.
 	/// </summary>
 	public void SetNavigating(Vector3 target, HandlePath.PathSettings settings = null)
 	{
@@ -256,6 +276,16 @@ public class Character : Entity
 		handlePath.CurrentSettings = settings;
 		mode = Modes.Navigating;
 		UpdateSpeed(baseSpeed);
+		seeker.StartPath(cachedTransform.position, target, OnPathComplete);
+	}
+
+	private void OnPathComplete(Path path)
+	{
+		navigationPath = path.error ? null : path.vectorPath;
+		if (path.error)
+		{
+			ResetNavigation(true);
+		}
 	}
 
 	/// <summary>

@@ -384,14 +384,51 @@ public class ItemSystem : ObjectSystem<Item>
 	}
 
 	/// <summary>
-	/// Uses a consumable: fish food is thrown in the water where the player fishes.
+	/// Uses an item as its kind implies: fish food is thrown in the water where the player fishes,
+	/// a floor or wallpaper covers the room the player stands in, a seed or bulb is sown on the
+	/// farm land next to the player, and anything else the player may drop is set down on a free
+	/// tile next to the player.
 	/// </summary>
 	public void UseItem(Item item)
 	{
-		if (item != null && item.CurrentStage.IsFishingFood)
+		if (item == null)
+		{
+			return;
+		}
+
+		Player player = Manager<GameManager>.Instance.Player;
+		if (item.CurrentStage.IsFishingFood)
 		{
 			Manager<GameManager>.Instance.FishSystem.UseFishFood(TakeOne(item));
 		}
+		else if (item.CurrentStage.IsDeployable)
+		{
+			StartAction(item, Character.Actions.Deploying, player.CachedTransform.position, true);
+		}
+		else if (item.CurrentStage.IsFarmable && player.Outside)
+		{
+			UseAt(item, Character.Actions.Farming, "Farming");
+		}
+		else if (item.CurrentStage.IsDroppable)
+		{
+			UseAt(item, Character.Actions.Dropping, "Free");
+		}
+	}
+
+	/// <summary>
+	/// Starts the action with the item on the tile next to the player that suits the filter; the
+	/// player is told when there is none.
+	/// </summary>
+	private void UseAt(Item item, Character.Actions action, string filter)
+	{
+		Player player = Manager<GameManager>.Instance.Player;
+		Vector3 target = GridData.GetGridLocation(player.WorldLayer, player.CachedTransform, filter);
+		if (target == Vector3.zero)
+		{
+			((FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage")).UpdateMessage(FeedbackMessage.MessageTypes.NoDropLocation);
+			return;
+		}
+		StartAction(item, action, target, true);
 	}
 
 	/// <summary>

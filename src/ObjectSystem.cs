@@ -109,6 +109,8 @@ public class ObjectSystem<T> : SavableHashtableSystem where T : Entity
 		}
 
 		objects.SafelyAdd(component);
+		// The object stands in the way of the paths over its tile.
+		Manager<AstarManager>.Instance.UpdateGraph(world3D.World, component.CachedTransform.position, Vector3.one);
 	}
 
 	/// <summary>
@@ -124,6 +126,10 @@ public class ObjectSystem<T> : SavableHashtableSystem where T : Entity
 
 		objects.Remove(component);
 		ClearTile(component);
+		if (component.World3D != null)
+		{
+			Manager<AstarManager>.Instance.UpdateGraph(component.World3D.World, component.CachedTransform.position, Vector3.one);
+		}
 
 		if (!string.IsNullOrEmpty(particleID))
 		{

@@ -5,6 +5,10 @@ namespace Pathfinding {
 	public class AstarData {
 		private readonly List<GridGraph> graphs = new List<GridGraph>();
 
+		public GridGraph[] Graphs {
+			get { return graphs.ToArray(); }
+		}
+
 		public void AddGraph(GridGraph graph) {
 			graphs.Add(graph);
 		}

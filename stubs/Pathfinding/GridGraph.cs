@@ -1,6 +1,9 @@
 // Stand-in for Pathfinding.GridGraph and NumNeighbours (A* Pathfinding Project): a grid of nodes laid over the
-// world by centre, rotation and node size. The stand-in keeps the grid's layout; it searches no paths, so scans
-// and area updates have nothing to build.
+// world by centre, rotation and node size. A scan tests every node against the colliders on the collision mask
+// (a node is unwalkable where such a collider stands in the column of the collision height above it); an area
+// update tests the nodes in its bounds again; a search finds the shortest walkable way between two points.
+// The ground height test is not made: nodes lie on the grid's plane.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace Pathfinding {
@@ -22,8 +25,15 @@ namespace Pathfinding {
 		public int erodeIterations;
 		public GraphCollision collision = new GraphCollision();
 
+		/// <summary>Whether each node (x + z * width) can be walked; null until the graph is scanned.</summary>
+		private bool[] walkable;
+
 		/// <summary>Maps grid space (node x, height, node z) to world space; made by GenerateMatrix.</summary>
 		public Matrix4x4 matrix { get; private set; }
+
+		public bool Scanned {
+			get { return walkable != null; }
+		}
 
 		/// <summary>Lays the grid out again after width, depth or node size changed.</summary>
 		public void UpdateSizeFromWidthDepth() {
@@ -37,9 +47,149 @@ namespace Pathfinding {
 		}
 
 		public void ScanInternal() {
+			walkable = new bool[width * depth];
+			for(int i = 0; i < walkable.Length; i++) {
+				walkable[i] = true;
+			}
+			UpdateNodes(0, 0, width - 1, depth - 1);
 		}
 
 		public void UpdateArea(GraphUpdateObject o) {
+			if(walkable == null) {
+				return;
+			}
+			Vector3 lo = matrix.inverse.MultiplyPoint3x4(o.bounds.min), hi = matrix.inverse.MultiplyPoint3x4(o.bounds.max);
+			UpdateNodes(Mathf.FloorToInt(Mathf.Min(lo.x, hi.x)) - 1, Mathf.FloorToInt(Mathf.Min(lo.z, hi.z)) - 1, Mathf.CeilToInt(Mathf.Max(lo.x, hi.x)) + 1, Mathf.CeilToInt(Mathf.Max(lo.z, hi.z)) + 1);
+		}
+
+		/// <summary>The world position of a node's centre.</summary>
+		public Vector3 NodePosition(int x, int z) {
+			return matrix.MultiplyPoint3x4(new Vector3(x + 0.5f, 0f, z + 0.5f));
+		}
+
+		public bool IsWalkable(int x, int z) {
+			return x >= 0 && z >= 0 && x < width && z < depth && walkable != null && walkable[x + z * width];
+		}
+
+		/// <summary>Whether the point lies over the grid (seen from above).</summary>
+		public bool Contains(Vector3 point) {
+			Vector3 g = matrix.inverse.MultiplyPoint3x4(point);
+			return g.x >= 0f && g.z >= 0f && g.x < width && g.z < depth;
+		}
+
+		/// <summary>Tests again the nodes from (x0, z0) to (x1, z1) against the obstacles standing there now.</summary>
+		private void UpdateNodes(int x0, int z0, int x1, int z1) {
+			x0 = System.Math.Max(x0, 0); z0 = System.Math.Max(z0, 0); x1 = System.Math.Min(x1, width - 1); z1 = System.Math.Min(z1, depth - 1);
+			if(x0 > x1 || z0 > z1) {
+				return;
+			}
+			Vector3 a = NodePosition(x0, z0), b = NodePosition(x1, z1);
+			Bounds area = new Bounds((a + b) * 0.5f, new Vector3(Mathf.Abs(b.x - a.x) + nodeSize, 0f, Mathf.Abs(b.z - a.z) + nodeSize));
+			List<Bounds> obstacles = new List<Bounds>();
+			if(collision.collisionCheck) {
+				foreach(GameObject go in GameObject.SceneObjects()) {
+					if(go.activeInHierarchy && (collision.mask & (1 << go.layer)) != 0) {
+						foreach(Collider c in go.GetComponents<Collider>()) {
+							Bounds box = c.bounds;
+							if(c.enabled && !c.isTrigger && box.max.x >= area.min.x && box.min.x <= area.max.x && box.max.z >= area.min.z && box.min.z <= area.max.z) {
+								obstacles.Add(box);
+							}
+						}
+					}
+				}
+			}
+			for(int z = z0; z <= z1; z++) {
+				for(int x = x0; x <= x1; x++) {
+					Vector3 p = NodePosition(x, z);
+					float top = p.y + collision.collisionOffset + collision.height;
+					walkable[x + z * width] = !obstacles.Exists(box => p.x >= box.min.x && p.x <= box.max.x && p.z >= box.min.z && p.z <= box.max.z && box.max.y >= p.y && box.min.y <= top);
+				}
+			}
+		}
+
+		/// <summary>The walkable node nearest to the point (by grid steps outward from the node under it); false when none.</summary>
+		public bool NearestWalkable(Vector3 point, out int nodeX, out int nodeZ) {
+			Vector3 g = matrix.inverse.MultiplyPoint3x4(point);
+			int cx = System.Math.Clamp(Mathf.FloorToInt(g.x), 0, width - 1), cz = System.Math.Clamp(Mathf.FloorToInt(g.z), 0, depth - 1);
+			for(int r = 0; r < System.Math.Max(width, depth); r++) {
+				float best = float.MaxValue;
+				nodeX = nodeZ = -1;
+				for(int z = cz - r; z <= cz + r; z++) {
+					for(int x = cx - r; x <= cx + r; x++) {
+						if((Mathf.Abs(x - cx) == r || Mathf.Abs(z - cz) == r) && IsWalkable(x, z)) {
+							float d = (NodePosition(x, z) - point).sqrMagnitude;
+							if(d < best) {
+								best = d;
+								nodeX = x;
+								nodeZ = z;
+							}
+						}
+					}
+				}
+				if(nodeX >= 0) {
+					return true;
+				}
+			}
+			nodeX = nodeZ = -1;
+			return false;
+		}
+
+		/// <summary>
+		/// A* over the walkable nodes (four or eight neighbours; diagonals only past two free sides unless corners
+		/// may be cut) from the node nearest start to the node nearest end: the node centres in order, or null
+		/// when no walkable way joins them.
+		/// </summary>
+		public List<Vector3> Search(Vector3 start, Vector3 end) {
+			int sx, sz, ex, ez;
+			if(!NearestWalkable(start, out sx, out sz) || !NearestWalkable(end, out ex, out ez)) {
+				return null;
+			}
+			int goal = ex + ez * width, first = sx + sz * width;
+			Dictionary<int, int> cameFrom = new Dictionary<int, int>();
+			Dictionary<int, float> cost = new Dictionary<int, float> { { first, 0f } };
+			SortedSet<(float, int)> open = new SortedSet<(float, int)> { (Heuristic(sx, sz, ex, ez), first) };
+			int steps = neighbours == NumNeighbours.Four ? 4 : 8;
+			int[] dx = { 1, -1, 0, 0, 1, 1, -1, -1 }, dz = { 0, 0, 1, -1, 1, -1, 1, -1 };
+
+			while(open.Count > 0) {
+				(float _, int current) = open.Min;
+				open.Remove(open.Min);
+				if(current == goal) {
+					List<Vector3> nodes = new List<Vector3>();
+					for(int n = goal; ; n = cameFrom[n]) {
+						nodes.Insert(0, NodePosition(n % width, n / width));
+						if(n == first) {
+							return nodes;
+						}
+					}
+				}
+				int cx = current % width, cz = current / width;
+				for(int i = 0; i < steps; i++) {
+					int nx = cx + dx[i], nz = cz + dz[i];
+					if(!IsWalkable(nx, nz)) {
+						continue;
+					}
+					if(i >= 4 && !(cutCorners ? IsWalkable(nx, cz) || IsWalkable(cx, nz) : IsWalkable(nx, cz) && IsWalkable(cx, nz))) {
+						continue;
+					}
+					int next = nx + nz * width;
+					float nextCost = cost[current] + (i >= 4 ? 1.41421356f : 1f);
+					float known;
+					if(!cost.TryGetValue(next, out known) || nextCost < known) {
+						if(cost.ContainsKey(next)) {
+							open.Remove((known + Heuristic(nx, nz, ex, ez), next));
+						}
+						cost[next] = nextCost;
+						cameFrom[next] = current;
+						open.Add((nextCost + Heuristic(nx, nz, ex, ez), next));
+					}
+				}
+			}
+			return null;
+		}
+
+		private float Heuristic(int x, int z, int ex, int ez) {
+			return neighbours == NumNeighbours.Four ? Mathf.Abs(x - ex) + Mathf.Abs(z - ez) : Mathf.Sqrt((x - ex) * (x - ex) + (z - ez) * (z - ez));
 		}
 	}
 }
