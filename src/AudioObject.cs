@@ -36,6 +36,12 @@ public class AudioObject : MonoBehaviour
 	public bool IsPlaying { get { return sound != null; } }
 
 	/// <summary>
+	/// A sound effect is silent while the player has the Sound setting off; music follows the
+	/// Music setting through Mute and Unmute.
+	/// </summary>
+	private bool Silent { get { return muted || (sound != null && sound.IsSoundEffect && !Manager<DataManager>.Instance.Options.SoundEnabled); } }
+
+	/// <summary>
 	/// Free while nothing plays and no queued sound waits.
 	/// </summary>
 	public bool Free { get { return sound == null && queue.Count == 0; } }
@@ -73,7 +79,7 @@ public class AudioObject : MonoBehaviour
 		source.loop = sound.Loop;
 		source.pitch = pitch > 0 ? pitch : sound.Pitch;
 		source.volume = fadeIn ? 0 : sound.Volume;
-		source.mute = muted;
+		source.mute = Silent;
 		fadeSpeed = fadeIn ? sound.Volume / FadeTime : 0;
 		source.Play();
 	}
@@ -135,7 +141,7 @@ public class AudioObject : MonoBehaviour
 	public void Unmute()
 	{
 		muted = false;
-		source.mute = false;
+		source.mute = Silent;
 	}
 
 	/// <summary>
