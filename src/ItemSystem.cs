@@ -211,13 +211,19 @@ public class ItemSystem : ObjectSystem<Item>
 	/// <summary>
 	/// Takes one of the item out of its collection and puts it on the grid at TargetPosition, in
 	/// the player's world. An item with more stacks stays in the collection and a new one is
-	/// dropped.
+	/// dropped. Null when the tile may take no item.
 	/// </summary>
 	public Item DropItem(Item item)
 	{
 		int layer = Manager<GameManager>.Instance.Player.WorldLayer;
 		int x = GridData.SanitizeX(targetPosition.x, layer);
 		int z = GridData.SanitizeZ(targetPosition.z, layer);
+
+		// Nothing is dropped where nothing may lie (off the grid, in water, on an object).
+		if (!GridData.CheckLocation("Dropping", layer, x, z))
+		{
+			return null;
+		}
 
 		if (item != null && item.Data.Collection != null && item.Data.Collection.Objects.Contains(item))
 		{
