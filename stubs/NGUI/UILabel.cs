@@ -21,10 +21,4 @@ public class UILabel : UIWidget {
 			return new Vector2(longest * GlyphWidth, lines.Length * LineHeight);
 		}
 	}
-
-	/// <summary>Whether the text would print within the label's width on one line.</summary>
-	public bool FitsInLabel(string value) {
-		string[] lines = (value ?? string.Empty).Split('\n');
-		return lines[lines.Length - 1].Length * GlyphWidth <= width;
-	}
 }
