@@ -2,8 +2,9 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// The debug menu: a button an option. An option with sub-options opens them in this popup; the
-/// options shown before are kept, so Back returns to them.
+/// The debug menu: a button an option, numbered from 1, so a number key chooses it too. An option
+/// with sub-options opens them in this popup; the options shown before are kept, so Back returns
+/// to them.
 /// </summary>
 public class DebugPopup : Popup
 {
@@ -56,7 +57,7 @@ public class DebugPopup : Popup
 		{
 			if (i >= madeButtons)
 			{
-				debugButtons[i].Initialize(i);
+				debugButtons[i].Initialize(i + 1);
 			}
 
 			debugButtons[i].UpdateButton(i < options.Count ? options[i] : null);
@@ -80,6 +81,21 @@ public class DebugPopup : Popup
 		List<DebugOption> previous = previousOptions.Last();
 		previousOptions.Remove(previous);
 		ShowOptions(previous);
+	}
+
+	/// <summary>
+	/// A number key chooses the option shown with it.
+	/// </summary>
+	private void Update()
+	{
+		for (int i = 0; i < debugButtons.Count && i < 9; i++)
+		{
+			if (debugButtons[i].Option != null && Input.GetKeyUp(KeyCode.Alpha1 + i))
+			{
+				debugButtons[i].Handle();
+				return;
+			}
+		}
 	}
 
 	public override void Disable()

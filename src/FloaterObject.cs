@@ -343,12 +343,12 @@ public class FloaterObject : UIObject
 	}
 
 	/// <summary>
-	/// Projects the world position through the game camera; the floater layer has its origin in the
-	/// middle of the screen.
+	/// Projects the world position through the camera shown (the world map's while the map is
+	/// open); the floater layer has its origin in the middle of the screen.
 	/// </summary>
 	public void UpdateViewportPosition()
 	{
-		viewportPosition = Manager<GameManager>.Instance.CameraSystem.GameCamera.WorldToViewportPoint(worldPosition);
+		viewportPosition = Manager<GameManager>.Instance.GetCamera.WorldToViewportPoint(worldPosition);
 		localUIPosition = new Vector3((viewportPosition.x - 0.5f) * UIWidth, (viewportPosition.y - 0.5f) * UIHeight, 0f);
 	}
 

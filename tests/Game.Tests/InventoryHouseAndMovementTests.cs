@@ -158,4 +158,35 @@ public class InventoryHouseAndMovementTests {
 		Assert.Equal("Einstellungen", GameObject.Find("SettingsTabButton").transform.Find("Selected/Title/Title").GetComponent<UILabel>().text);
 		Assert.Equal((int)LocalizationManager.Languages.German, PlayerPrefs.GetInt("Language"));
 	}
+
+	[Fact]
+	public void TheWorldMapMarksMooseWhereHeStandsSeenThroughTheMapCamera() {
+		StartInTheHouse();
+		Program.Click("WorldMapButton");
+		Engine.RunFrames(10);
+		WorldMapButtonFloater marker = Manager<MenuManager>.Instance.FloaterObjects.GetComponentsInChildren<WorldMapButtonFloater>().Single(f => f.Entity is NPC);
+		NPC moose = (NPC)marker.Entity;
+		Camera mapCamera = Manager<MenuManager>.Instance.WorldMapMenu.WorldMapCamera.CachedCamera;
+		Vector3 onMap = mapCamera.WorldToViewportPoint(moose.CachedTransform.position);
+		Assert.True(onMap.x > 0f && onMap.x < 1f && onMap.y > 0f && onMap.y < 1f);
+		// The game camera, in the house, does not see Moose; the marker is on the map all the same.
+		Vector3 inGame = Game.CameraSystem.GameCamera.WorldToViewportPoint(moose.CachedTransform.position);
+		Assert.False(inGame.x > 0f && inGame.x < 1f);
+		Vector3 marked = marker.CachedTransform.localPosition;
+		Assert.True(Mathf.Abs(marked.x) < 400f && Mathf.Abs(marked.y) < 400f, marked.ToString());
+	}
+
+	[Fact]
+	public void ADebugOptionChosenInTheDebugMenuIsApplied() {
+		StartInTheHouse();
+		Assert.True(Manager<AudioManager>.Instance.DebugMode);
+		Manager<DebugManager>.Instance.OpenDebugPopup();
+		Program.Click("UI Root/DebugPopup/PopupPanel/Content/Options/01_DebugButton");
+		Assert.Equal("[2] Audio log off", GameObject.Find("UI Root/DebugPopup/PopupPanel/Content/Options/01_DebugButton/Title").GetComponent<UILabel>().text);
+		Program.Click("UI Root/DebugPopup/PopupPanel/Content/Options/01_DebugButton");
+		Assert.False(Manager<AudioManager>.Instance.DebugMode);
+		Program.Click("UI Root/DebugPopup/PopupPanel/BackButton");
+		Program.Click("UI Root/DebugPopup/PopupPanel/BackButton");
+		Assert.False(Manager<MenuManager>.Instance.DebugPopups.Assigned);
+	}
 }
