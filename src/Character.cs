@@ -272,6 +272,7 @@ public class Character : Entity
 		if (stopMoving)
 		{
 			speed = 0f;
+			linearWalk = false;
 			UpdateSpeed(0f);
 		}
 	}

@@ -478,39 +478,20 @@ public class Player : Character
 
 	#region Interaction
 	/// <summary>
-	/// The entities of the player's world within their reach (their collision range) count as
-	/// touching the player, as their trigger colliders would report.
+	/// The entities whose triggers touch the player (added and removed by their trigger messages)
+	/// get their distance to the player; those gone or hidden are dropped.
 	/// </summary>
 	private void UpdateCollidingEntities()
 	{
-		if (World3D == null)
-		{
-			return;
-		}
+		collidingEntities.RemoveAll(e => e == null || !e.gameObject.activeInHierarchy);
 
 		Vector3 position = cachedTransform.position;
-		foreach (Entity entity in World3D.ObjectHolder.GetComponentsInChildren<Entity>())
+		foreach (Entity entity in collidingEntities)
 		{
-			if (entity == this)
-			{
-				continue;
-			}
-
 			Vector3 offset = entity.CenterPosition - position;
 			offset.y = 0f;
 			entity.DistanceToPlayer = offset.magnitude;
-
-			if (entity.DistanceToPlayer <= Mathf.Max(entity.CollisionData.Range, 1f))
-			{
-				collidingEntities.SafelyAdd(entity);
-			}
-			else if (entity.Type != Types.NPC)
-			{
-				collidingEntities.SafelyRemove(entity);
-			}
 		}
-
-		collidingEntities.RemoveAll(e => e == null || !e.gameObject.activeInHierarchy);
 	}
 
 	/// <summary>

@@ -1,13 +1,18 @@
 // The start: loads the scene stand-in, then runs frames and reads the touch-screen stand-in's commands from
-// standard input: "click NAME", "tap X Y", "frames N", "quit". An argument names the PlayerPrefs file.
+// standard input: "click NAME", "tap X Y", "drag X1 Y1 X2 Y2 [FRAMES]", "type PATH TEXT", "key NAME [FRAMES]",
+// "screen [PATH]", "frames N", "wait SECONDS", "quit". An argument names the PlayerPrefs file.
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
 using UnityEngine;
 
 public static class Program {
 	public static void Main(string[] args) {
 		PlayerPrefs.FilePath = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.prefs.json");
+		UnityEngine.Random.InitState(Environment.TickCount);
 		Scene.Load();
 		Engine.RunFrames(1);
 		string line;
@@ -28,8 +33,26 @@ public static class Program {
 				Click(command[1]);
 				break;
 			case "tap":
-				string[] xy = command[1].Split(' ');
-				Tap(new Vector2(float.Parse(xy[0], CultureInfo.InvariantCulture), float.Parse(xy[1], CultureInfo.InvariantCulture)));
+				float[] xy = Numbers(command[1]);
+				Tap(new Vector2(xy[0], xy[1]));
+				break;
+			case "drag":
+				float[] points = Numbers(command[1]);
+				Drag(new Vector2(points[0], points[1]), new Vector2(points[2], points[3]), points.Length > 4 ? (int)points[4] : 30);
+				break;
+			case "type":
+				string[] input = command[1].Split(' ', 2);
+				Type(input[0], input.Length > 1 ? input[1] : string.Empty);
+				break;
+			case "key":
+				string[] key = command[1].Split(' ');
+				Key((KeyCode)Enum.Parse(typeof(KeyCode), key[0]), key.Length > 1 ? int.Parse(key[1]) : 1);
+				break;
+			case "screen":
+				System.Console.Write(Screen(command.Length > 1 ? command[1] : "UI Root"));
+				break;
+			case "wait":
+				Wait(float.Parse(command[1], CultureInfo.InvariantCulture));
 				break;
 			case "quit":
 				Engine.Quit();
@@ -49,6 +72,104 @@ public static class Program {
 		Input.ReleaseMouseButton(0);
 		Engine.RunFrames(1);
 		Input.touches = new Touch[0];
+	}
+
+	/// <summary>A touch that moves from one point to the other over the frames, then ends.</summary>
+	public static void Drag(Vector2 from, Vector2 to, int frames) {
+		Input.mousePosition = from;
+		Input.touches = new[] { new Touch { position = from, phase = TouchPhase.Began } };
+		Engine.RunFrames(1);
+		Vector2 last = from;
+		for(int i = 1; i <= frames; i++) {
+			float f = (float)i / frames;
+			Vector2 point = new Vector2(from.x + (to.x - from.x) * f, from.y + (to.y - from.y) * f);
+			Input.mousePosition = point;
+			Input.touches = new[] { new Touch { position = point, deltaPosition = point - last, phase = TouchPhase.Moved } };
+			last = point;
+			Engine.RunFrames(1);
+		}
+		Input.touches = new[] { new Touch { position = to, phase = TouchPhase.Ended } };
+		Input.ReleaseMouseButton(0);
+		Engine.RunFrames(1);
+		Input.touches = new Touch[0];
+	}
+
+	/// <summary>The on-screen keyboard: the text goes into the UIInput at the path, then its submit where one listens.</summary>
+	public static void Type(string path, string text) {
+		GameObject target = GameObject.Find(path);
+		UIInput input = target == null ? null : target.GetComponent<UIInput>();
+		if(input == null) {
+			System.Console.WriteLine("Host: no active input " + path);
+			return;
+		}
+		input.value = text;
+		target.SendMessage("OnSubmit", SendMessageOptions.DontRequireReceiver);
+		Engine.RunFrames(1);
+	}
+
+	/// <summary>A key held for the frames, then let go in the next.</summary>
+	public static void Key(KeyCode key, int frames) {
+		Input.PressKey(key);
+		Engine.RunFrames(frames);
+		Input.ReleaseKey(key);
+		Engine.RunFrames(1);
+	}
+
+	/// <summary>Frames at real time, 60 a second, so that answers from the network arrive between them.</summary>
+	public static void Wait(float seconds) {
+		for(int i = 0; i < Mathf.RoundToInt(seconds / Time.Step) && !Engine.QuitRequested; i++) {
+			Engine.Frame();
+			Thread.Sleep((int)(Time.Step * 1000f));
+		}
+	}
+
+	/// <summary>
+	/// What the screen shows, as text (the renderer's stand-in): the active UI objects under the path that show a
+	/// text or take a click, then the entities in the game camera's view with their tile and the point to tap.
+	/// </summary>
+	public static string Screen(string path) {
+		System.Text.StringBuilder screen = new System.Text.StringBuilder();
+		GameObject root = GameObject.Find(path);
+		foreach(Transform t in root == null ? new Transform[0] : root.GetComponentsInChildren<Transform>()) {
+			UILabel label = t.GetComponent<UILabel>();
+			bool clickable = t.gameObject.GetComponents<MonoBehaviour>().Any(c => Receives(c.GetType()));
+			if(clickable || (label != null && label.enabled && label.text.Length > 0)) {
+				screen.AppendLine("ui " + PathOf(t) + (label != null ? " \"" + label.text.Replace("\n", "\\n") + "\"" : string.Empty) + (clickable ? " [click]" : string.Empty));
+			}
+		}
+		Camera camera = Manager<GameManager>.Instance.CameraSystem == null ? null : Manager<GameManager>.Instance.CameraSystem.GameCamera;
+		Player player = Manager<GameManager>.Instance.Player;
+		if(player != null && player.World3D != null && path == "UI Root") {
+			screen.AppendLine("world " + player.World3D.World);
+		}
+		foreach(Entity entity in camera == null || path != "UI Root" ? Enumerable.Empty<Entity>() : Engine.SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Entity>())) {
+			Vector3 point = camera.WorldToScreenPoint(entity.transform.position);
+			if(point.z > 0f && point.x >= 0f && point.x <= UnityEngine.Screen.width && point.y >= 0f && point.y <= UnityEngine.Screen.height) {
+				int layer = Mathf.Max(0, Mathf.FloorToInt(entity.transform.position.x / Constants.WORLD_OFFSET_VECTOR.x));
+				screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "world {0} {1} tile {2} {3} tap {4:0.0} {5:0.0}", entity.Type, entity.name,
+					GridData.SanitizeX(entity.transform.position.x, layer), GridData.SanitizeZ(entity.transform.position.z, layer), point.x, point.y));
+			}
+		}
+		return screen.ToString();
+	}
+
+	/// <summary>Whether the class, or one it derives from, takes NGUI's press or click.</summary>
+	private static bool Receives(System.Type type) {
+		for(; type != null && type != typeof(MonoBehaviour); type = type.BaseType) {
+			if(type.GetMethod("OnClick", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null
+				|| type.GetMethod("OnPress", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly) != null) {
+				return true;
+			}
+		}
+		return false;
+	}
+
+	private static string PathOf(Transform t) {
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+
+	private static float[] Numbers(string text) {
+		return text.Split(' ').Select(n => float.Parse(n, CultureInfo.InvariantCulture)).ToArray();
 	}
 
 	/// <summary>What NGUI's event system sends to a tapped UI object: press, release, click.</summary>

@@ -30,11 +30,12 @@ namespace UnityEngine {
 			pendingDestroys.Clear();
 			Time.Reset();
 			Input.Reset();
+			Physics.Reset();
 			QuitRequested = false;
 			PlayerPrefs.Reload();
 		}
 
-		/// <summary>One frame: Start, Update, Invoke, coroutines, LateUpdate, then the destroys that are due and the end of this frame's input.</summary>
+		/// <summary>One frame: Start, Update, Invoke, coroutines, LateUpdate, the trigger messages, then the destroys that are due and the end of this frame's input.</summary>
 		public static void Frame() {
 			List<MonoBehaviour> behaviours = Behaviours();
 			foreach(MonoBehaviour mb in behaviours) {
@@ -74,12 +75,18 @@ namespace UnityEngine {
 					Call(mb, "LateUpdate", null);
 				}
 			}
+			Physics.Step();
 			foreach(KeyValuePair<Object, float> due in pendingDestroys.Where(d => d.Value <= Time.time).ToList()) {
 				pendingDestroys.Remove(due);
 				Object.DestroyImmediate(due.Key);
 			}
 			Input.EndFrame();
 			Time.Advance();
+		}
+
+		/// <summary>Every object of the scene, for the Host's view of the screen.</summary>
+		public static List<GameObject> SceneObjects() {
+			return GameObject.SceneObjects();
 		}
 
 		public static void RunFrames(int count) {

@@ -137,6 +137,9 @@ namespace UnityEngine {
 		internal void AddComponentInternal(Component c) {
 			c.owner = this;
 			components.Add(c);
+			if(c is Collider collider) {
+				Physics.colliders.Add(collider);
+			}
 		}
 
 		internal void RemoveComponent(Component c) {

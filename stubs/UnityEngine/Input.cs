@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Input, Touch, TouchPhase and KeyCode (Unity engine): values that the Host or a test sets;
-// a button let go "this frame" is cleared by the loop at the end of each frame.
+// a button or key let go "this frame" is cleared by the loop at the end of each frame.
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -28,19 +28,22 @@ namespace UnityEngine {
 
 	public static class Input {
 		private static readonly HashSet<int> buttonsReleasedThisFrame = new HashSet<int>();
+		private static readonly HashSet<KeyCode> keysHeld = new HashSet<KeyCode>();
+		private static readonly HashSet<KeyCode> keysReleasedThisFrame = new HashSet<KeyCode>();
 
 		public static Touch[] touches = new Touch[0];
 		public static Vector3 mousePosition;
 		public static bool multiTouchEnabled;
 
 		#region Read by the game
-		/// <summary>The stand-in's touch screen has no keyboard: no key is ever held.</summary>
+		/// <summary>True while the Host or a test holds the key.</summary>
 		public static bool GetKey(KeyCode key) {
-			return false;
+			return keysHeld.Contains(key);
 		}
 
+		/// <summary>True in the frame the key was let go.</summary>
 		public static bool GetKeyUp(KeyCode key) {
-			return false;
+			return keysReleasedThisFrame.Contains(key);
 		}
 
 		/// <summary>True in the frame the mouse button (0 left, or a touch) was let go.</summary>
@@ -64,14 +67,26 @@ namespace UnityEngine {
 			buttonsReleasedThisFrame.Add(button);
 		}
 
+		public static void PressKey(KeyCode key) {
+			keysHeld.Add(key);
+		}
+
+		/// <summary>Lets go of the key this frame.</summary>
+		public static void ReleaseKey(KeyCode key) {
+			keysHeld.Remove(key);
+			keysReleasedThisFrame.Add(key);
+		}
+
 		/// <summary>The loop's call at the end of a frame: what happened this frame is over.</summary>
 		internal static void EndFrame() {
 			buttonsReleasedThisFrame.Clear();
+			keysReleasedThisFrame.Clear();
 		}
 
 		/// <summary>A fresh player: nothing held, no touches.</summary>
 		internal static void Reset() {
 			EndFrame();
+			keysHeld.Clear();
 			touches = new Touch[0];
 			mousePosition = Vector3.zero;
 		}

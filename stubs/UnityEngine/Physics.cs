@@ -1,5 +1,6 @@
-// Stand-in for Unity's physics (Unity engine): colliders as shapes with world bounds, and ray queries against
-// those bounds; no simulation, so nothing moves, falls or sends collision messages.
+// Stand-in for Unity's physics (Unity engine): colliders as shapes with world bounds, ray queries against
+// those bounds, and trigger messages when a rigidbody's collider and a trigger meet or part; no
+// simulation, so nothing falls or sends collision messages.
 using System.Collections.Generic;
 using System.Linq;
 
@@ -126,6 +127,52 @@ namespace UnityEngine {
 	public static class Physics {
 		/// <summary>Every layer except 2, "Ignore Raycast".</summary>
 		public const int DefaultRaycastLayers = ~(1 << 2);
+
+		/// <summary>Every collider made, in the scene or in a loaded prefab.</summary>
+		internal static readonly List<Collider> colliders = new List<Collider>();
+		private static readonly HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+
+		/// <summary>
+		/// The loop's call once a frame: two colliders of different objects whose bounds now overlap, one a trigger
+		/// and one beside a Rigidbody, send OnTriggerEnter to each other's object; when they part, OnTriggerExit.
+		/// </summary>
+		internal static void Step() {
+			colliders.RemoveAll(c => c.destroyed || c.gameObject == null || c.gameObject.destroyed);
+			List<(Collider collider, Bounds bounds, bool body)> live = colliders.Where(c => c.enabled && c.gameObject.inScene && c.gameObject.activeInHierarchy)
+				.Select(c => (c, c.bounds, c.GetComponent<Rigidbody>() != null)).ToList();
+			HashSet<(Collider, Collider)> now = new HashSet<(Collider, Collider)>();
+			for(int i = 0; i < live.Count; i++) {
+				for(int j = i + 1; j < live.Count; j++) {
+					if((live[i].collider.isTrigger || live[j].collider.isTrigger) && (live[i].body || live[j].body) && live[i].collider.gameObject != live[j].collider.gameObject
+						&& live[i].bounds.Intersects(live[j].bounds)) {
+						now.Add((live[i].collider, live[j].collider));
+					}
+				}
+			}
+			if(now.Count == 0 && touching.Count == 0) {
+				return;
+			}
+			foreach((Collider a, Collider b) in now.Where(pair => !touching.Contains(pair)).ToList()) {
+				Send(a.gameObject, "OnTriggerEnter", b);
+				Send(b.gameObject, "OnTriggerEnter", a);
+			}
+			foreach((Collider a, Collider b) in touching.Where(pair => !now.Contains(pair)).ToList()) {
+				Send(a.gameObject, "OnTriggerExit", b);
+				Send(b.gameObject, "OnTriggerExit", a);
+			}
+			touching.Clear();
+			touching.UnionWith(now);
+		}
+
+		internal static void Reset() {
+			touching.Clear();
+		}
+
+		private static void Send(GameObject target, string message, Collider other) {
+			if(target != null && !target.destroyed) {
+				target.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
+			}
+		}
 
 		/// <summary>Nothing is simulated, so no pair of colliders ever collides to be ignored.</summary>
 		public static void IgnoreCollision(Collider a, Collider b, bool ignore) {

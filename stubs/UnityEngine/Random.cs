@@ -1,9 +1,15 @@
-// Stand-in for UnityEngine.Random (Unity engine): pseudo-random numbers from a fixed seed, so runs repeat.
+// Stand-in for UnityEngine.Random (Unity engine): pseudo-random numbers from a seed; a fixed one until InitState,
+// so tests repeat (the Host seeds it from the clock, as the player does).
 namespace UnityEngine
 {
 	public static class Random
 	{
-		private static readonly System.Random generator = new System.Random(0);
+		private static System.Random generator = new System.Random(0);
+
+		public static void InitState(int seed)
+		{
+			generator = new System.Random(seed);
+		}
 
 		// Both ends can come out.
 		public static float Range(float minInclusive, float maxInclusive)
