@@ -143,17 +143,17 @@ public static class GridData
 
         switch (filter)
         {
+            case "Dropping":
+                // A free flat surface takes only an item that can be placed on one: the item
+                // selected in the quick inventory.
+                Item dropped = Manager<MenuManager>.Instance.QuickInventory.SelectedItem;
+                return empty || (tile.IsFlatSurface && entity.Item.CurrentStage.WorldData.LinkedItem == null && dropped != null && dropped.CurrentStage.WorldData.IsPlacable);
             case "Free":
                 return empty;
             case "Move":
             case "ToolBarPurchase":
                 // A flat surface with nothing on it takes an item too.
                 return empty || (tile.IsFlatSurface && entity.Item.CurrentStage.WorldData.LinkedItem == null);
-            case "Dropping":
-                // A free flat surface takes only an item that can be placed on one: the item
-                // selected in the quick inventory.
-                Item dropped = Manager<MenuManager>.Instance.QuickInventory.SelectedItem;
-                return empty || (tile.IsFlatSurface && entity.Item.CurrentStage.WorldData.LinkedItem == null && dropped != null && dropped.CurrentStage.WorldData.IsPlacable);
             case "Burying":
                 return outside && empty && !worldData.IsFarmGroundAt(x, z) && IsSoftGround(worldData, x, z);
             case "Farming":

@@ -45,10 +45,7 @@ namespace UnityEngine {
 		internal static void ClearScene() {
 			foreach(GameObject go in scene.ToList()) {
 				go.destroyed = true;
-				// Its components are gone with it, so a reference kept to one reads as null.
-				foreach(Component c in go.components) {
-					c.destroyed = true;
-				}
+				go.components.ForEach(c => c.destroyed = true);
 			}
 			scene.Clear();
 		}
