@@ -48,9 +48,6 @@ namespace Pathfinding {
 
 		public void ScanInternal() {
 			walkable = new bool[width * depth];
-			for(int i = 0; i < walkable.Length; i++) {
-				walkable[i] = true;
-			}
 			UpdateNodes(0, 0, width - 1, depth - 1);
 		}
 
@@ -83,26 +80,36 @@ namespace Pathfinding {
 			if(x0 > x1 || z0 > z1) {
 				return;
 			}
-			Vector3 a = NodePosition(x0, z0), b = NodePosition(x1, z1);
-			Bounds area = new Bounds((a + b) * 0.5f, new Vector3(Mathf.Abs(b.x - a.x) + nodeSize, 0f, Mathf.Abs(b.z - a.z) + nodeSize));
-			List<Bounds> obstacles = new List<Bounds>();
-			if(collision.collisionCheck) {
-				foreach(GameObject go in GameObject.SceneObjects()) {
-					if(go.activeInHierarchy && (collision.mask & (1 << go.layer)) != 0) {
-						foreach(Collider c in go.GetComponents<Collider>()) {
-							Bounds box = c.bounds;
-							if(c.enabled && !c.isTrigger && box.max.x >= area.min.x && box.min.x <= area.max.x && box.max.z >= area.min.z && box.min.z <= area.max.z) {
-								obstacles.Add(box);
+			for(int z = z0; z <= z1; z++) {
+				for(int x = x0; x <= x1; x++) {
+					walkable[x + z * width] = true;
+				}
+			}
+			if(!collision.collisionCheck) {
+				return;
+			}
+			Matrix4x4 toGrid = matrix.inverse;
+			foreach(GameObject go in GameObject.SceneObjects()) {
+				if(!go.activeInHierarchy || (collision.mask & (1 << go.layer)) == 0) {
+					continue;
+				}
+				foreach(Collider c in go.GetComponents<Collider>()) {
+					if(!c.enabled || c.isTrigger) {
+						continue;
+					}
+					Bounds box = c.bounds;
+					Vector3 lo = toGrid.MultiplyPoint3x4(box.min), hi = toGrid.MultiplyPoint3x4(box.max);
+					int bx0 = System.Math.Max(x0, Mathf.FloorToInt(Mathf.Min(lo.x, hi.x))), bx1 = System.Math.Min(x1, Mathf.CeilToInt(Mathf.Max(lo.x, hi.x)));
+					int bz0 = System.Math.Max(z0, Mathf.FloorToInt(Mathf.Min(lo.z, hi.z))), bz1 = System.Math.Min(z1, Mathf.CeilToInt(Mathf.Max(lo.z, hi.z)));
+					for(int z = bz0; z <= bz1; z++) {
+						for(int x = bx0; x <= bx1; x++) {
+							Vector3 p = NodePosition(x, z);
+							float top = p.y + collision.collisionOffset + collision.height;
+							if(p.x >= box.min.x && p.x <= box.max.x && p.z >= box.min.z && p.z <= box.max.z && box.max.y >= p.y && box.min.y <= top) {
+								walkable[x + z * width] = false;
 							}
 						}
 					}
-				}
-			}
-			for(int z = z0; z <= z1; z++) {
-				for(int x = x0; x <= x1; x++) {
-					Vector3 p = NodePosition(x, z);
-					float top = p.y + collision.collisionOffset + collision.height;
-					walkable[x + z * width] = !obstacles.Exists(box => p.x >= box.min.x && p.x <= box.max.x && p.z >= box.min.z && p.z <= box.max.z && box.max.y >= p.y && box.min.y <= top);
 				}
 			}
 		}
