@@ -1,6 +1,6 @@
 // Stand-in for Pathfinding.Seeker, Path and OnPathDelegate (A* Pathfinding Project): a character's path requests.
-// The path is searched at once on the scanned graph the start lies over, and handed to the callback before
-// StartPath returns.
+// The path is searched at once on the scanned graph the start and end lie over (straight on where no graph is
+// laid), and handed to the callback before StartPath returns.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -27,7 +27,11 @@ namespace Pathfinding {
 				}
 			}
 			List<Vector3> nodes = graph == null ? null : graph.Search(start, end);
-			if(nodes == null) {
+			if(graph == null) {
+				// No graph is laid over this part of the world: nothing stands in the way.
+				path.vectorPath.Add(start);
+				path.vectorPath.Add(end);
+			} else if(nodes == null) {
 				path.error = true;
 			} else {
 				int ex, ez;
