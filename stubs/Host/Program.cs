@@ -41,8 +41,7 @@ public static class Program {
 				Drag(new Vector2(points[0], points[1]), new Vector2(points[2], points[3]), points.Length > 4 ? (int)points[4] : 30);
 				break;
 			case "type":
-				string[] input = command[1].Split(' ', 2);
-				Type(input[0], input.Length > 1 ? input[1] : string.Empty);
+				Type(command[1]);
 				break;
 			case "key":
 				string[] key = command[1].Split(' ');
@@ -94,15 +93,26 @@ public static class Program {
 		Input.touches = new Touch[0];
 	}
 
-	/// <summary>The on-screen keyboard: the text goes into the UIInput at the path, then its submit where one listens.</summary>
-	public static void Type(string path, string text) {
-		GameObject target = GameObject.Find(path);
-		UIInput input = target == null ? null : target.GetComponent<UIInput>();
+	/// <summary>
+	/// The on-screen keyboard: "PATH TEXT" (a path may hold spaces, as "UI Root" does) puts the text into the
+	/// UIInput at the path, then its submit where one listens.
+	/// </summary>
+	public static void Type(string pathAndText) {
+		UIInput input = null;
+		int split = 0;
+		for(int i = 1; i <= pathAndText.Length && input == null; i++) {
+			if(i == pathAndText.Length || pathAndText[i] == ' ') {
+				GameObject candidate = GameObject.Find(pathAndText.Substring(0, i));
+				input = candidate == null ? null : candidate.GetComponent<UIInput>();
+				split = i;
+			}
+		}
 		if(input == null) {
-			System.Console.WriteLine("Host: no active input " + path);
+			System.Console.WriteLine("Host: no active input in " + pathAndText);
 			return;
 		}
-		input.value = text;
+		GameObject target = input.gameObject;
+		input.value = split < pathAndText.Length ? pathAndText.Substring(split + 1) : string.Empty;
 		target.SendMessage("OnSubmit", SendMessageOptions.DontRequireReceiver);
 		Engine.RunFrames(1);
 	}
@@ -125,7 +135,7 @@ public static class Program {
 
 	/// <summary>
 	/// What the screen shows, as text (the renderer's stand-in): the active UI objects under the path that show a
-	/// text or take a click, then the entities in the game camera's view with their tile and the point to tap.
+	/// text, take a click or take typed text, then the player's world and the entities in the game camera's view with their tile and the point to tap.
 	/// </summary>
 	public static string Screen(string path) {
 		System.Text.StringBuilder screen = new System.Text.StringBuilder();
@@ -133,8 +143,10 @@ public static class Program {
 		foreach(Transform t in root == null ? new Transform[0] : root.GetComponentsInChildren<Transform>()) {
 			UILabel label = t.GetComponent<UILabel>();
 			bool clickable = t.gameObject.GetComponents<MonoBehaviour>().Any(c => Receives(c.GetType()));
-			if(clickable || (label != null && label.enabled && label.text.Length > 0)) {
-				screen.AppendLine("ui " + PathOf(t) + (label != null ? " \"" + label.text.Replace("\n", "\\n") + "\"" : string.Empty) + (clickable ? " [click]" : string.Empty));
+			UIInput input = t.GetComponent<UIInput>();
+			if(clickable || input != null || (label != null && label.enabled && label.text.Length > 0)) {
+				screen.AppendLine("ui " + PathOf(t) + (label != null ? " \"" + label.text.Replace("\n", "\\n") + "\"" : string.Empty) + (clickable ? " [click]" : string.Empty)
+					+ (input != null ? " [input \"" + input.value + "\"]" : string.Empty));
 			}
 		}
 		Camera camera = Manager<GameManager>.Instance.CameraSystem == null ? null : Manager<GameManager>.Instance.CameraSystem.GameCamera;
@@ -143,7 +155,8 @@ public static class Program {
 			screen.AppendLine("world " + player.World3D.World);
 		}
 		foreach(Entity entity in camera == null || path != "UI Root" ? Enumerable.Empty<Entity>() : Engine.SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Entity>())) {
-			Vector3 point = camera.WorldToScreenPoint(entity.transform.position);
+			// A tap lands where its ray meets the plane at the player's height, so the point is taken there.
+			Vector3 point = camera.WorldToScreenPoint(new Vector3(entity.transform.position.x, player != null ? player.transform.position.y : 0f, entity.transform.position.z));
 			if(point.z > 0f && point.x >= 0f && point.x <= UnityEngine.Screen.width && point.y >= 0f && point.y <= UnityEngine.Screen.height) {
 				int layer = Mathf.Max(0, Mathf.FloorToInt(entity.transform.position.x / Constants.WORLD_OFFSET_VECTOR.x));
 				screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "world {0} {1} tile {2} {3} tap {4:0.0} {5:0.0}", entity.Type, entity.name,

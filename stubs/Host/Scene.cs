@@ -8,12 +8,15 @@ using UnityEngine;
 public static class Scene {
 	private static readonly string[] screenBases = { "Menu", "Popup", "Message", "Transition" };
 	private static readonly string[] hudParts = { "BaseObjectMenu", "FloaterObjects", "AnimationObjects" };
+	/// <summary>The scene's other scripts that nothing else creates, each on an object of its own.</summary>
+	private static readonly string[] sceneScripts = { "AndroidManager", "NativeSharing", "PlatformManager", "SteamCallbackManager", "TakeScreenshot" };
 
 	/// <summary>
 	/// A fresh player: empties the loop, then makes a "Managers" object with one child per manager
 	/// class and a "UI Root" with one object per screen class, each named after its class (from
 	/// Resources/Scene/Managers/NAME or Scene/UI/NAME where the scene's values are described), and one per
-	/// other screen of Scene/UI (a popup opened by name, of a base class). Null [SerializeField]
+	/// other screen of Scene/UI (a popup opened by name, of a base class), and a "Scene" object with the scene's
+	/// other scripts (from Scene/Objects/NAME where described). Null [SerializeField]
 	/// references get a fresh object; then the scene wakes, as a loaded scene does.
 	/// </summary>
 	public static void Load() {
@@ -31,13 +34,18 @@ public static class Scene {
 		foreach(GameObject prefab in Resources.LoadAll<GameObject>("Scene/UI").Where(p => ui.transform.Find(p.name) == null)) {
 			GameObject.Instantiate(prefab, ui.transform).name = prefab.name;
 		}
-		foreach(GameObject root in new[] { managers, ui }) {
+		GameObject scripts = Root("Scene");
+		foreach(Type type in types.Where(t => sceneScripts.Contains(t.Name))) {
+			Add(scripts.transform, "Scene/Objects/", type);
+		}
+		foreach(GameObject root in new[] { managers, ui, scripts }) {
 			foreach(MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true)) {
 				Wire(component);
 			}
 		}
 		managers.SetActive(true);
 		ui.SetActive(true);
+		scripts.SetActive(true);
 	}
 
 	/// <summary>The object of a class: from its prefab in the folder when one is there, else a bare one.</summary>

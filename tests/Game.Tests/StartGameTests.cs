@@ -6,6 +6,7 @@ using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
+[Collection("Engine")]
 public class StartGameTests {
 	private const string NewGameToIsland = "frames 300\nclick LoadingBarButton\nframes 900\n";
 	// The screen point of the intro's target tile, seen through the game camera.
@@ -58,7 +59,7 @@ public class StartGameTests {
 		Assert.Contains("not a save", File.ReadAllText(prefs));
 	}
 
-	private static string TempPrefs() {
+	internal static string TempPrefs() {
 		return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
 	}
 
@@ -80,7 +81,7 @@ public class StartGameTests {
 	}
 
 	/// <summary>Starts the game as its own process, as a player does, and returns what it printed.</summary>
-	private static string Run(string prefs, string commands) {
+	internal static string Run(string prefs, string commands) {
 		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
 		start.ArgumentList.Add(prefs);
