@@ -122,6 +122,13 @@ public class ChatTab : Tab
 	/// </summary>
 	public void UpdateTab(string id)
 	{
+		// The nickname view waits for the player, so a connection under way no longer shows the rooms.
+		if (id == "UsernameContent")
+		{
+			StopCoroutine("Connect");
+			CloseProgress();
+		}
+
 		foreach (KeyValuePair<string, UIObject> view in content)
 		{
 			if (view.Key != id)
@@ -161,7 +168,8 @@ public class ChatTab : Tab
 
 	/// <summary>
 	/// Connects (when not connected yet), asks for the rooms and lists them once each room has
-	/// answered or the wait is over. A failed connection is reported to the player.
+	/// answered or the wait is over. A nickname the server refuses brings back the nickname view;
+	/// a failed or lost connection is reported to the player.
 	/// </summary>
 	private IEnumerator Connect()
 	{
@@ -169,12 +177,25 @@ public class ChatTab : Tab
 
 		if (!chatManager.IsConnected)
 		{
+			// The link of a refused nickname is dropped, so a new nickname logs in afresh.
+			if (chatManager.HasNicknameError)
+			{
+				chatManager.Disconnect();
+			}
+
 			chatManager.Connect();
 
 			float connecting = 0.0f;
 			while (!chatManager.IsConnected)
 			{
-				if (chatManager.HasConnectionError || chatManager.HasNicknameError || connecting >= connectTimeout)
+				if (chatManager.HasNicknameError)
+				{
+					CloseProgress();
+					chatManager.HandleNicknameError(FeedbackMessage.MessageTypes.IrcNicknameError);
+					yield break;
+				}
+
+				if (chatManager.HasConnectionError || connecting >= connectTimeout)
 				{
 					CloseProgress();
 					chatManager.HandleError(FeedbackMessage.MessageTypes.IrcConnectionError);
@@ -196,12 +217,22 @@ public class ChatTab : Tab
 		}
 
 		CloseProgress();
+
+		if (!chatManager.IsConnected)
+		{
+			chatManager.HandleError(FeedbackMessage.MessageTypes.IrcConnectionError);
+			yield break;
+		}
+
 		UpdateTab("ChatRoomsContent");
 	}
 
+	/// <summary>
+	/// Closes the chat's progress message; another message (a notice) stays up.
+	/// </summary>
 	private void CloseProgress()
 	{
-		if (Manager<MenuManager>.Instance.Messages.Assigned)
+		if (Manager<MenuManager>.Instance.Messages.Current is ProgressMessage)
 		{
 			Manager<MenuManager>.Instance.Messages.Current.Close();
 		}

@@ -200,6 +200,7 @@ public class IrcConnection : BaseClass
 		case yIRC.ReceiveType.ErrorMessage:
 			switch(e.Data.ReplyCode) {
 				case yIRC.ReplyCode.ErrorErroneusNickname:
+				case yIRC.ReplyCode.ErrorNicknameInUse:
 					// Only reported to the player after registration; an error during login just
 					// sets the state.
 					if (ConnectionState == ConnectionStates.Registered) {

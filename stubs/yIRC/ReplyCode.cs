@@ -4,6 +4,7 @@ namespace yIRC {
 		Null = 0,
 		Welcome = 1,
 		List = 322,
-		ErrorErroneusNickname = 432
+		ErrorErroneusNickname = 432,
+		ErrorNicknameInUse = 433
 	}
 }
