@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.IO;
-using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
@@ -113,14 +112,14 @@ public class ChatTests : IClassFixture<IrcServer> {
 	}
 
 	/// <summary>The scene with its chat pointed at the test's server, up to a new game on the island.</summary>
-	private void Boot(int frames = 1200) {
+	private void Boot() {
 		PlayerPrefs.FilePath = null;
 		Scene.Load();
 		object irc = typeof(ChatManager).GetField("irc", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Manager<ChatManager>.Instance);
 		irc.GetType().GetField("port", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(irc, server.Port);
 		Engine.RunFrames(300);
 		Program.Click("LoadingBarButton");
-		Engine.RunFrames(frames - 300);
+		Engine.RunFrames(900);
 	}
 
 	/// <summary>Frames at real time until the condition holds, so the server's answers arrive.</summary>
@@ -205,5 +204,48 @@ public class ChatTests : IClassFixture<IrcServer> {
 			ben.Send("WHOIS " + nickname);
 			ben.WaitFor(" 401 ");
 		}
+	}
+
+	[Fact]
+	public void ANicknameTheServerRefusesBringsBackTheNicknameViewAndSettingsChangeIt() {
+		Boot();
+		Program.Click("ChatButton");
+		Type("UsernameContent/Input", "Zoë");
+		Program.Click(Chat + "UsernameContent/RegisterButton");
+		Until(() => Notice() != null);
+		Engine.RunFrames(600);
+		Assert.Equal(FeedbackMessage.MessageTypes.IrcNicknameError, Notice().MessageType);
+		Assert.NotNull(Find("UsernameContent"));
+		Assert.True(Manager<ChatManager>.Instance.IsDisconnected);
+		Program.Click("UI Root/FeedbackMessage/PopupPanel/Content/ContinueButton");
+
+		Type("UsernameContent/Input", "Zoe");
+		Program.Click(Chat + "UsernameContent/RegisterButton");
+		Until(() => Find("ChatRoomsContent") != null);
+
+		// Settings' username button opens the nickname view, which stays while the chat is connected.
+		Program.Click("UI Root/InventoryPopup/PopupPanel/TabButtons/SettingsTabButton");
+		Program.Click("UI Root/InventoryPopup/PopupPanel/Content/Tabs/SettingsTab/Content/Settings/SettingsPanel/Table/07_UsernameSettings/UsernameButton");
+		for(int i = 0; i < 60; i++) {
+			Thread.Sleep(5);
+			Engine.RunFrames(10);
+		}
+		Assert.NotNull(Find("UsernameContent"));
+		Assert.Null(Manager<MenuManager>.Instance.Messages.Current);
+		Engine.Quit();
+	}
+
+	[Fact]
+	public void TheWordFilterHidesWholeWordsInAnySpellingAndPartsOfWordsWhereTheDataSays() {
+		Scene.Load();
+		Engine.RunFrames(2);
+		ChatManager chat = Manager<ChatManager>.Instance;
+		Assert.Equal("oh ****", chat.WordFilter.Process("oh darn"));
+		Assert.Equal("**** it, ****!", chat.WordFilter.Process("D a R n it, HECK!"));
+		Assert.Equal("heckle and darned", chat.WordFilter.Process("heckle and darned"));
+		Assert.Equal("s****py", chat.WordFilter.Process("scrappy"));
+		Assert.False(chat.RegisterNickname("Darn It"));
+		Assert.False(chat.RegisterNickname("Stupidface"));
+		Assert.False(chat.IsRegistered);
 	}
 }
