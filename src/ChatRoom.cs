@@ -86,10 +86,10 @@ public class ChatRoom : BaseClass
 		// negative on an empty channel.
 		numberOfUsers = channelInfo.UserCount - numberOfOperators;
 		
-		// Only rooms not yet joined may become Full, so a joined room stays enterable even at
-		// capacity.
-		if (roomState < RoomStates.Joined && numberOfUsers >= userLimit) {
-			roomState = RoomStates.Full;
+		// Rooms not yet joined are Full at capacity and Available again below it; a joined room
+		// stays enterable even at capacity.
+		if (roomState < RoomStates.Joined) {
+			roomState = numberOfUsers >= userLimit ? RoomStates.Full : RoomStates.Available;
 		}
 		
 		channelInfoReceived = true;
