@@ -200,9 +200,11 @@ public class ChatTests : IClassFixture<IrcServer> {
 			Assert.NotNull(Find("ChatRoomsContent"));
 			string nickname = Manager<ChatManager>.Instance.FormattedNickname;
 			Engine.Quit();
-			Thread.Sleep(100);
-			ben.Send("WHOIS " + nickname);
-			ben.WaitFor(" 401 ");
+			for(int i = 0; i < 50 && !ben.Has(" 401 "); i++) {
+				ben.Send("WHOIS " + nickname);
+				Thread.Sleep(100);
+			}
+			Assert.True(ben.Has(" 401 "), nickname + " is still on the server");
 		}
 	}
 
