@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// The loading screen. It is set while the managers start; StartTransition then checks the
-/// version, builds the game (GameManager.InitializeGame reports its progress through
+/// version, offers the save slots when one holds a game, builds the game (GameManager.InitializeGame reports its progress through
 /// UpdatePercentage) and waits on the loading bar until the player starts. Starting hides the
 /// screen for good: it leaves MenuManager and the startup popups begin.
 /// </summary>
@@ -51,6 +51,12 @@ public class StartGameTransition : Transition
 	public override IEnumerator HandleTransition()
 	{
 		yield return StartCoroutine(Manager<ConnectionManager>.Instance.GetVersion());
+
+		// With a game in any slot the player chooses the slot first; the chosen one is loaded below
+		// (an empty one starts a new game in it).
+		if(BuildProfile.Instance.HandleSaveData && HandleData.HasSaveData) {
+			yield return StartCoroutine(Manager<GameManager>.Instance.HandlePopup("SaveGamePopup"));
+		}
 
 		yield return StartCoroutine(Manager<GameManager>.Instance.InitializeGame());
 

@@ -9,6 +9,8 @@ using Xunit;
 public class StartGameTests {
 	private const string NewGameToIsland = "frames 300\nclick LoadingBarButton\nframes 900\n";
 	// The screen point of the intro's target tile, seen through the game camera.
+	// With a save in any slot the start first offers the slots: the first one is chosen.
+	private const string ChooseSlot1 = "frames 300\nclick UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton\n";
 	private const string TapIntroTarget = "tap 833.4 330.1\nframes 600\n";
 
 	[Fact]
@@ -34,7 +36,7 @@ public class StartGameTests {
 		Assert.Contains("[TutorialManager] Intro tutorial completed", first);
 		JsonElement saved = Save(prefs);
 
-		string second = Run(prefs, NewGameToIsland + "quit\n");
+		string second = Run(prefs, ChooseSlot1 + NewGameToIsland + "quit\n");
 		Assert.Contains("sessions: 2, first session: False", second);
 		Assert.DoesNotContain("Start intro tutorial", second);
 		Assert.Contains("[SET MENU]", second);
@@ -51,7 +53,7 @@ public class StartGameTests {
 	public void ABrokenSaveStopsTheLoadingAndIsNotOverwritten() {
 		string prefs = TempPrefs();
 		File.WriteAllText(prefs, "{\"ints\":{},\"floats\":{},\"strings\":{\"SaveData\":\"not a save\"}}");
-		string log = Run(prefs, NewGameToIsland + "quit\n");
+		string log = Run(prefs, ChooseSlot1 + NewGameToIsland + "quit\n");
 		Assert.Contains("[HANDLE SAVE DATA]", log);
 		Assert.DoesNotContain("[INITIALIZE CATALOGUE BADGES]", log);
 		Assert.DoesNotContain("[SET MENU]", log);
