@@ -8,6 +8,7 @@ using UnityEngine;
 public static class Program {
 	public static void Main(string[] args) {
 		PlayerPrefs.FilePath = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.prefs.json");
+		UseGameServer(Environment.GetEnvironmentVariable("GAME_SERVER"));
 		Scene.Load();
 		Engine.RunFrames(1);
 		string line;
@@ -62,5 +63,16 @@ public static class Program {
 		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
 		Engine.RunFrames(1);
+	}
+
+	/// <summary>
+	/// GAME_SERVER (e.g. http://127.0.0.1:8080, the game server stand-in): the code's fixed host is sent there and
+	/// the build's persistent connection is on. Unset, the offline start stays as built.
+	/// </summary>
+	private static void UseGameServer(string server) {
+		if(!string.IsNullOrEmpty(server)) {
+			WWW.Server = server;
+			typeof(BuildProfile).GetField("persistantConnection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(BuildProfile.Instance, true);
+		}
 	}
 }
