@@ -69,7 +69,7 @@ public static class Program {
 	/// GAME_SERVER (e.g. http://127.0.0.1:8080, the game server stand-in): the code's fixed host is sent there and
 	/// the build's persistent connection is on. Unset, the offline start stays as built.
 	/// </summary>
-	private static void UseGameServer(string server) {
+	public static void UseGameServer(string server) {
 		if(!string.IsNullOrEmpty(server)) {
 			WWW.Server = server;
 			typeof(BuildProfile).GetField("persistantConnection", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(BuildProfile.Instance, true);

@@ -45,6 +45,9 @@ namespace UnityEngine {
 		internal static void ClearScene() {
 			foreach(GameObject go in scene.ToList()) {
 				go.destroyed = true;
+				foreach(Component c in go.components) {
+					c.destroyed = true;
+				}
 			}
 			scene.Clear();
 		}
