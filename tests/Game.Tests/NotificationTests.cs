@@ -1,0 +1,32 @@
+using UnityEngine;
+using Xunit;
+
+[Collection("Engine")]
+public class NotificationTests {
+	[Fact]
+	public void TheFirstNotificationIsAskedForAndOnceAcceptedIsScheduledAndSaved() {
+		PlayerPrefs.FilePath = null;
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+		Program.Tap(new Vector2(833.4f, 330.1f));
+		Engine.RunFrames(600);
+		// Two levels' worth of XP, then the level up popup is closed.
+		Manager<LevelManager>.Instance.AddXP(400, false);
+		Engine.RunFrames(60);
+		Manager<MenuManager>.Instance.Popups.Current.Close();
+
+		Manager<LevelManager>.Instance.AddXP(10);
+		Engine.RunFrames(60);
+		Popup accept = Manager<MenuManager>.Instance.Get<Popup>("NotificationAcceptPopup");
+		Assert.Same(accept, Manager<MenuManager>.Instance.Popups.Current);
+
+		Program.Click("UI Root/NotificationAcceptPopup/PopupPanel/Content/AcceptButton");
+		Assert.False(accept.Enabled);
+		Assert.False(Manager<NotificationManager>.Instance.firstNotification);
+		HandleData.SaveGame();
+		// A level up notification (type 0) is kept for rescheduling.
+		Assert.Contains("\"Notifications\":[{\"Type\":0,", PlayerPrefs.GetString(HandleData.SAVE_ID));
+	}
+}
