@@ -177,6 +177,7 @@ public class RecordManager : Manager<RecordManager>
         base.Initialize ();
         
         InitializeBase();
+        InitializeKamcord();
     }
 
     ///初期化

@@ -1,4 +1,4 @@
-// Stand-in for Kamcord (the Kamcord gameplay recording plug-in): recording; it takes the calls and records nothing.
+// Stand-in for Kamcord (the Kamcord gameplay recording plug-in): recording; it takes the calls and records nothing; its share view is a line in the log.
 using System;
 using UnityEngine;
 
@@ -9,6 +9,7 @@ public class Kamcord : MonoBehaviour {
 	public string appName;
 
 	static bool recordingEnabled = true;
+	static string videoTitle;
 
 	public static event Action<bool> isEnabledChanged;
 
@@ -45,6 +46,7 @@ public class Kamcord : MonoBehaviour {
 	}
 
 	public static void SetVideoTitle(string title) {
+		videoTitle = title;
 	}
 	#endregion
 
@@ -63,7 +65,9 @@ public class Kamcord : MonoBehaviour {
 	#endregion
 
 	#region Views
+	/// <summary>The recorder's own view, where the last video is shared: here it is only named in the log.</summary>
 	public static void ShowView() {
+		Debug.Log("[Kamcord] share view: " + videoTitle);
 	}
 
 	public static void ShowWatchView() {
