@@ -9,8 +9,9 @@ namespace UnityEngine {
 		public static int targetFrameRate = -1;
 		public static bool runInBackground;
 
-		/// <summary>This player has no browser to open the page in.</summary>
+		/// <summary>This player has no browser to open the page in: the page is named in the log.</summary>
 		public static void OpenURL(string url) {
+			Debug.Log("[Application] open " + url);
 		}
 
 		public static void Quit() {
