@@ -80,8 +80,9 @@ public class ParseManager : Manager<ParseManager>
 
 	/// <summary>
 	/// Uploads the active save of the logged in player. With checkConflict the server refuses a
-	/// save older than its own. onComplete runs after a successful upload, onFailed after an
-	/// error (the server may not be reachable).
+	/// save older than its own, and the player chooses between the two (ChooseSaveGamePopup).
+	/// onComplete runs after a successful upload, onFailed after an error (the server may not be
+	/// reachable).
 	/// </summary>
 	public void Synchronize(bool checkConflict, Action onComplete, Action onFailed)
 	{
@@ -113,6 +114,17 @@ public class ParseManager : Manager<ParseManager>
 		{
 			if (onFailed != null)
 				onFailed();
+			yield break;
+		}
+
+		// With checkConflict the server refuses a save older than its own and answers with its
+		// save instead of "OK": sync stops until the player chooses one of the two.
+		if (checkConflict && www.text != "OK")
+		{
+			HandleData.SetInt(HandleData.NEEDS_MANUAL_SYNC_ID, 1);
+			StopParseSync();
+			((ChooseSaveGamePopup)Manager<MenuManager>.Instance.Get<Popup>("ChooseSaveGamePopup")).AssignSaveGames(HandleData.GetString(HandleData.ActiveSaveId), www.text);
+			Manager<MenuManager>.Instance.Set<Popup>("ChooseSaveGamePopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Hide);
 			yield break;
 		}
 
