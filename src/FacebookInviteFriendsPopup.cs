@@ -49,6 +49,7 @@ public class FacebookInviteFriendsPopup : Popup
 		giftLocalizedObject.UpdateLabel(string.Format("FREE_{0}", Manager<FacebookManager>.Instance.InviteGifts.RandomType.ToString().ToUpper()));
 
 		UpdateFriends();
+		Manager<AnalyticsManager>.Instance.SeesInviteFriends(Manager<FacebookManager>.Instance.InviteGifts.RandomType.ToString());
 	}
 
 	/// <summary>
@@ -75,10 +76,17 @@ public class FacebookInviteFriendsPopup : Popup
 	}
 
 	/// <summary>
-	/// Invites the toggled friends.
+	/// Invites the toggled friends. Without Facebook the player is asked to log in first, and the
+	/// friends are listed once logged in.
 	/// </summary>
 	public void Invite()
 	{
+		if (!Manager<FacebookManager>.Instance.IsLoggedIn)
+		{
+			Manager<FacebookManager>.Instance.Login(FacebookManager.RequestPermissionType.Read, UpdateFriends);
+			return;
+		}
+
 		List<FBUser> selectedFriends = friends.FindAll(f => f.IsToggled);
 
 		if (selectedFriends.IsFilled())

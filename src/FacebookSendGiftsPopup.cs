@@ -59,7 +59,11 @@ public class FacebookSendGiftsPopup : Popup
 
 	public void Send()
 	{
-		Manager<FacebookManager>.Instance.HandleStartOfGameRequest(friends.FindAll(f => f.IsToggled));
+		List<FBUser> selectedFriends = friends.FindAll(f => f.IsToggled);
+		FBGift gift = Manager<FacebookManager>.Instance.SendGifts;
+
+		Manager<FacebookManager>.Instance.HandleStartOfGameRequest(selectedFriends);
+		Manager<AnalyticsManager>.Instance.ShareSendGifts(gift.RandomType.ToString(), selectedFriends.Count, gift.TargetId);
 
 		Close();
 	}
