@@ -1,4 +1,4 @@
-// Stand-in for Facebook.Unity.FB (Facebook SDK for Unity): no account can sign in here, so a login is cancelled and Graph calls answer that nobody is logged in.
+// Stand-in for Facebook.Unity.FB (Facebook SDK for Unity): no account can sign in here, so a login is cancelled (a line in the log) and Graph calls answer that nobody is logged in.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -32,12 +32,14 @@ namespace Facebook.Unity {
 		/// The login dialog is closed without signing in: the callback gets a cancelled result.
 		/// </summary>
 		public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) {
+			Debug.Log("[Facebook] login dialog closed without signing in");
 			if (callback != null) {
 				callback(new LoginResult(CancelledReply, null));
 			}
 		}
 
 		public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null) {
+			Debug.Log("[Facebook] login dialog closed without signing in");
 			if (callback != null) {
 				callback(new LoginResult(CancelledReply, null));
 			}
