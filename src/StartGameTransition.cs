@@ -3,9 +3,9 @@ using System.Collections;
 
 /// <summary>
 /// The loading screen. It is set while the managers start; StartTransition then checks the
-/// version, offers the save slots when one holds a game, builds the game (GameManager.InitializeGame reports its progress through
-/// UpdatePercentage) and waits on the loading bar until the player starts. Starting hides the
-/// screen for good: it leaves MenuManager and the startup popups begin.
+/// version, offers the save slots when one holds a game, builds the game (GameManager.InitializeGame
+/// reports its progress through UpdatePercentage) and waits on the loading bar until the player
+/// starts. Starting hides the screen for good: it leaves MenuManager and the startup popups begin.
 /// </summary>
 public class StartGameTransition : Transition
 {
