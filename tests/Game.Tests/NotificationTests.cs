@@ -1,3 +1,4 @@
+using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
@@ -27,6 +28,7 @@ public class NotificationTests {
 		Assert.False(Manager<NotificationManager>.Instance.firstNotification);
 		HandleData.SaveGame();
 		// A level up notification (type 0) is kept for rescheduling.
-		Assert.Contains("\"Notifications\":[{\"Type\":0,", PlayerPrefs.GetString(HandleData.SAVE_ID));
+		JsonElement saved = JsonDocument.Parse(PlayerPrefs.GetString(HandleData.SAVE_ID)).RootElement;
+		Assert.Equal(0, saved.GetProperty("NotificationManager").GetProperty("Notifications")[0].GetProperty("Type").GetInt32());
 	}
 }
