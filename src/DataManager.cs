@@ -8,7 +8,8 @@ using System.Collections;
 public class DataManager : Manager<DataManager> {
 	#region Variables
 	/// <summary>
-	/// The player model of the outfit screens, wired in the scene.
+	/// The player model of the outfit and progress screens, wired in the scene (its rig is the
+	/// player's).
 	/// </summary>
 	[SerializeField]
 	private PlayerOutfitPreview playerPreview;
@@ -62,6 +63,15 @@ public class DataManager : Manager<DataManager> {
 	#endregion
 
 	#region Functions
+	/// <summary>
+	/// The preview model builds its outfit on its rig once, before the outfit screens show it.
+	/// </summary>
+	public override void Initialize() {
+		base.Initialize();
+
+		playerPreview.InitializeBase();
+	}
+
 	public override void NewGame() {
 		base.NewGame();
 
