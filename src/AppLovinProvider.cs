@@ -29,7 +29,7 @@ public class AppLovinProvider : AdvertisementProvider
 		{
 			// Seeding each type with an expiry of now makes the first HasCached call query the SDK
 			// instead of returning the stored false.
-			LastCacheResult.Add(aType, new System.Collections.Generic.KeyValuePair<System.DateTime, bool>(System.DateTime.UtcNow, false));
+			LastCacheResult.TryAdd(aType, new System.Collections.Generic.KeyValuePair<System.DateTime, bool>(System.DateTime.UtcNow, false));
 		}
 		
         AppLovin.SetSdkKey(Key_API);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The part of the HUD shown over every menu: the gem and pearl counters, the screenshot button
-/// and the record button.
+/// and the record button; it also keeps the in-game menu's speed-up counter up to date.
 /// </summary>
 public class BaseObjectMenu : UIObject
 {
@@ -11,6 +11,7 @@ public class BaseObjectMenu : UIObject
 	private CreditsButton creditsButton;
 	private ScreenshotButton screenshotButton;
 	private RecordButton recordButton;
+	private SpeedUpsButton speedUpsButton;
 
 	#endregion
 
@@ -47,6 +48,9 @@ public class BaseObjectMenu : UIObject
 		creditsButton.InitializeBase();
 		screenshotButton.InitializeBase();
 		recordButton.InitializeBase();
+
+		speedUpsButton = Manager<MenuManager>.Instance.InGameMenu.CachedTransform.FindChild("Anchor_TopRight/SpeedUpsButton").GetComponent<SpeedUpsButton>();
+		speedUpsButton.InitializeBase();
 	}
 
 	#endregion
@@ -67,11 +71,12 @@ public class BaseObjectMenu : UIObject
 	#region Updating
 
 	/// <summary>
-	/// The counters show the player's gems and pearls.
+	/// The counters show the player's gems, pearls and speed-ups.
 	/// </summary>
 	public void UpdateCredits()
 	{
 		creditsButton.UpdateCredits();
+		speedUpsButton.UpdateCredits();
 	}
 
 	/// <summary>

@@ -11,7 +11,7 @@ public class ChartboostProvider : AdvertisementProvider
     {
 		foreach(AdvertisementType aType in Manager<AdvertisementManager>.Instance.AdvertisementTypes)
 		{
-			LastCacheResult.Add(aType, new System.Collections.Generic.KeyValuePair<System.DateTime, bool>(System.DateTime.UtcNow, false));
+			LastCacheResult.TryAdd(aType, new System.Collections.Generic.KeyValuePair<System.DateTime, bool>(System.DateTime.UtcNow, false));
 		}
 
         // With auto caching off, a shown ad is not replaced until CacheAds runs again for that

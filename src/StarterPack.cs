@@ -138,7 +138,11 @@ public class StarterPack
     {
         InAppPurchase purchase = CurrentPurchase;
         if (purchase != null)
+        {
+            // The store hands this back with the purchase (its payload) to name what was bought.
+            purchase.RewardId = id;
             Manager<InAppPurchaseManager>.Instance.HandlePurchase(purchase.ProductId);
+        }
     }
 
     /// <summary>

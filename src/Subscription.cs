@@ -114,7 +114,11 @@ public class Subscription
     {
         InAppPurchase purchase = FindPurchase(id.ToLower());
         if (purchase != null)
+        {
+            // The store hands this back with the purchase (its payload) to name what was bought.
+            purchase.RewardId = id;
             Manager<InAppPurchaseManager>.Instance.HandlePurchase(purchase.ProductId);
+        }
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ public class UnityAdsProvider : AdvertisementProvider
     {
 		foreach(AdvertisementType aType in Manager<AdvertisementManager>.Instance.AdvertisementTypes)
 		{
-			LastCacheResult.Add(aType, new System.Collections.Generic.KeyValuePair<System.DateTime, bool>(System.DateTime.UtcNow, false));
+			LastCacheResult.TryAdd(aType, new System.Collections.Generic.KeyValuePair<System.DateTime, bool>(System.DateTime.UtcNow, false));
 		}
 
         if(UnityEngine.Advertisements.Advertisement.isSupported)
