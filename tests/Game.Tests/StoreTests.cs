@@ -1,0 +1,118 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The catalogue, outfits and currency offers, reached as a player does: a new game, the intro,
+/// the inventory button and the popup's tabs.
+/// </summary>
+[Collection("Engine")]
+public class StoreTests {
+	private const string Tabs = "InventoryPopup/PopupPanel/Content/Tabs/";
+
+	[Fact]
+	public void ItemsBoughtWithGemsAreInTheInventoryAfterARestartAndOneTooDearIsRefused() {
+		string prefs = NewGameAfterIntro();
+		OpenTab("CatalogueTabButton");
+
+		Click(BuyButton("CatalogueTab", "Fish Food"));
+		Assert.Equal("You don't have enough gems for this.", Label("FeedbackMessage/PopupPanel/Content/Message"));
+		Assert.Empty(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects);
+		Click(GameObject.Find("UI Root").transform.Find("FeedbackMessage/PopupPanel/Content/ContinueButton").gameObject);
+
+		Gems.Add(12);
+		Click(BuyButton("CatalogueTab", "Fish Food"));
+		Category("CatalogueTab", "Decoration");
+		Click(BuyButton("CatalogueTab", "Wooden Fence"));
+		Assert.Equal(2, Gems.Amount);
+		Click(BuyButton("CatalogueTab", "Red Pillow"));
+		Assert.Equal(2, Gems.Amount);
+
+		Engine.Quit();
+		PlayerPrefs.FilePath = prefs;
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+		Assert.Equal(new[] { "FENCE_WOOD_MIDDLE", "FISH_FOOD_BASIC" }, Manager<GameManager>.Instance.ItemSystem.Inventory.Objects.Select(i => i.ID).OrderBy(i => i).ToArray());
+		Assert.Equal(2, Gems.Amount);
+	}
+
+	[Fact]
+	public void AnOutfitBoughtIsWornAndALockedOneHasNoBuyButton() {
+		NewGameAfterIntro();
+		OpenTab("OutfitTabButton");
+		Gems.Add(10);
+
+		Category("OutfitTab", "Clothing");
+		Transform shirt = Badge("OutfitTab", "Flower Shirt");
+		Assert.False(shirt.Find("Front/Active").gameObject.activeSelf);
+		Assert.Equal("Level 2", Label(shirt.Find("Front/Inactive/RequiredLevel")));
+
+		Category("OutfitTab", "Shoes");
+		Click(BuyButton("OutfitTab", "Blue Boat Shoes"));
+		Item shoes = Manager<GameManager>.Instance.ItemSystem.Outfits.Objects.Single();
+		Assert.Equal("SHOES_BOAT_BLUE", shoes.ID);
+		Assert.True(shoes.CurrentStage.OutfitData.Equiped);
+		Assert.Same(shoes, Manager<DataManager>.Instance.PlayerData.Outfit.OutfitData[(int)ItemOutfitData.OutfitTypes.Shoes]);
+		Assert.Equal("Unequip", Label(Badge("OutfitTab", "Blue Boat Shoes").Find("Front/Active/UseButton/Title")));
+		Assert.Equal(0, Gems.Amount);
+	}
+
+	private static Currency Gems {
+		get { return Manager<DataManager>.Instance.PlayerData.Currency.Gems; }
+	}
+
+	private static string NewGameAfterIntro() {
+		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		PlayerPrefs.FilePath = prefs;
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+		Program.Tap(new Vector2(833.4f, 330.1f));
+		Engine.RunFrames(600);
+		return prefs;
+	}
+
+	private static void OpenTab(string tabButton) {
+		Program.Click("InventoryButton");
+		Engine.RunFrames(5);
+		Program.Click(tabButton);
+		Engine.RunFrames(5);
+	}
+
+	/// <summary>Taps the tab's category button of the category.</summary>
+	private static void Category(string tab, string id) {
+		Click(GameObject.Find("UI Root").transform.Find(Tabs + tab).GetComponentsInChildren<CatalogueTabButton>().Single(b => b.Category != null && b.Category.ID == id).gameObject);
+		Engine.RunFrames(5);
+	}
+
+	private static Transform Badge(string tab, string title) {
+		Transform badges = GameObject.Find("UI Root").transform.Find(Tabs + tab + "/Content/ScrollView/Badges");
+		return badges.GetComponentsInChildren<CatalogueItemBadge>().Single(b => Label(b.transform.Find("Title")) == title).transform;
+	}
+
+	private static GameObject BuyButton(string tab, string title) {
+		return Badge(tab, title).Find("Front/Active/BuyButton").gameObject;
+	}
+
+	private static string Label(string path) {
+		return Label(GameObject.Find("UI Root").transform.Find(path));
+	}
+
+	private static string Label(Transform transform) {
+		return transform.GetComponent<UILabel>().text;
+	}
+
+	/// <summary>What NGUI sends to a tapped object, as the Host's click does.</summary>
+	private static void Click(GameObject target) {
+		Assert.True(target.activeInHierarchy);
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Engine.RunFrames(5);
+	}
+}
