@@ -78,7 +78,8 @@ public class BankSystem : SavableHashtableSystem
 
 	#region Functions
 	/// <summary>
-	/// Starts a deposit on the deal; the gems were paid already.
+	/// Starts a deposit on the deal (five seconds long with the profile's FiveSecondBanking); the
+	/// gems were paid already.
 	/// </summary>
 	public void StoreGems(BankData option)
 	{
@@ -88,7 +89,8 @@ public class BankSystem : SavableHashtableSystem
 		}
 
 		selectedIndex = Mathf.Max(0, BankingOptions.IndexOf(option));
-		Manager<EventManager>.Instance.AddEvent(TimeData.DateAndTime, option.Duration, TimeEvent.TimeEventTypes.Banking, "BANKING");
+		// A test build's profile can run every deal in five seconds.
+		Manager<EventManager>.Instance.AddEvent(TimeData.DateAndTime, BuildProfile.Instance.FiveSecondBanking ? 5 : option.Duration, TimeEvent.TimeEventTypes.Banking, "BANKING");
 	}
 
 	/// <summary>

@@ -61,6 +61,43 @@ public class StoreTests {
 		Assert.Equal(0, Gems.Amount);
 	}
 
+	[Fact]
+	public void GemsConvertToPearlsAndBackAndAConversionWithoutEnoughIsRefused() {
+		NewGameAfterIntro();
+		InAppPurchaseManager purchases = Manager<InAppPurchaseManager>.Instance;
+		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
+
+		purchases.PearlConverters.Converters.Single().Convert();
+		Assert.Equal(0, pearls.Amount);
+		Assert.Contains("enough gems", Label("FeedbackMessage/PopupPanel/Content/Message"));
+
+		Gems.Add(300);
+		purchases.PearlConverters.Converters.Single().Convert();
+		Assert.Equal((50, 1), (Gems.Amount, pearls.Amount));
+		purchases.GemConverters.Converters.Single().Convert();
+		Assert.Equal((300, 0), (Gems.Amount, pearls.Amount));
+	}
+
+	[Fact]
+	public void ABankDepositComesBackWithInterestOnlyAfterItsTime() {
+		NewGameAfterIntro();
+		BankSystem bank = Manager<GameManager>.Instance.BankSystem;
+		BankData deal = bank.BankingOptions[1];
+		Gems.Add(deal.AmountOfGems);
+		Assert.True(Manager<DataManager>.Instance.PlayerData.Currency.HandleTransaction(Currency.Types.Gems, deal.AmountOfGems));
+		bank.StoreGems(deal);
+
+		Engine.RunFrames(60);
+		bank.RetrieveGems();
+		Assert.False(bank.CanStore);
+		Assert.Equal(0, Gems.Amount);
+
+		bank.TimeEvent.Enhance(deal.Duration);
+		bank.RetrieveGems();
+		Assert.Equal(60, Gems.Amount);
+		Assert.True(bank.CanStore);
+	}
+
 	private static Currency Gems {
 		get { return Manager<DataManager>.Instance.PlayerData.Currency.Gems; }
 	}
