@@ -189,8 +189,8 @@ public class DialogMenu : Menu
 	}
 
 	/// <summary>
-	/// Plays the option's dialog. Bank and Donate open their popups first (the bank's dialog
-	/// follows when its popup closes); never mind ends the talk.
+	/// Plays the option's dialog. Bank, Sell (the stock market) and Donate open their popups first
+	/// (the bank's dialog follows when its popup closes); never mind ends the talk.
 	/// </summary>
 	private void SelectOption(Dialog.DialogTypes option)
 	{
@@ -208,6 +208,11 @@ public class DialogMenu : Menu
 		case Dialog.DialogTypes.Bank:
 			Manager<MenuManager>.Instance.Set<Popup>("BankPopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
 			return;
+
+		case Dialog.DialogTypes.Sell:
+			Manager<MenuManager>.Instance.Set<Popup>("StockMarketPopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
+			dialog.SetDialog(option);
+			break;
 
 		case Dialog.DialogTypes.Donate:
 			((DonatePopup)Manager<MenuManager>.Instance.Get<Popup>("DonatePopup")).NPCType = npc.npcType;

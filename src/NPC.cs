@@ -192,7 +192,7 @@ public class NPC : Character {
 		}
 	}
 	
-	private bool canSell;
+	[SerializeField] private bool canSell;
 	public bool CanSell {
 		get {
 			return canSell;

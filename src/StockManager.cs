@@ -18,9 +18,9 @@ public class StockManager : Manager<StockManager>
 
 	#region Properties
 	/// <summary>
-	/// The ID of the market the stock market popup shows.
+	/// The ID of the market the stock market popup shows; the first market until one is chosen.
 	/// </summary>
-	public string SelectedMarket { get { return selectedMarket; } set { selectedMarket = value; } }
+	public string SelectedMarket { get { return string.IsNullOrEmpty(selectedMarket) && stockMarkets.IsFilled() ? stockMarkets[0].ID : selectedMarket; } set { selectedMarket = value; } }
 
 	/// <summary>
 	/// Gems earned by selling shares this session, told in the story notification.

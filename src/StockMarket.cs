@@ -21,9 +21,16 @@ public class StockMarket
         private int baseLine;
         private StockMarket market;
 
+        /// <summary>
+        /// The line, drawn up to the market's current value.
+        /// </summary>
         public StockGraphVisual Visual
         {
-            get { return visual; }
+            get
+            {
+                visual.UpdateGraph(market);
+                return visual;
+            }
         }
 
         public int BaseLine
@@ -106,21 +113,26 @@ public class StockMarket
     /// </summary>
     public int CurrentValue
     {
-        get
-        {
-            long step = (long)(TimeData.LocalTime - TimeData.Epoch).TotalSeconds / Math.Max(1, updateInterval);
-            int steps = Math.Max(1, 86400 / Math.Max(1, updateInterval));
-            float value = (minValue + maxValue) * 0.5f;
-            int seed = 0;
-            foreach (char c in id)
-                seed = unchecked(seed * 31 + c);
+        get { return GetValue(0); }
+    }
 
-            for (long s = step - steps + 1; s <= step; s++)
-            {
-                System.Random random = new System.Random(unchecked(seed * 31 + (int)s));
-                value = Mathf.Clamp(value + (float)(random.NextDouble() * 2.0 - 1.0) * volatility * (maxValue - minValue), minValue, maxValue);
-            }
-            return Mathf.RoundToInt(value);
+    /// <summary>
+    /// The value the given number of steps ago (0: the current value).
+    /// </summary>
+    public int GetValue(int stepsAgo)
+    {
+        long step = (long)(TimeData.LocalTime - TimeData.Epoch).TotalSeconds / Math.Max(1, updateInterval) - stepsAgo;
+        int steps = Math.Max(1, 86400 / Math.Max(1, updateInterval));
+        float value = (minValue + maxValue) * 0.5f;
+        int seed = 0;
+        foreach (char c in id)
+            seed = unchecked(seed * 31 + c);
+
+        for (long s = step - steps + 1; s <= step; s++)
+        {
+            System.Random random = new System.Random(unchecked(seed * 31 + (int)s));
+            value = Mathf.Clamp(value + (float)(random.NextDouble() * 2.0 - 1.0) * volatility * (maxValue - minValue), minValue, maxValue);
         }
+        return Mathf.RoundToInt(value);
     }
 }

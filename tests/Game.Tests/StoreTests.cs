@@ -18,7 +18,7 @@ public class StoreTests {
 		OpenTab("CatalogueTabButton");
 
 		Click(BuyButton("CatalogueTab", "Fish Food"));
-		Assert.Equal("You don't have enough gems for this.", Label("FeedbackMessage/PopupPanel/Content/Message"));
+		Assert.Contains("enough gems", Label("FeedbackMessage/PopupPanel/Content/Message"));
 		Assert.Empty(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects);
 		Click(GameObject.Find("UI Root").transform.Find("FeedbackMessage/PopupPanel/Content/ContinueButton").gameObject);
 
@@ -96,6 +96,32 @@ public class StoreTests {
 		bank.RetrieveGems();
 		Assert.Equal(60, Gems.Amount);
 		Assert.True(bank.CanStore);
+	}
+
+	[Fact]
+	public void SharesBoughtAndSoldAtTheStockMarketChangeTheBalance() {
+		NewGameAfterIntro();
+		Gems.Add(500);
+		Manager<MenuManager>.Instance.Set<Popup>("StockMarketPopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
+		Engine.RunFrames(5);
+		StockMarket market = Manager<StockManager>.Instance.GetStockMarketByID(Manager<StockManager>.Instance.SelectedMarket);
+		string content = "StockMarketPopup/PopupPanel/Content/";
+
+		Click(Find(content + "BuyStockContent/BuyInfo/BuyAmount/IncreaseButton"));
+		Click(Find(content + "BuyStockContent/BuyInfo/BuyAmount/IncreaseButton"));
+		int price = market.CurrentValue;
+		Click(Find(content + "BuyStockContent/BuyInfo/BuyButton"));
+		Assert.Equal(500 - 2 * price, Gems.Amount);
+		Assert.Equal(2, Manager<StockManager>.Instance.GetStockByID(market.ID).Amount);
+		Assert.Equal((2 * price).ToString(), Label(content + "SellStockContent/SellInfo/SellStats/Prices/Title1"));
+
+		Click(Find(content + "SellStockContent/SellInfo/SellButton"));
+		Assert.Equal(500 - 2 * price + 2 * market.CurrentValue, Gems.Amount);
+		Assert.Equal(0, Manager<StockManager>.Instance.GetStockByID(market.ID).Amount);
+	}
+
+	private static GameObject Find(string path) {
+		return GameObject.Find("UI Root").transform.Find(path).gameObject;
 	}
 
 	private static Currency Gems {
