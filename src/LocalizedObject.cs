@@ -150,8 +150,9 @@ public class LocalizedObject : MonoBehaviour
 			}
 		}
 
+		// An object made from a prefab takes the prefab's name, without the copy's "(Clone)".
 		folderPath = "UI/Objects";
-		fileName = owner != null ? owner.name : name;
+		fileName = (owner != null ? owner.name : name).Replace("(Clone)", string.Empty);
 	}
 
 	#endregion

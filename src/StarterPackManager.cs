@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 /// <summary>
 /// Starter packs: discounted offers that become available (e.g. at a level) and then run for a
-/// limited time as a time event. Active packs are shown by the starter pack button.
+/// limited time as a time event. A new offer opens its popup; then the starter pack button shows it.
 /// </summary>
 public class StarterPackManager : Manager<StarterPackManager>
 {
@@ -51,6 +51,26 @@ public class StarterPackManager : Manager<StarterPackManager>
 		if (!activeStarterPacks.Contains(starterPack))
 			activeStarterPacks.Add(starterPack);
 
+		Manager<MenuManager>.Instance.InGameMenu.UpdateStarterPacks();
+
+		if (starterPack.IsNewStarterPack)
+			StartCoroutine(ShowNewStarterPack(starterPack));
+	}
+
+	/// <summary>
+	/// A new offer shows its popup once the game is ready and no other popup or message is open;
+	/// the popup starts the offer's time, after which the pack's button shows it.
+	/// </summary>
+	private IEnumerator ShowNewStarterPack(StarterPack starterPack)
+	{
+		while (!Manager<GameManager>.Instance.GameIsReady || Manager<MenuManager>.Instance.Popups.Assigned || Manager<MenuManager>.Instance.Messages.Assigned)
+			yield return null;
+
+		if (!starterPack.IsNewStarterPack)
+			yield break;
+
+		((StarterPackPopup)Manager<MenuManager>.Instance.Get<Popup>("StarterPackPopup")).StarterPack = starterPack;
+		Manager<MenuManager>.Instance.Set<Popup>("StarterPackPopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
 		Manager<MenuManager>.Instance.InGameMenu.UpdateStarterPacks();
 	}
 
