@@ -120,6 +120,20 @@ public class StoreTests {
 		Assert.Equal(0, Manager<StockManager>.Instance.GetStockByID(market.ID).Amount);
 	}
 
+	[Fact]
+	public void AGemOfferForAnAdFindsNoAdAndGivesNothing() {
+		NewGameAfterIntro();
+		OpenTab("CatalogueTabButton");
+		Category("CatalogueTab", "Currency");
+		Transform badges = Find(Tabs + "CatalogueTab/Content/ScrollView/Badges").transform;
+		CatalogueCurrencyBadge offer = badges.GetComponentsInChildren<CatalogueCurrencyBadge>().Single(b => b.transform.Find("Ad").gameObject.activeSelf);
+
+		Click(offer.transform.Find("BuyButton").gameObject);
+		Engine.RunFrames(60);
+		Assert.Equal(0, Gems.Amount);
+		Assert.True(Manager<InAppPurchaseManager>.Instance.InAppPurchases.Values.Single(p => p.PurchaseType == InAppPurchase.PurchaseTypes.Ad).IsPurchasable);
+	}
+
 	private static GameObject Find(string path) {
 		return GameObject.Find("UI Root").transform.Find(path).gameObject;
 	}
