@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Purchases with real money: a gem pack, a starter pack and a subscription reach Google Play
+/// billing, whose stand-in answers unpaid. The game server's yes to can_make_purchase is given
+/// by calling what ConnectionManager calls on it.
+/// </summary>
+[Collection("Engine")]
+public class PurchaseTests {
+	private const string Tabs = "InventoryPopup/PopupPanel/Content/Tabs/";
+
+	[Fact]
+	public void AGemPackReachesBillingAndEndsRefusedWithNoReward() {
+		NewGame(true);
+		Program.Click("InventoryButton");
+		Program.Click("CatalogueTabButton");
+		Click(Find(Tabs + "CatalogueTab").GetComponentsInChildren<CatalogueTabButton>().Single(b => b.Category != null && b.Category.ID == "Currency").gameObject);
+		CatalogueCurrencyBadge pack = Find(Tabs + "CatalogueTab/Content/ScrollView/Badges").GetComponentsInChildren<CatalogueCurrencyBadge>().First(b => b.transform.Find("Gems").gameObject.activeSelf && Label(b.transform.Find("Price")) == "$0.99");
+
+		Click(pack.transform.Find("BuyButton").gameObject);
+		Assert.Equal("Handling your purchase...", Label(Find("ProgressMessage/PopupPanel/Content/Message").transform));
+		AnswerServerAndBilling();
+		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
+		Assert.Equal(0, Manager<InAppPurchaseManager>.Instance.InAppPurchaseCount);
+	}
+
+	[Fact]
+	public void AStarterPackShowsOnTheNextStartAndIsRefusedByBilling() {
+		StarterPack pack = NewStartWithStarterPack();
+		Click(Find("StarterPackPopup/PopupPanel/Content/PurchaseButton"));
+		AnswerServerAndBilling();
+		Assert.True(pack.IsActive);
+		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
+		Assert.Empty(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects);
+	}
+
+	[Fact]
+	public void ASubscriptionIsRefusedByBillingAndStartsOnlyWhenBillingReportsItPaid() {
+		NewGame(true);
+		Program.Click("InventoryButton");
+		Program.Click("SubscriptionTabButton");
+		Click(Find(Tabs + "SubscriptionTab/Content/SubscribeButton"));
+		AnswerServerAndBilling();
+		Assert.False(Manager<SubscriptionManager>.Instance.IsSubscribed);
+
+		string sku = Manager<InAppPurchaseManager>.Instance.InAppPurchases.Values.Single(p => p.ProductType == InAppPurchase.ProductTypes.Subscription && p.RewardId == "SUBSCRIPTION_01").ProductId;
+		AndroidInAppPurchaseManager.ActionProductConsumed(new BillingResult(0, "Paid by the test.", new GooglePurchaseTemplate(sku + Constants.IAP_Google_Suffix, string.Empty, GooglePurchaseState.PURCHASED)));
+		Engine.RunFrames(5);
+		Assert.True(Manager<SubscriptionManager>.Instance.IsSubscribed);
+	}
+
+	[Fact]
+	public void AStarterPackThatBillingReportsPaidGivesItsRewardOnce() {
+		StarterPack pack = NewStartWithStarterPack();
+		Click(Find("StarterPackPopup/PopupPanel/Content/PurchaseButton"));
+		AnswerServerAndBilling();
+
+		GooglePurchaseTemplate paid = new GooglePurchaseTemplate(pack.CurrentPurchase.ProductId + Constants.IAP_Google_Suffix, string.Empty, GooglePurchaseState.PURCHASED);
+		AndroidInAppPurchaseManager.ActionProductConsumed(new BillingResult(0, "Paid by the test.", paid));
+		Engine.RunFrames(5);
+		Assert.False(pack.IsActive);
+		Assert.Equal((500, 5), (Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount, Manager<DataManager>.Instance.PlayerData.Currency.SpeedUps.Amount));
+		Assert.Equal("LAMP_FRENCH", Manager<GameManager>.Instance.ItemSystem.Inventory.Objects.Single().ID);
+		Assert.Equal(1, Manager<InAppPurchaseManager>.Instance.InAppPurchaseCount);
+	}
+
+	/// <summary>
+	/// The server says yes; the billing stand-in then closes the store unpaid, and the player is
+	/// told.
+	/// </summary>
+	private static void AnswerServerAndBilling() {
+		Manager<InAppPurchaseManager>.Instance.InitializePurchase();
+		Engine.RunFrames(5);
+		Assert.Equal("The purchase failed. Nothing was charged.", Label(Find("FeedbackMessage/PopupPanel/Content/Message").transform));
+	}
+
+	/// <summary>
+	/// The second start of a new game: the pack is offered once the intro is over.
+	/// </summary>
+	private static StarterPack NewStartWithStarterPack() {
+		NewGame(true);
+		Engine.Quit();
+		NewGame(false);
+		Engine.RunFrames(120);
+		StarterPack pack = Manager<StarterPackManager>.Instance.ActiveStarterPacks.Single();
+		Assert.Equal(pack.LocalizedTitle, Label(Find("StarterPackPopup/PopupPanel/TitleBar").transform));
+		return pack;
+	}
+
+	/// <summary>
+	/// A new game to the end of its intro; not fresh, the next start of the same save.
+	/// </summary>
+	private static void NewGame(bool fresh) {
+		// The billing plug-in's events are static, as in a player that starts once: the managers of
+		// an earlier start in this process must not hear them.
+		AndroidInAppPurchaseManager.ActionProductPurchased = delegate { };
+		AndroidInAppPurchaseManager.ActionProductConsumed = delegate { };
+		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished = delegate { };
+		if(fresh) {
+			PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		}
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+		if(fresh) {
+			Program.Tap(new Vector2(833.4f, 330.1f));
+			Engine.RunFrames(600);
+		}
+	}
+
+	private static GameObject Find(string path) {
+		return GameObject.Find("UI Root").transform.Find(path).gameObject;
+	}
+
+	private static string Label(Transform transform) {
+		return transform.GetComponent<UILabel>().text;
+	}
+
+	private static void Click(GameObject target) {
+		Assert.True(target.activeInHierarchy);
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Engine.RunFrames(5);
+	}
+}
