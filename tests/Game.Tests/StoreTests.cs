@@ -79,31 +79,36 @@ public class StoreTests {
 	}
 
 	[Fact]
-	public void ABankDepositComesBackWithInterestOnlyAfterItsTime() {
+	public void ADepositAtTheBankGeckoComesBackWithInterestAfterItsTimeAndOneOverTheBalanceIsRefused() {
 		NewGameAfterIntro();
+		TalkTo(NPC.NPCType.GeckoFemale, "Bank my gems");
 		BankSystem bank = Manager<GameManager>.Instance.BankSystem;
-		BankData deal = bank.BankingOptions[1];
-		Gems.Add(deal.AmountOfGems);
-		Assert.True(Manager<DataManager>.Instance.PlayerData.Currency.HandleTransaction(Currency.Types.Gems, deal.AmountOfGems));
-		bank.StoreGems(deal);
+		string content = "BankPopup/PopupPanel/Content/";
+		Gems.Add(30);
 
+		Click(Find(content + "DepositContent/BankOption2/DealInfo/DepositButton"));
+		Assert.Equal(30, Gems.Amount);
+		Assert.True(bank.CanStore);
+		Click(Find(content + "DepositContent/BankOption1/DealInfo/DepositButton"));
+		Assert.Equal(20, Gems.Amount);
+		Assert.Equal("11", Label(content + "WithdrawalContent/ProfitInfo/ProfitContent/Price"));
+
+		Click(Find(content + "WithdrawalContent/WithdrawButton"));
 		Engine.RunFrames(60);
-		bank.RetrieveGems();
-		Assert.False(bank.CanStore);
-		Assert.Equal(0, Gems.Amount);
-
-		bank.TimeEvent.Enhance(deal.Duration);
-		bank.RetrieveGems();
-		Assert.Equal(60, Gems.Amount);
+		Assert.Equal(20, Gems.Amount);
+		bank.TimeEvent.Enhance(bank.SelectedOption.Duration);
+		Engine.RunFrames(60);
+		Click(Find(content + "WithdrawalContent/WithdrawButton"));
+		Engine.RunFrames(300);
+		Assert.Equal(31, Gems.Amount);
 		Assert.True(bank.CanStore);
 	}
 
 	[Fact]
 	public void SharesBoughtAndSoldAtTheStockMarketChangeTheBalance() {
 		NewGameAfterIntro();
+		TalkTo(NPC.NPCType.GeckoMale, "Trade shares");
 		Gems.Add(500);
-		Manager<MenuManager>.Instance.Set<Popup>("StockMarketPopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
-		Engine.RunFrames(5);
 		StockMarket market = Manager<StockManager>.Instance.GetStockMarketByID(Manager<StockManager>.Instance.SelectedMarket);
 		string content = "StockMarketPopup/PopupPanel/Content/";
 
@@ -132,6 +137,25 @@ public class StoreTests {
 		Engine.RunFrames(60);
 		Assert.Equal(0, Gems.Amount);
 		Assert.True(Manager<InAppPurchaseManager>.Instance.InAppPurchases.Values.Single(p => p.PurchaseType == InAppPurchase.PurchaseTypes.Ad).IsPurchasable);
+	}
+
+	/// <summary>
+	/// Out of the house by its door to the gecko: the player meets it, then talks again and picks
+	/// the option.
+	/// </summary>
+	private static void TalkTo(NPC.NPCType type, string option) {
+		Program.Tap(new Vector2(25.6f, 185.2f));
+		Engine.RunFrames(500);
+		NPC npc = Manager<GameManager>.Instance.NPCs[type];
+		npc.Interact(Manager<GameManager>.Instance.Player.gameObject);
+		Engine.RunFrames(400);
+		string panel = "DialogMenu/Anchor_Bottom/DialogPanel/";
+		while(Find("DialogMenu").activeSelf) {
+			Click(Find(panel + "ContinueButton"));
+		}
+		npc.Interact(Manager<GameManager>.Instance.Player.gameObject);
+		Engine.RunFrames(100);
+		Click(Find(panel + "Answers").GetComponentsInChildren<AnswerButton>().Single(b => Label(b.transform.Find("AnswerText")) == option).gameObject);
 	}
 
 	private static GameObject Find(string path) {
