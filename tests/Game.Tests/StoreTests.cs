@@ -1,0 +1,219 @@
+using System;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The catalogue, outfits and currency offers, reached as a player does: a new game, the intro,
+/// the inventory button and the popup's tabs.
+/// </summary>
+[Collection("Engine")]
+public class StoreTests {
+	private const string Tabs = "InventoryPopup/PopupPanel/Content/Tabs/";
+
+	[Fact]
+	public void ItemsBoughtWithGemsAreInTheInventoryAfterARestartAndOneTooDearIsRefused() {
+		string prefs = NewGameAfterIntro();
+		OpenTab("CatalogueTabButton");
+
+		Click(BuyButton("CatalogueTab", "Fish Food"));
+		Assert.Contains("enough gems", Label("FeedbackMessage/PopupPanel/Content/Message"));
+		Assert.Empty(Manager<GameManager>.Instance.ItemSystem.Inventory.Objects);
+		Click(GameObject.Find("UI Root").transform.Find("FeedbackMessage/PopupPanel/Content/ContinueButton").gameObject);
+
+		Gems.Add(12);
+		Click(BuyButton("CatalogueTab", "Fish Food"));
+		Category("CatalogueTab", "Decoration");
+		Click(BuyButton("CatalogueTab", "Wooden Fence"));
+		Assert.Equal(2, Gems.Amount);
+		Click(BuyButton("CatalogueTab", "Red Pillow"));
+		Assert.Equal(2, Gems.Amount);
+
+		Engine.Quit();
+		PlayerPrefs.FilePath = prefs;
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+		Assert.Equal(new[] { "FENCE_WOOD_MIDDLE", "FISH_FOOD_BASIC" }, Manager<GameManager>.Instance.ItemSystem.Inventory.Objects.Select(i => i.ID).OrderBy(i => i).ToArray());
+		Assert.Equal(2, Gems.Amount);
+	}
+
+	[Fact]
+	public void AnOutfitBoughtIsWornAndALockedOneHasNoBuyButton() {
+		NewGameAfterIntro();
+		OpenTab("OutfitTabButton");
+		Gems.Add(10);
+
+		Category("OutfitTab", "Clothing");
+		Transform shirt = Badge("OutfitTab", "Flower Shirt");
+		Assert.False(shirt.Find("Front/Active").gameObject.activeSelf);
+		Assert.Equal("Level 2", Label(shirt.Find("Front/Inactive/RequiredLevel")));
+
+		Category("OutfitTab", "Shoes");
+		Click(BuyButton("OutfitTab", "Blue Boat Shoes"));
+		Item shoes = Manager<GameManager>.Instance.ItemSystem.Outfits.Objects.Single();
+		Assert.Equal("SHOES_BOAT_BLUE", shoes.ID);
+		Assert.True(shoes.CurrentStage.OutfitData.Equiped);
+		Assert.Same(shoes, Manager<DataManager>.Instance.PlayerData.Outfit.OutfitData[(int)ItemOutfitData.OutfitTypes.Shoes]);
+		Assert.Equal("Unequip", Label(Badge("OutfitTab", "Blue Boat Shoes").Find("Front/Active/UseButton/Title")));
+		Assert.Equal(0, Gems.Amount);
+	}
+
+	[Fact]
+	public void GemsConvertToPearlsAndBackAndAConversionWithoutEnoughIsRefused() {
+		NewGameAfterIntro();
+		InAppPurchaseManager purchases = Manager<InAppPurchaseManager>.Instance;
+		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
+
+		purchases.PearlConverters.Converters.Single().Convert();
+		Assert.Equal(0, pearls.Amount);
+		Assert.Contains("enough gems", Label("FeedbackMessage/PopupPanel/Content/Message"));
+
+		Gems.Add(300);
+		purchases.PearlConverters.Converters.Single().Convert();
+		Assert.Equal((50, 1), (Gems.Amount, pearls.Amount));
+		purchases.GemConverters.Converters.Single().Convert();
+		Assert.Equal((300, 0), (Gems.Amount, pearls.Amount));
+	}
+
+	[Fact]
+	public void ADepositAtTheBankGeckoComesBackWithInterestAfterItsTimeAndOneOverTheBalanceIsRefused() {
+		NewGameAfterIntro();
+		TalkTo(NPC.NPCType.GeckoFemale, "Bank my gems");
+		BankSystem bank = Manager<GameManager>.Instance.BankSystem;
+		string content = "BankPopup/PopupPanel/Content/";
+		Gems.Add(30);
+
+		Click(Find(content + "DepositContent/BankOption2/DealInfo/DepositButton"));
+		Assert.Equal(30, Gems.Amount);
+		Assert.True(bank.CanStore);
+		Click(Find(content + "DepositContent/BankOption1/DealInfo/DepositButton"));
+		Assert.Equal(20, Gems.Amount);
+		Assert.Equal("11", Label(content + "WithdrawalContent/ProfitInfo/ProfitContent/Price"));
+
+		Click(Find(content + "WithdrawalContent/WithdrawButton"));
+		Engine.RunFrames(60);
+		Assert.Equal(20, Gems.Amount);
+		bank.TimeEvent.Enhance(bank.SelectedOption.Duration);
+		Engine.RunFrames(60);
+		Click(Find(content + "WithdrawalContent/WithdrawButton"));
+		Engine.RunFrames(300);
+		Assert.Equal(31, Gems.Amount);
+		Assert.True(bank.CanStore);
+	}
+
+	[Fact]
+	public void SharesBoughtAndSoldAtTheStockMarketChangeTheBalance() {
+		NewGameAfterIntro();
+		TalkTo(NPC.NPCType.GeckoMale, "Trade shares");
+		Gems.Add(500);
+		StockMarket market = Manager<StockManager>.Instance.GetStockMarketByID(Manager<StockManager>.Instance.SelectedMarket);
+		string content = "StockMarketPopup/PopupPanel/Content/";
+
+		Click(Find(content + "BuyStockContent/BuyInfo/BuyAmount/IncreaseButton"));
+		Click(Find(content + "BuyStockContent/BuyInfo/BuyAmount/IncreaseButton"));
+		int price = market.CurrentValue;
+		Click(Find(content + "BuyStockContent/BuyInfo/BuyButton"));
+		Assert.Equal(500 - 2 * price, Gems.Amount);
+		Assert.Equal(2, Manager<StockManager>.Instance.GetStockByID(market.ID).Amount);
+		Assert.Equal((2 * price).ToString(), Label(content + "SellStockContent/SellInfo/SellStats/Prices/Title1"));
+
+		Click(Find(content + "SellStockContent/SellInfo/SellButton"));
+		Assert.Equal(500 - 2 * price + 2 * market.CurrentValue, Gems.Amount);
+		Assert.Equal(0, Manager<StockManager>.Instance.GetStockByID(market.ID).Amount);
+	}
+
+	[Fact]
+	public void AGemOfferForAnAdFindsNoAdAndGivesNothing() {
+		NewGameAfterIntro();
+		OpenTab("CatalogueTabButton");
+		Category("CatalogueTab", "Currency");
+		Transform badges = Find(Tabs + "CatalogueTab/Content/ScrollView/Badges").transform;
+		CatalogueCurrencyBadge offer = badges.GetComponentsInChildren<CatalogueCurrencyBadge>().Single(b => b.transform.Find("Ad").gameObject.activeSelf);
+
+		Click(offer.transform.Find("BuyButton").gameObject);
+		Engine.RunFrames(60);
+		Assert.Equal(0, Gems.Amount);
+		Assert.True(Manager<InAppPurchaseManager>.Instance.InAppPurchases.Values.Single(p => p.PurchaseType == InAppPurchase.PurchaseTypes.Ad).IsPurchasable);
+	}
+
+	/// <summary>
+	/// Out of the house by its door to the gecko: the player meets it, then talks again and picks
+	/// the option.
+	/// </summary>
+	private static void TalkTo(NPC.NPCType type, string option) {
+		Program.Tap(new Vector2(25.6f, 185.2f));
+		Engine.RunFrames(500);
+		NPC npc = Manager<GameManager>.Instance.NPCs[type];
+		npc.Interact(Manager<GameManager>.Instance.Player.gameObject);
+		Engine.RunFrames(400);
+		string panel = "DialogMenu/Anchor_Bottom/DialogPanel/";
+		while(Find("DialogMenu").activeSelf) {
+			Click(Find(panel + "ContinueButton"));
+		}
+		npc.Interact(Manager<GameManager>.Instance.Player.gameObject);
+		Engine.RunFrames(100);
+		Click(Find(panel + "Answers").GetComponentsInChildren<AnswerButton>().Single(b => Label(b.transform.Find("AnswerText")) == option).gameObject);
+	}
+
+	private static GameObject Find(string path) {
+		return GameObject.Find("UI Root").transform.Find(path).gameObject;
+	}
+
+	private static Currency Gems {
+		get { return Manager<DataManager>.Instance.PlayerData.Currency.Gems; }
+	}
+
+	private static string NewGameAfterIntro() {
+		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		PlayerPrefs.FilePath = prefs;
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+		Program.Tap(new Vector2(833.4f, 330.1f));
+		Engine.RunFrames(600);
+		return prefs;
+	}
+
+	private static void OpenTab(string tabButton) {
+		Program.Click("InventoryButton");
+		Engine.RunFrames(5);
+		Program.Click(tabButton);
+		Engine.RunFrames(5);
+	}
+
+	/// <summary>Taps the tab's category button of the category.</summary>
+	private static void Category(string tab, string id) {
+		Click(GameObject.Find("UI Root").transform.Find(Tabs + tab).GetComponentsInChildren<CatalogueTabButton>().Single(b => b.Category != null && b.Category.ID == id).gameObject);
+		Engine.RunFrames(5);
+	}
+
+	private static Transform Badge(string tab, string title) {
+		Transform badges = GameObject.Find("UI Root").transform.Find(Tabs + tab + "/Content/ScrollView/Badges");
+		return badges.GetComponentsInChildren<CatalogueItemBadge>().Single(b => Label(b.transform.Find("Title")) == title).transform;
+	}
+
+	private static GameObject BuyButton(string tab, string title) {
+		return Badge(tab, title).Find("Front/Active/BuyButton").gameObject;
+	}
+
+	private static string Label(string path) {
+		return Label(GameObject.Find("UI Root").transform.Find(path));
+	}
+
+	private static string Label(Transform transform) {
+		return transform.GetComponent<UILabel>().text;
+	}
+
+	/// <summary>What NGUI sends to a tapped object, as the Host's click does.</summary>
+	private static void Click(GameObject target) {
+		Assert.True(target.activeInHierarchy);
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Engine.RunFrames(5);
+	}
+}
