@@ -329,6 +329,8 @@ public partial class GameManager : Manager<GameManager>
 
 		DebugUtility.StartTimer ("SORT STORE DICTIONARY");
 		Manager<StoreManager>.Instance.SortDictionary ();
+		((CatalogueTab)Manager<MenuManager>.Instance.InventoryPopup.Tabs[InventoryPopup.TabPaths.CatalogueTab]).InitializeCategories(Manager<StoreManager>.Instance.Catalogue);
+		((OutfitTab)Manager<MenuManager>.Instance.InventoryPopup.Tabs[InventoryPopup.TabPaths.OutfitTab]).InitializeCategories(Manager<StoreManager>.Instance.Outfits);
 		DebugUtility.StopTimer ();
 		transition.UpdatePercentage (UnityEngine.Random.Range (0.59f, 0.61f));
 		yield return new WaitForSeconds (Time.deltaTime);

@@ -176,9 +176,6 @@ public class InAppPurchaseManager : Manager<InAppPurchaseManager>
 
     private void AddPurchases()
     {
-        ((CatalogueTab)Manager<MenuManager>.Instance.InventoryPopup.Tabs[InventoryPopup.TabPaths.CatalogueTab]).InitializeCategories(Manager<StoreManager>.Instance.Catalogue);
-        ((OutfitTab)Manager<MenuManager>.Instance.InventoryPopup.Tabs[InventoryPopup.TabPaths.OutfitTab]).InitializeCategories(Manager<StoreManager>.Instance.Outfits);
-
         int purchaseCount = gemPurchases.Purchases.Count > pearlPurchases.Purchases.Count ? gemPurchases.Purchases.Count : pearlPurchases.Purchases.Count;
         for (int i = 0; i < purchaseCount; i++)
         {
