@@ -67,10 +67,11 @@ public class ActionDigging : CharacterAction
 		if (digState == DigStates.Open)
 		{
 			// Digging at a hole with a buried item reveals it and returns early, skipping the dig
-			// event, new hole, tutorial check and base.Handle.
+			// event, new hole and tutorial check.
 			if (objectTileData != null && objectTileData.HoleObject != null && objectTileData.HoleObject.BuriedItem != null)
 			{
 				objectTileData.HoleObject.OpenHole();
+				base.Handle();
 				return;
 			}
 			// Plants flagged RemovedByDigging are dug out; tree stumps mark the new hole so

@@ -114,13 +114,9 @@ public class ButtonFloater : MovableButtonFloater
 				break;
 
 			case ButtonFloaterTypes.Drop:
-				// The selected inventory item is dropped where this button points.
-				Item selectedItem = Manager<MenuManager>.Instance.QuickInventory.SelectedItem;
-				if (selectedItem != null)
-				{
-					Manager<GameManager>.Instance.ItemSystem.TargetPosition = worldPosition;
-					player.CharacterActions.StartAction(Character.Actions.Dropping, selectedItem);
-				}
+				// The selected inventory item is used where this button points, as the quick
+				// inventory's filter says: dropped, planted or buried.
+				Manager<MenuManager>.Instance.QuickInventory.UseSelection();
 				break;
 		}
 	}

@@ -279,9 +279,16 @@ public class FloaterObject : UIObject
 
 	/// <summary>
 	/// Binds the floater to an entity and a world position; a null entity releases and hides it.
+	/// The entity it leaves no longer keeps it among its floaters.
 	/// </summary>
 	public void UpdateFloater(Entity _entity, Vector3 _worldPosition)
 	{
+		FloaterObject registered;
+		if (entity != null && entity != _entity && entity.FloaterData.Floaters.TryGetValue(ID, out registered) && registered == this)
+		{
+			entity.FloaterData.Remove(ID, false);
+		}
+
 		entity = _entity;
 		worldPosition = _worldPosition;
 
@@ -429,7 +436,10 @@ public class FloaterObject : UIObject
 	/// </summary>
 	public virtual bool GetHideFloater()
 	{
-		return entity == null || hidden || !entity.gameObject.activeInHierarchy || Manager<GameManager>.Instance.CameraSystem.IsTransitioning || !IsTargetUIEnabled();
+		// A drop button stands for the selected item on a tile: its entity is the stored item,
+		// which is not in the world.
+		bool dropButton = this is ButtonFloater && ((ButtonFloater)this).ButtonFloaterType == ButtonFloater.ButtonFloaterTypes.Drop;
+		return entity == null || hidden || (!entity.gameObject.activeInHierarchy && !dropButton) || Manager<GameManager>.Instance.CameraSystem.IsTransitioning || !IsTargetUIEnabled();
 	}
 
 	/// <summary>

@@ -122,7 +122,7 @@ public static class GridData
 
     /// <summary>
     /// Whether tile x, z of the world on the layer suits the filter. Placing filters ("Free",
-    /// "Move", "Dropping", "ToolBarPurchase") need walkable ground, "Burying" open ground off the
+    /// "Move", "Dropping", "ToolBarPurchase") need walkable ground, "Burying" an open hole off the
     /// farm, "Farming" ploughed land without a crop; equipment actions need something to work on.
     /// Without checkObjects, what stands on a tile is not looked at for the placing filters.
     /// </summary>
@@ -151,7 +151,7 @@ public static class GridData
                 // A flat surface with nothing on it takes an item too.
                 return empty || (tile.IsFlatSurface && entity.Item.CurrentStage.WorldData.LinkedItem == null);
             case "Burying":
-                return outside && empty && !worldData.IsFarmGroundAt(x, z) && IsSoftGround(worldData, x, z);
+                return outside && empty && tile != null && tile.HoleObject != null && tile.HoleObject.BuriedItem == null && !worldData.IsFarmGroundAt(x, z) && IsSoftGround(worldData, x, z);
             case "Farming":
                 return outside && empty && worldData.FarmDataLayer[x, z].IsFarmable;
             case "Ploughing":
@@ -166,6 +166,9 @@ public static class GridData
                 return entity != null && entity.Category == Entity.Categories.Rock;
             case "Cleaning":
                 return entity != null && entity.Category == Entity.Categories.Cobweb;
+            case "Catching":
+                // The net swings at the tile in front of the player wherever bugs live.
+                return outside;
             default:
                 return false;
         }

@@ -544,12 +544,26 @@ public class Player : Character
 
 	#region Equipment
 	/// <summary>
-	/// Uses the equipped item at the target: its action (by the item's action name) starts.
+	/// Uses the equipped item at the target: its action (by the item's action name) starts. A tool
+	/// with stamina is refused when none is left; the first time the player is told why.
 	/// </summary>
 	public void UseEquipment()
 	{
 		if (equipedItem == null || (IsInactive && !IsFishing))
 		{
+			return;
+		}
+
+		PlayerStamina stamina = Manager<DataManager>.Instance.PlayerData.Stamina;
+		if (equipedItem.CurrentStage.EquipmentData.HasStamina && stamina.StaminaGiven(equipedItem.CurrentStage.StaminaData.CostPerUse) <= 0)
+		{
+			if (!stamina.HasBeenEmpty)
+			{
+				stamina.HasBeenEmpty = true;
+				((FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage")).UpdateMessage(FeedbackMessage.MessageTypes.FirstTimeNoStamina);
+				Manager<MenuManager>.Instance.Set<Message>("FeedbackMessage");
+			}
+			Debug.Log("[Player] No stamina left for " + equipedItem.ID);
 			return;
 		}
 

@@ -40,10 +40,11 @@ public class StoreManager : Manager<StoreManager>
 			if (item == null || !item.Data.IsPurchasable())
 				continue;
 
+			List<string> path = GetPath(item);
 			if (item.CurrentStage.InformationData.Category == ItemInformationData.Categories.Outfit)
-				AddItem(outfits, item.CurrentStage.OutfitData.OutfitType.ToString(), item);
+				AddItem(outfits, path.GetRange(1, path.Count - 1), item);
 			else
-				AddItem(catalogue, item.CurrentStage.InformationData.Category.ToString(), item);
+				AddItem(catalogue, path, item);
 		}
 
 		foreach (StoreCategory category in catalogue.Values)
@@ -53,13 +54,50 @@ public class StoreManager : Manager<StoreManager>
 			category.SortList();
 	}
 
-	private void AddItem(Dictionary<string, StoreCategory> categories, string id, Item item)
+	/// <summary>
+	/// The item's category path, e.g. Flora/Seedbox or Decoration/Furniture/Bed: the item sits in
+	/// the deepest category, which the shop and the quick inventory look up by id.
+	/// </summary>
+	private List<string> GetPath(Item item)
 	{
-		StoreCategory category;
-		if (!categories.TryGetValue(id, out category))
+		ItemStageData stage = item.CurrentStage;
+		List<string> path = new List<string> { stage.InformationData.Category.ToString() };
+		switch (stage.InformationData.Category)
 		{
-			category = new StoreCategory(id);
-			categories.Add(id, category);
+			case ItemInformationData.Categories.Decoration:
+				path.Add(stage.DecorationData.DecorationType.ToString());
+				if (stage.DecorationData.DecorationType == ItemDecorationData.DecorationTypes.Furniture)
+					path.Add(stage.DecorationData.FurnitureData.FurnitureType.ToString());
+				break;
+			case ItemInformationData.Categories.Outfit:
+				path.Add(stage.OutfitData.OutfitType.ToString());
+				if (stage.OutfitData.OutfitType == ItemOutfitData.OutfitTypes.Clothing)
+					path.Add(stage.OutfitData.ClothingData.ClothingType.ToString());
+				break;
+			case ItemInformationData.Categories.Collectable:
+				path.Add(stage.CollectableData.CollectableType.ToString());
+				break;
+			case ItemInformationData.Categories.Consumption:
+				path.Add(stage.ConsumptionData.ConsumptionType.ToString());
+				break;
+			case ItemInformationData.Categories.Flora:
+				path.Add(stage.FloraData.FloraType.ToString());
+				break;
+		}
+		return path;
+	}
+
+	private void AddItem(Dictionary<string, StoreCategory> categories, List<string> path, Item item)
+	{
+		StoreCategory category = null;
+		foreach (string id in path)
+		{
+			if (!categories.TryGetValue(id, out category))
+			{
+				category = new StoreCategory(id);
+				categories.Add(id, category);
+			}
+			categories = category.Subcategories;
 		}
 
 		category.Objects.Add(item);
