@@ -117,7 +117,12 @@ public class AnimateObject : MonoBehaviour
 
 	private void UpdateStage()
 	{
-		if (mode == AnimationMode.EvolvePlant || mode == AnimationMode.UpgradeStructureComplete)
+		Plant plant = GetComponent<Plant>();
+		if (mode == AnimationMode.EvolvePlant && plant != null)
+		{
+			plant.Evolve();
+		}
+		else if (mode == AnimationMode.UpgradeStructureComplete)
 		{
 			Entity entity = GetComponent<Entity>();
 			if (entity != null)

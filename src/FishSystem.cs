@@ -49,7 +49,23 @@ public class FishSystem : SavableHashtableSystem
 	/// <summary>
 	/// The bobber of the cast rod.
 	/// </summary>
-	public Transform Bobber { get { return bobber; } }
+	public Transform Bobber
+	{
+		get
+		{
+			// Made on first use and kept hidden until a cast lands, as the indicator follows it
+			// from the cast on.
+			if (bobber == null)
+			{
+				GameObject prefab = Resources.Load(BOBBER_PATH) as GameObject;
+				GameObject bobberObject = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject("Bobber(Clone)");
+				bobberObject.name = "Bobber(Clone)";
+				bobberObject.SetActive(false);
+				bobber = bobberObject.transform;
+			}
+			return bobber;
+		}
+	}
 
 	/// <summary>
 	/// The fish food thrown in that fish have not eaten yet.
@@ -206,15 +222,7 @@ public class FishSystem : SavableHashtableSystem
 	/// </summary>
 	public void StartFishing(Vector3 position)
 	{
-		if (bobber == null)
-		{
-			GameObject prefab = Resources.Load(BOBBER_PATH) as GameObject;
-			GameObject bobberObject = prefab != null ? (GameObject)Instantiate(prefab) : new GameObject("Bobber(Clone)");
-			bobberObject.name = "Bobber(Clone)";
-			bobber = bobberObject.transform;
-		}
-
-		bobber.position = new Vector3(position.x, 0f, position.z);
+		Bobber.position = new Vector3(position.x, 0f, position.z);
 		bobber.gameObject.SetActive(true);
 		fishing = true;
 		caughtFishWithAd = false;

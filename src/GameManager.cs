@@ -341,7 +341,7 @@ public partial class GameManager : Manager<GameManager>
 		transition.UpdatePercentage (UnityEngine.Random.Range (0.62f, 0.64f));
 		yield return new WaitForSeconds (Time.deltaTime);
 		
-		if (StartTutorial) {
+		{ // Sea life and bugs are not saved: they are made on every start, not only a new game's.
 			DebugUtility.StartTimer ("INITIALIZE SEALIFE");
 			fishSystem.Init ();
 			DebugUtility.StopTimer ();

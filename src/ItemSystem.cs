@@ -123,7 +123,7 @@ public class ItemSystem : ObjectSystem<Item>
 			int x = Random.Range(0, Constants.WORLD_SIZE_WIDTH);
 			int z = Random.Range(0, Constants.WORLD_SIZE_HEIGHT);
 
-			if (IsFreeTile(x, z, 0) && worldData.GroundLayer[x, z] != WorldData.GroundType.EMPTY && worldData.getNearWaterTile(x, z, 1) != Vector3.zero)
+			if (IsFreeTile(x, z, 0) && worldData.GroundLayer[x, z] != WorldData.GroundType.EMPTY && !worldData.IsWaterAt(x, z) && worldData.getNearWaterTile(x, z, 1) != Vector3.zero)
 			{
 				Item shell = CreateItem(shells.RandomEntry().ID, x, z);
 				shell.CurrentStage.CollectableData.IsSpawned = true;

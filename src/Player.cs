@@ -248,6 +248,7 @@ public class Player : Character
 					{
 						target.Plant.WaterReceived++;
 						target.Plant.ReceivedWater = true;
+						target.Plant.FloaterData.Remove("WATERDROP", true);
 						target.Plant.StartEvolving(1f, target.Plant);
 					}
 					break;
@@ -511,6 +512,17 @@ public class Player : Character
 		}
 
 		collidingEntities.RemoveAll(e => e == null || !e.gameObject.activeInHierarchy);
+
+		// A timer that has run out (its object shows the tick) is collected when the player comes
+		// up to its object: the plant grows on, the fruit or the upgrade is taken.
+		foreach (Entity entity in collidingEntities.ToArray())
+		{
+			TimeEvent timeEvent = entity.GameEvent as TimeEvent;
+			if (timeEvent != null && timeEvent.Complete && entity.EventCreator)
+			{
+				timeEvent.ManualComplete();
+			}
+		}
 	}
 
 	/// <summary>
