@@ -45,6 +45,7 @@ namespace UnityEngine {
 		internal static void ClearScene() {
 			foreach(GameObject go in scene.ToList()) {
 				go.destroyed = true;
+				go.components.ForEach(c => c.destroyed = true);
 			}
 			scene.Clear();
 		}

@@ -6,6 +6,7 @@ using System.Text.Json;
 using UnityEngine;
 using Xunit;
 
+[Collection("Engine")]
 public class StartGameTests {
 	private const string NewGameToIsland = "frames 300\nclick LoadingBarButton\nframes 900\n";
 	// The screen point of the intro's target tile, seen through the game camera.

@@ -1,0 +1,136 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The world actions from a new game past the intro, with the tools given as the quests would and
+/// the player put outside (the door out of the house is the device issue's): taps on floaters run
+/// the tools and hand actions through the game's own classes.
+/// </summary>
+[Collection("Engine")]
+public class WorldActionsTests {
+	private readonly Xunit.Abstractions.ITestOutputHelper output;
+	public WorldActionsTests(Xunit.Abstractions.ITestOutputHelper output) { this.output = output; }
+	private void Dump(string tag) {
+		Player p = Game.Player;
+		output.WriteLine(tag + " pos " + p.CachedTransform.position + " mode " + p.Mode + " eq " + (p.EquipedItem == null ? "-" : p.EquipedItem.ID) + " qi " + Manager<MenuManager>.Instance.QuickInventory.Open + " " + Manager<MenuManager>.Instance.QuickInventory.FilterType + " sel " + (Manager<MenuManager>.Instance.QuickInventory.SelectedItem == null ? "-" : Manager<MenuManager>.Instance.QuickInventory.SelectedItem.ID) + " farm " + World.IsFarmGroundAt(31, 40) + World.IsFarmGroundAt(31, 39) + " last " + p.Controls.LastClickedTile);
+		foreach(Transform t in GameObject.Find("UI Root/FloaterObjects/Anchor_Center").transform) if(t.gameObject.activeInHierarchy) output.WriteLine("  fl " + t.name + " " + t.GetComponent<FloaterObject>().WorldPosition);
+	}
+	private static GameManager Game { get { return Manager<GameManager>.Instance; } }
+	private static WorldData World { get { return Game.ExteriorWorldData; } }
+	private static PlayerStamina Stamina { get { return Manager<DataManager>.Instance.PlayerData.Stamina; } }
+
+	private static Player Outside(int x, int z, params string[] tools) {
+		PlayerPrefs.FilePath = null;
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+		Program.Tap(new Vector2(833.4f, 330.1f));
+		Engine.RunFrames(600);
+		foreach(string tool in tools) {
+			Game.ItemSystem.CreateStoredItem(tool);
+		}
+		Player player = Game.Player;
+		player.GetComponent<Teleportable>().Teleport(new Vector3(x + 0.5f, GridData.GetHeight(x, z, 0), z + 0.5f), Vector3.zero);
+		player.World3D = Game.WorldSystem.FindWorld3D(World3D.Worlds.World);
+		Game.CameraSystem.GameCameraFollow.SetInside(false);
+		Game.CameraSystem.GameCameraFollow.SnapCameraFollow();
+		Engine.RunFrames(60);
+		return player;
+	}
+
+	private static void PutAway() {
+		Game.Player.EquipedItem.Unequip();
+		Engine.RunFrames(120);
+	}
+
+	/// <summary>Opens the quick equipment and taps the tool's button.</summary>
+	private static void Equip(string action) {
+		QuickEquipment quick = Manager<MenuManager>.Instance.QuickEquipment;
+		quick.ToggleQuickMenu();
+		Engine.RunFrames(30);
+		quick.FindButton(HandleData.StringToEnum(ItemEquipmentData.Actions.None, action)).UpdateEquipment();
+		Engine.RunFrames(120);
+	}
+
+	private static void TapTile(int x, int z) {
+		Vector3 point = Game.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(x, GridData.GetHeight(x, z, 0), z));
+		Program.Tap(new Vector2(point.x, point.y));
+		Engine.RunFrames(120);
+	}
+
+	private static void TapFloater(string name) {
+		Program.Click("UI Root/FloaterObjects/Anchor_Center/" + name);
+		Engine.RunFrames(300);
+	}
+
+	private static bool Shown(string name) {
+		GameObject floater = GameObject.Find("UI Root/FloaterObjects/Anchor_Center/" + name);
+		return floater != null && floater.activeInHierarchy;
+	}
+
+	private static Entity At(int x, int z) {
+		return World.ObjectTileDataLayer[x, z] != null ? World.ObjectTileDataLayer[x, z].EntityObject : null;
+	}
+
+	private static void OpenQuickInventory() {
+		Manager<MenuManager>.Instance.QuickInventory.OnQuickMenuButtonClicked();
+		Engine.RunFrames(60);
+	}
+
+	[Fact]
+	public void ASeedIsPlantedOnPloughedLandWateredGrownAndHarvestedIntoTheSilo() {
+		Outside(30, 40, "HOE", "WATERING_CAN");
+		// The suggested hoe ploughs the grass in front as soon as it is taken.
+		Equip("Ploughing");
+		Assert.True(World.IsFarmGroundAt(31, 40));
+
+		Game.ItemSystem.CreateStoredItem("TOMATO_SEEDBOX", 3);
+		PutAway();
+		OpenQuickInventory();
+		Assert.Equal(QuickInventory.FilterTypes.Farming, Manager<MenuManager>.Instance.QuickInventory.FilterType);
+		TapTile(31, 40);
+		TapFloater("TOMATO_SEEDBOX");
+		Plant plant = (Plant)At(31, 40);
+		Assert.Equal("TOMATO_CROP", plant.ID);
+		Assert.Equal(2, Game.ItemSystem.Inventory.Objects.Find(i => i.ID == "TOMATO_SEEDBOX").CurrentStage.InventoryData.EffectiveStacks());
+		Manager<MenuManager>.Instance.QuickInventory.ToggleQuickMenu();
+
+		Equip("Watering");
+		foreach(PlantStageData.GrowthStates next in new[] { PlantStageData.GrowthStates.Young, PlantStageData.GrowthStates.Adult }) {
+			TapFloater("WATERING_CAN");
+			Assert.True(plant.ReceivedWater);
+			Assert.False(Shown("WATERDROP"));
+			TimeEvent grow = (TimeEvent)plant.GameEvent;
+			grow.Enhance(grow.TimeLeft, false);
+			Engine.RunFrames(300);
+			Assert.Null(plant.GameEvent);
+			Assert.Equal(next, plant.CurrentStage.GrowthState);
+		}
+		PutAway();
+		TapFloater("HARVEST");
+		Assert.Null(At(31, 40));
+		Assert.Equal(3, Game.ItemSystem.Silo.Objects.Find(i => i.ID == "TOMATO").CurrentStage.InventoryData.EffectiveStacks());
+		Assert.Equal(2 + 5, Manager<LevelManager>.Instance.XP);
+	}
+
+	[Fact]
+	public void ToolsSpendStaminaAreRefusedWithoutAndItComesBackOverTime() {
+		Outside(30, 40, "HOE");
+		Stamina.Stamina = 1;
+		// The suggested hoe is used on the grass in front as soon as it is taken.
+		Equip("Ploughing");
+		Assert.True(World.IsFarmGroundAt(31, 40));
+		Assert.Equal(0, Stamina.Stamina);
+
+		TapFloater("HOE");
+		Assert.Equal(1, Enumerable.Range(29, 4).SelectMany(x => Enumerable.Range(38, 5).Select(z => World.IsFarmGroundAt(x, z))).Count(f => f));
+		Assert.Equal(FeedbackMessage.MessageTypes.FirstTimeNoStamina, ((FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage")).MessageType);
+
+		TimeEvent regenerate = (TimeEvent)Stamina.GameEvent;
+		regenerate.Enhance(2 * regenerate.Duration, false);
+		Engine.RunFrames(1);
+		Assert.Equal(2, Stamina.Stamina);
+	}
+}
