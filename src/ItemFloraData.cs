@@ -9,7 +9,7 @@ public class ItemFloraData : ItemBaseData {
 	public enum FloraTypes {
 		Miscellaneous,
 		Seedbox,
-		Bulb,
+		FlowerBulb,
 		Sapling
 	}
 	

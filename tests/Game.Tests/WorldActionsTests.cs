@@ -9,18 +9,16 @@ using Xunit;
 /// </summary>
 [Collection("Engine")]
 public class WorldActionsTests {
-	private readonly Xunit.Abstractions.ITestOutputHelper output;
-	public WorldActionsTests(Xunit.Abstractions.ITestOutputHelper output) { this.output = output; }
-	private void Dump(string tag) {
-		Player p = Game.Player;
-		output.WriteLine(tag + " pos " + p.CachedTransform.position + " mode " + p.Mode + " eq " + (p.EquipedItem == null ? "-" : p.EquipedItem.ID) + " qi " + Manager<MenuManager>.Instance.QuickInventory.Open + " " + Manager<MenuManager>.Instance.QuickInventory.FilterType + " sel " + (Manager<MenuManager>.Instance.QuickInventory.SelectedItem == null ? "-" : Manager<MenuManager>.Instance.QuickInventory.SelectedItem.ID) + " farm " + World.IsFarmGroundAt(31, 40) + World.IsFarmGroundAt(31, 39) + " last " + p.Controls.LastClickedTile);
-		foreach(Transform t in GameObject.Find("UI Root/FloaterObjects/Anchor_Center").transform) if(t.gameObject.activeInHierarchy) output.WriteLine("  fl " + t.name + " " + t.GetComponent<FloaterObject>().WorldPosition);
-	}
 	private static GameManager Game { get { return Manager<GameManager>.Instance; } }
 	private static WorldData World { get { return Game.ExteriorWorldData; } }
 	private static PlayerStamina Stamina { get { return Manager<DataManager>.Instance.PlayerData.Stamina; } }
 
 	private static Player Outside(int x, int z, params string[] tools) {
+		NewGame(tools);
+		return StandAt(x, z);
+	}
+
+	private static void NewGame(params string[] tools) {
 		PlayerPrefs.FilePath = null;
 		Scene.Load();
 		Engine.RunFrames(300);
@@ -31,8 +29,12 @@ public class WorldActionsTests {
 		foreach(string tool in tools) {
 			Game.ItemSystem.CreateStoredItem(tool);
 		}
+	}
+
+	/// <summary>The player outside on the tile, facing the next tile east.</summary>
+	private static Player StandAt(int x, int z) {
 		Player player = Game.Player;
-		player.GetComponent<Teleportable>().Teleport(new Vector3(x + 0.5f, GridData.GetHeight(x, z, 0), z + 0.5f), Vector3.zero);
+		player.GetComponent<Teleportable>().Teleport(new Vector3(x, GridData.GetHeight(x, z, 0), z), new Vector3(0f, 90f, 0f));
 		player.World3D = Game.WorldSystem.FindWorld3D(World3D.Worlds.World);
 		Game.CameraSystem.GameCameraFollow.SetInside(false);
 		Game.CameraSystem.GameCameraFollow.SnapCameraFollow();
@@ -85,6 +87,7 @@ public class WorldActionsTests {
 		// The suggested hoe ploughs the grass in front as soon as it is taken.
 		Equip("Ploughing");
 		Assert.True(World.IsFarmGroundAt(31, 40));
+		Assert.False(GridData.CheckLocation("Ploughing", 0, 31, 40));
 
 		Game.ItemSystem.CreateStoredItem("TOMATO_SEEDBOX", 3);
 		PutAway();
@@ -132,5 +135,47 @@ public class WorldActionsTests {
 		regenerate.Enhance(2 * regenerate.Duration, false);
 		Engine.RunFrames(1);
 		Assert.Equal(2, Stamina.Stamina);
+	}
+
+	[Fact]
+	public void AHoleIsDugAnItemBuriedInItAndDugUpAgain() {
+		Player player = Outside(30, 40, "SHOVEL");
+		Assert.False(GridData.CheckLocation("Burying", 0, 31, 40));
+		Equip("Digging");
+		Hole hole = Game.HoleSystem.Objects.Single();
+		Assert.Equal(new[] { 31, 40 }, new[] { hole.DataPositionX, hole.DataPositionZ });
+		Assert.True(GridData.CheckLocation("Burying", 0, 31, 40));
+
+		PutAway();
+		Game.ItemSystem.CreateStoredItem("YELLOW_BOXFISH");
+		OpenQuickInventory();
+		Assert.Equal(QuickInventory.FilterTypes.Burying, Manager<MenuManager>.Instance.QuickInventory.FilterType);
+		TapTile(31, 40);
+		TapFloater("YELLOW_BOXFISH");
+		Assert.True(hole.Closed);
+		Assert.Equal("YELLOW_BOXFISH", hole.BuriedItem.ID);
+		Assert.Empty(Game.ItemSystem.Inventory.Objects);
+		Assert.False(GridData.CheckLocation("Burying", 0, 31, 40));
+
+		Manager<MenuManager>.Instance.QuickInventory.ToggleQuickMenu();
+		Equip("Digging");
+		Assert.False(hole.Closed);
+		Assert.Equal("YELLOW_BOXFISH", Game.ItemSystem.Inventory.Objects.Single().ID);
+		Assert.Equal(Character.Modes.Idle, player.Mode);
+	}
+
+	[Fact]
+	public void ARockBreaksAfterItsHitsWithThePickaxe() {
+		NewGame("PICKAXE");
+		Entity rock = Game.EntitySystem.Objects.First(e => e.ID == "ROCK");
+		StandAt(rock.DataPositionX - 1, rock.DataPositionZ);
+		Assert.False(rock.Interactable);
+		Equip("Damaging");
+		Assert.Equal(1, rock.DamageTaken);
+		TapFloater("PICKAXE");
+		Assert.Equal(2, rock.DamageTaken);
+		TapFloater("PICKAXE");
+		Assert.True(rock == null);
+		Assert.DoesNotContain(Game.EntitySystem.Objects, e => e == rock);
 	}
 }
