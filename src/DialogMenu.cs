@@ -217,7 +217,7 @@ public class DialogMenu : Menu
 		case Dialog.DialogTypes.Quest:
 			Quest quest = Manager<QuestManager>.Instance.LastRequestedQuest;
 			DialogData.DialogDataTypes dataType = quest.QuestState == Quest.QuestStates.Active ? (quest.ObjectiveComplete ? DialogData.DialogDataTypes.Complete : DialogData.DialogDataTypes.Incomplete) : DialogData.DialogDataTypes.Dialog;
-			dialog.SetDialog(option, quest.DialogID, dataType);
+			dialog.SetDialog(option, quest.DialogID, dataType, dataType == DialogData.DialogDataTypes.Dialog ? 0 : quest.CurrentPart);
 			break;
 
 		case Dialog.DialogTypes.Delivery:

@@ -160,6 +160,7 @@ public static class HandleData
 		Manager<GameManager>.Instance.StructureSystem.GetData(saveData);
 		Manager<GameManager>.Instance.ItemSystem.GetData(saveData);
 		Manager<GameManager>.Instance.HoleSystem.GetData(saveData);
+		Manager<GameManager>.Instance.WorldSystem.GetData(saveData);
 		// Each collection is stored under its own ID as a top-level key, and SetData reads it back
 		// by the same collection.ID. Renaming an ID leaves the saved contents unread.
 		foreach (ItemCollection collection in Manager<GameManager>.Instance.ItemSystem.Collections.Values)
@@ -288,6 +289,7 @@ public static class HandleData
 		Manager<GameManager>.Instance.StructureSystem.SetData(saveData.GetHashtable("StructureSystem"));
 		Manager<GameManager>.Instance.ItemSystem.SetData(saveData.GetHashtable("ItemSystem"));
 		Manager<GameManager>.Instance.HoleSystem.SetData(saveData.GetHashtable("HoleSystem"));
+		Manager<GameManager>.Instance.WorldSystem.SetData(saveData.GetArrayList("NPCs"));
 		foreach (ItemCollection collection in Manager<GameManager>.Instance.ItemSystem.Collections.Values)
 			collection.SetList(saveData.GetArrayList(collection.ID));
 		Manager<DataManager>.Instance.PlayerData.Stamina.UpdateStamina();
@@ -356,6 +358,7 @@ public static class HandleData
 		Manager<WorldManager>.Instance.NewGame();
 		Manager<TutorialManager>.Instance.NewGame();
 		Manager<DataManager>.Instance.NewGame();
+		Manager<LevelManager>.Instance.SetLevel();
 		Manager<GameManager>.Instance.EntitySystem.NewGame();
 		Manager<GameManager>.Instance.PlantSystem.NewGame();
 		Manager<GameManager>.Instance.StructureSystem.NewGame();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -156,6 +157,19 @@ public class Quest
                 progress = open.IsFilled() ? Math.Min(progress, objective.Progress) : Math.Max(progress, objective.Progress);
             }
             return objectives.FindAll(o => o.Progress == progress);
+        }
+    }
+
+    /// <summary>
+    /// The index of the current step among the quest's steps, which is the part of the quest
+    /// dialog that talks about it.
+    /// </summary>
+    public int CurrentPart
+    {
+        get
+        {
+            List<Objective> current = CurrentObjectives;
+            return current.IsEmpty() ? 0 : objectives.FindAll(o => o.Progress < current[0].Progress).ConvertAll(o => o.Progress).Distinct().Count();
         }
     }
 

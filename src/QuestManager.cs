@@ -97,7 +97,26 @@ public class QuestManager : Manager<QuestManager>
 	/// </summary>
 	private Quest GetNextQuest(QuestTree questTree)
 	{
-		return questTree.ActiveQuest ?? questTree.Quests.Find(q => !q.Complete);
+		return questTree.ActiveQuest ?? questTree.Quests.Find(q => !q.Complete) ?? GetDynamicQuest(questTree);
+	}
+
+	/// <summary>
+	/// Once its written quests are done, the NPC offers one quest a day made by a dynamic quest of
+	/// its tree: the one already made while it is not finished, otherwise (when the NPC gave no
+	/// quest today) a new one from a dynamic quest available for the NPC.
+	/// </summary>
+	private Quest GetDynamicQuest(QuestTree questTree)
+	{
+		DynamicQuest made = questTree.DynamicQuests.Find(d => d.Quest != null && !d.Quest.Complete);
+		if (made != null)
+			return made.Quest;
+
+		NPC npc = Manager<GameManager>.Instance.NPCs.ContainsKey(questTree.QuestGiver) ? Manager<GameManager>.Instance.GetNPC(questTree.QuestGiver) : null;
+		if (npc == null || (!string.IsNullOrEmpty(npc.LastQuestDate) && TimeData.IsToday(npc.LastQuestDate)))
+			return null;
+
+		List<DynamicQuest> available = questTree.DynamicQuests.FindAll(d => d.Enabled && d.IsAvailable(questTree.QuestGiver));
+		return available.IsFilled() ? available.RandomEntry().CreateQuest() : null;
 	}
 
 	/// <summary>
@@ -119,6 +138,14 @@ public class QuestManager : Manager<QuestManager>
 		activeQuestTrees = questTrees.FindAll(IsOffered);
 		UpdateQuestItems();
 		Manager<MenuManager>.Instance.InGameMenu.UpdateQuests();
+	}
+
+	/// <summary>
+	/// The quest the tree runs or offers next; null for no tree or a finished one.
+	/// </summary>
+	public Quest GetOfferedQuest(QuestTree questTree)
+	{
+		return questTree != null ? GetNextQuest(questTree) : null;
 	}
 
 	public QuestTree GetActiveTree(Quest quest)
@@ -175,8 +202,10 @@ public class QuestManager : Manager<QuestManager>
 	}
 
 	/// <summary>
-	/// Finishes the last requested quest once all its objectives are complete: the objectives end,
-	/// the reward is handed out and the tree moves on to its next quest.
+	/// Moves the last requested quest on by one step once the objectives of its step are complete:
+	/// they end and the next step's objectives start. After the last step the quest is finished:
+	/// the tree moves on to its next quest and the reward is handed out once the player is back in
+	/// the game (so the XP bar shows it and a level-up follows).
 	/// </summary>
 	public void AdvanceQuest()
 	{
@@ -193,12 +222,25 @@ public class QuestManager : Manager<QuestManager>
 			objective.Deactivate();
 		}
 
+		if (!quest.Objectives.TrueForAll(o => o.Complete))
+		{
+			quest.CurrentObjectives.ForEach(o => o.Activate(false));
+
+			HandleNewQuestsCheck();
+			HandleData.SaveGame();
+			return;
+		}
+
 		quest.Complete = true;
+		NPC npc = Manager<GameManager>.Instance.NPCs.ContainsKey(lastRequestedTree.QuestGiver) ? Manager<GameManager>.Instance.GetNPC(lastRequestedTree.QuestGiver) : null;
+		if (quest.DynamicQuest != null && npc != null)
+			npc.LastQuestDate = TimeData.DateAndTime;
+
 		lastRequestedTree.ActiveQuest = null;
 		lastRequestedQuest = null;
 
 		if (quest.Reward != null)
-			quest.Reward.HandleReward(false);
+			StartCoroutine(HandleReward(quest.Reward));
 
 		Manager<DailyChallengeManager>.Instance.UpdateObjectives(DailyChallengeObjective.ObjectiveTypes.Quests, DailyChallengeObjective.UpdateTypes.Add, 1);
 
@@ -206,6 +248,15 @@ public class QuestManager : Manager<QuestManager>
 			Manager<TutorialManager>.Instance.TutorialQuestCompleted(quest);
 
 		HandleNewQuestsCheck();
+		HandleData.SaveGame();
+	}
+
+	private IEnumerator HandleReward(Reward reward)
+	{
+		while (!Manager<MenuManager>.Instance.InGameMenu.Enabled)
+			yield return null;
+
+		reward.HandleReward(false);
 		HandleData.SaveGame();
 	}
 
@@ -218,11 +269,8 @@ public class QuestManager : Manager<QuestManager>
 			return;
 
 		Quest quest = lastRequestedTree.ActiveQuest;
-		foreach (Objective objective in quest.CurrentObjectives)
-		{
-			objective.Cancel();
-			objective.Deactivate();
-		}
+		quest.CurrentObjectives.ForEach(o => o.Deactivate());
+		quest.Objectives.ForEach(o => o.Cancel());
 
 		quest.QuestState = Quest.QuestStates.Inactive;
 		lastRequestedTree.ActiveQuest = null;
@@ -239,9 +287,17 @@ public class QuestManager : Manager<QuestManager>
 		objectiveHandlers[objectiveType].UpdateQuests(updateType, entity);
 	}
 
+	/// <summary>
+	/// Whether one of the started quests waits for the NPC; that quest's tree becomes the NPC's
+	/// dialog tree, whose objectives the finished talk then progresses.
+	/// </summary>
 	public bool HasObjective(Objective.ObjectiveTypes objectiveType, NPC npc)
 	{
-		return objectiveHandlers[objectiveType].HasObjective(npc);
+		QuestTree questTree = objectiveHandlers[objectiveType].GetObjective(npc);
+		if (questTree != null)
+			npc.DialogQuestTree = questTree;
+
+		return questTree != null;
 	}
 
 	public QuestTree GetObjective(Objective.ObjectiveTypes objectiveType, NPC npc)
@@ -393,6 +449,9 @@ public class QuestManager : Manager<QuestManager>
 
 			if (questTree.ActiveQuest != null)
 			{
+				if (questTree.ActiveQuest.DynamicQuest != null)
+					treeData.Set("DynamicQuest", questTree.ActiveQuest.DynamicQuest.GetData());
+
 				treeData.Set("ActiveQuest", questTree.ActiveQuest.DialogID);
 				treeData.Set("Objectives", new ArrayList(questTree.ActiveQuest.Objectives.Select(o => (object)o.GetData()).ToList()));
 			}
@@ -421,6 +480,13 @@ public class QuestManager : Manager<QuestManager>
 			}
 
 			Quest activeQuest = questTree.Quests.Find(q => q.DialogID == treeData.Get("ActiveQuest"));
+			DynamicQuest dynamicQuest = treeData.ContainsKey("DynamicQuest") ? questTree.DynamicQuests.Find(d => d.DialogID == treeData.Get("ActiveQuest")) : null;
+			if (dynamicQuest != null)
+			{
+				dynamicQuest.SetData(treeData.GetHashtable("DynamicQuest"));
+				activeQuest = dynamicQuest.Quest;
+			}
+
 			if (activeQuest != null)
 			{
 				questTree.ActiveQuest = activeQuest;

@@ -16,6 +16,11 @@ public class QuestTree : ScriptableObject
     /// </summary>
     [SerializeField]
     private bool startImmediately;
+    /// <summary>
+    /// The quests the NPC makes up once the written ones are done, one a day.
+    /// </summary>
+    [SerializeField]
+    private List<DynamicQuest> dynamicQuests = new List<DynamicQuest>();
 
     private Quest activeQuest;
 
@@ -28,6 +33,11 @@ public class QuestTree : ScriptableObject
     public List<Quest> Quests
     {
         get { return quests; }
+    }
+
+    public List<DynamicQuest> DynamicQuests
+    {
+        get { return dynamicQuests; }
     }
 
     public bool StartImmediately

@@ -7,7 +7,16 @@ using System.Collections;
 /// </summary>
 [Serializable]
 public class SavableArrayList {
-	protected ArrayList saveData = new ArrayList();
+	private ArrayList data;
+
+	/// <summary>
+	/// The list of the data; a subclass made by the loader without its constructor starts with an
+	/// empty one too.
+	/// </summary>
+	protected ArrayList saveData {
+		get { return data ?? (data = new ArrayList()); }
+		set { data = value; }
+	}
 
 	#region SaveData
 	/// <summary>

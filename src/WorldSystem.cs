@@ -170,6 +170,36 @@ public class WorldSystem : MonoBehaviour
 	}
 	#endregion
 
+	#region SaveData
+	/// <summary>
+	/// What the NPCs remember (introduced, chit chats, the day of their last quest): one table an
+	/// NPC under "NPCs", read back by each NPC of the same type once the NPCs are made.
+	/// </summary>
+	public void GetData(Hashtable data)
+	{
+		ArrayList list = new ArrayList();
+		foreach (NPC npc in Manager<GameManager>.Instance.NPCs.Values)
+		{
+			list.Add(npc.GetData());
+		}
+
+		data.Set("NPCs", list);
+	}
+
+	public void SetData(ArrayList list)
+	{
+		foreach (object entry in list)
+		{
+			Hashtable npcData = entry.ToHashtable();
+			NPC npc = Manager<GameManager>.Instance.NPCList.Find(n => (int)n.npcType == HandleData.StringToInt(-1, npcData.Get("Type")));
+			if (npc != null)
+			{
+				npc.SetData(npcData);
+			}
+		}
+	}
+	#endregion
+
 	#region Lookups
 	public World3D FindWorld3D(World3D.Worlds world)
 	{

@@ -193,6 +193,7 @@ namespace UnityEngine {
 					continue;
 				}
 				object current = top.Current;
+				c.waitingFor = null;
 				if(current is IEnumerator nested) {
 					c.stack.Push(nested);
 					continue;
