@@ -10,6 +10,8 @@ using Xunit;
 public class StartGameTests {
 	private const string NewGameToIsland = "frames 300\nclick LoadingBarButton\nframes 900\n";
 	// The screen point of the intro's target tile, seen through the game camera.
+	// With a save in any slot the start first offers the slots: the first one is chosen.
+	private const string ChooseSlot1 = "frames 300\nclick UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton\n";
 	private const string TapIntroTarget = "tap 833.4 330.1\nframes 600\n";
 
 	[Fact]
@@ -35,7 +37,7 @@ public class StartGameTests {
 		Assert.Contains("[TutorialManager] Intro tutorial completed", first);
 		JsonElement saved = Save(prefs);
 
-		string second = Run(prefs, NewGameToIsland + "quit\n");
+		string second = Run(prefs, ChooseSlot1 + NewGameToIsland + "quit\n");
 		Assert.Contains("sessions: 2, first session: False", second);
 		Assert.DoesNotContain("Start intro tutorial", second);
 		Assert.Contains("[SET MENU]", second);
@@ -52,14 +54,14 @@ public class StartGameTests {
 	public void ABrokenSaveStopsTheLoadingAndIsNotOverwritten() {
 		string prefs = TempPrefs();
 		File.WriteAllText(prefs, "{\"ints\":{},\"floats\":{},\"strings\":{\"SaveData\":\"not a save\"}}");
-		string log = Run(prefs, NewGameToIsland + "quit\n");
+		string log = Run(prefs, ChooseSlot1 + NewGameToIsland + "quit\n");
 		Assert.Contains("[HANDLE SAVE DATA]", log);
 		Assert.DoesNotContain("[INITIALIZE CATALOGUE BADGES]", log);
 		Assert.DoesNotContain("[SET MENU]", log);
 		Assert.Contains("not a save", File.ReadAllText(prefs));
 	}
 
-	private static string TempPrefs() {
+	internal static string TempPrefs() {
 		return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
 	}
 
@@ -81,7 +83,7 @@ public class StartGameTests {
 	}
 
 	/// <summary>Starts the game as its own process, as a player does, and returns what it printed.</summary>
-	private static string Run(string prefs, string commands) {
+	internal static string Run(string prefs, string commands) {
 		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
 		start.ArgumentList.Add(prefs);
