@@ -1,19 +1,41 @@
-using System;
+using System.Globalization;
+using System.Linq;
+using UnityEngine;
 using Xunit;
 
+[Collection("Engine")]
 public class DeviceTests {
 	[Fact]
 	public void TheHouseDoorTakesThePlayerOutOnItsTriggerAndItsFloaterBringsThePlayerBackIn() {
-		// The inside door's tap point, as `screen` lists it once the intro is over.
-		string log = StartGameTests.Run(StartGameTests.TempPrefs(), "frames 300\nclick LoadingBarButton\nframes 900\ntap 833.4 330.1\nframes 600\nscreen\n"
-			+ "tap 5.2 214.0\nframes 600\nscreen\nclick DOOR\nframes 600\nscreen\n"
-			+ "click ChatButton\ntype UI Root/InventoryPopup/PopupPanel/Content/Tabs/ChatTab/Content/UsernameContent/Input Sandy Beach\nscreen UI Root/InventoryPopup\nquit\n");
-		string[] screens = log.Split("world Playerhouse\n");
-		Assert.Equal(3, screens.Length);
-		Assert.Contains("world Entity BUILDING_DOOR(Clone) tile 40 34 tap 5.2 214.0", screens[1]);
-		Assert.Contains("world World\n", screens[1]);
-		Assert.Contains("world Entity Door tile 34 44", screens[1]);
-		Assert.Contains("ui UI Root/FloaterObjects/Anchor_Center/DOOR [click]", screens[1]);
-		Assert.Contains("UsernameContent/Input [input \"Sandy Beach\"]", screens[2]);
+		PlayerPrefs.FilePath = null;
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+		Program.Tap(new Vector2(833.4f, 330.1f));
+		Engine.RunFrames(600);
+		Player player = Manager<GameManager>.Instance.Player;
+
+		Program.Tap(TapPoint(Program.Screen("UI Root"), "BUILDING_DOOR"));
+		Engine.RunFrames(600);
+		Assert.Equal(World3D.Worlds.World, player.World3D.World);
+		string outside = Program.Screen("UI Root");
+		Assert.Contains("world World\n", outside);
+		Assert.Contains("world Entity Door tile 34 44", outside);
+		Assert.Contains("ui UI Root/FloaterObjects/Anchor_Center/DOOR [click]", outside);
+
+		Program.Click("DOOR");
+		Engine.RunFrames(600);
+		Assert.Equal(World3D.Worlds.Playerhouse, player.World3D.World);
+
+		Program.Click("ChatButton");
+		Program.Type("UI Root/InventoryPopup/PopupPanel/Content/Tabs/ChatTab/Content/UsernameContent/Input Sandy Beach");
+		Assert.Contains("UsernameContent/Input [input \"Sandy Beach\"]", Program.Screen("UI Root/InventoryPopup"));
+	}
+
+	private static Vector2 TapPoint(string screen, string name) {
+		string[] words = screen.Split('\n').First(l => l.Contains(name)).Trim().Split(' ');
+		int tap = System.Array.IndexOf(words, "tap");
+		return new Vector2(float.Parse(words[tap + 1], CultureInfo.InvariantCulture), float.Parse(words[tap + 2], CultureInfo.InvariantCulture));
 	}
 }
