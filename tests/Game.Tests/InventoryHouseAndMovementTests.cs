@@ -189,4 +189,24 @@ public class InventoryHouseAndMovementTests {
 		Program.Click("UI Root/DebugPopup/PopupPanel/BackButton");
 		Assert.False(Manager<MenuManager>.Instance.DebugPopups.Assigned);
 	}
+
+	[Fact]
+	public void MooseFarmingQuestRunsItsTutorialStepByStepAfterTheIntro() {
+		StartInTheHouse();
+		QuestTree moose = Manager<QuestManager>.Instance.QuestTrees.Find(t => t.QuestGiver == NPC.NPCType.Moose);
+		Manager<QuestManager>.Instance.LastRequestedTree = moose;
+		Manager<QuestManager>.Instance.LastRequestedQuest = moose.Quests.Find(q => q.DialogID == "Farming");
+		Manager<QuestManager>.Instance.StartQuest();
+		Engine.RunFrames(120);
+
+		TutorialManager tutorial = Manager<TutorialManager>.Instance;
+		UILabel text = GameObject.Find("UI Root/InGameMenu/Anchor_Top/TextBarPanel/TextBar/Text").GetComponent<UILabel>();
+		Assert.Equal("FarmingOpenEquipment", tutorial.TutorialInfo.CurrentStep.name);
+		Assert.Equal("Open your tools with the button at the bottom right.", text.text);
+
+		Program.Click("UI Root/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/Bar/ExpandButton");
+		Engine.RunFrames(120);
+		Assert.Equal("FarmingPlough", tutorial.TutorialInfo.CurrentStep.name);
+		Assert.Equal("Pick the hoe and plough the grass in front of you.", text.text);
+	}
 }
