@@ -34,6 +34,8 @@ public class StoreTests {
 		PlayerPrefs.FilePath = prefs;
 		Scene.Load();
 		Engine.RunFrames(300);
+		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
+		Engine.RunFrames(300);
 		Program.Click("LoadingBarButton");
 		Engine.RunFrames(900);
 		Assert.Equal(new[] { "FENCE_WOOD_MIDDLE", "FISH_FOOD_BASIC" }, Manager<GameManager>.Instance.ItemSystem.Inventory.Objects.Select(i => i.ID).OrderBy(i => i).ToArray());
@@ -144,8 +146,12 @@ public class StoreTests {
 	/// the option.
 	/// </summary>
 	private static void TalkTo(NPC.NPCType type, string option) {
-		Program.Tap(new Vector2(25.6f, 185.2f));
+		// The inside door, tapped where the screen shows it.
+		Entity door = Engine.SceneObjects().Where(go => go.activeInHierarchy && go.name.StartsWith("BUILDING_DOOR")).Select(go => go.GetComponent<Entity>()).First(e => e != null);
+		Vector3 point = Manager<GameManager>.Instance.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(door.transform.position.x, Manager<GameManager>.Instance.Player.transform.position.y, door.transform.position.z));
+		Program.Tap(new Vector2(point.x, point.y));
 		Engine.RunFrames(500);
+		Assert.Equal(World3D.Worlds.World, Manager<GameManager>.Instance.Player.World3D.World);
 		NPC npc = Manager<GameManager>.Instance.NPCs[type];
 		npc.Interact(Manager<GameManager>.Instance.Player.gameObject);
 		Engine.RunFrames(400);
