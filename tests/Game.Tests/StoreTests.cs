@@ -25,8 +25,11 @@ public class StoreTests {
 		Gems.Add(12);
 		Click(BuyButton("CatalogueTab", "Fish Food"));
 		Category("CatalogueTab", "Decoration");
+		StoreFrontSet("Fences");
 		Click(BuyButton("CatalogueTab", "Wooden Fence"));
 		Assert.Equal(2, Gems.Amount);
+		Click(Find(Tabs + "CatalogueTab/Content/PreviousButton"));
+		StoreFrontSet("Miscellaneous");
 		Click(BuyButton("CatalogueTab", "Red Pillow"));
 		Assert.Equal(2, Gems.Amount);
 
@@ -195,6 +198,12 @@ public class StoreTests {
 	private static void Category(string tab, string id) {
 		Click(GameObject.Find("UI Root").transform.Find(Tabs + tab).GetComponentsInChildren<CatalogueTabButton>().Single(b => b.Category != null && b.Category.ID == id).gameObject);
 		Engine.RunFrames(5);
+	}
+
+	/// <summary>Taps the set of the catalogue's store front page with the title.</summary>
+	private static void StoreFrontSet(string title) {
+		Transform badges = Find(Tabs + "CatalogueTab/Content/ScrollView/Badges").transform;
+		Click(badges.GetComponentsInChildren<CatalogueStoreFrontBadge>().Single(b => Label(b.transform.Find("CategoryTitleBanner/Title")) == title).gameObject);
 	}
 
 	private static Transform Badge(string tab, string title) {
