@@ -209,17 +209,20 @@ public class ChatTests : IClassFixture<IrcServer> {
 	}
 
 	[Fact]
-	public void ANicknameTheServerRefusesBringsBackTheNicknameViewAndSettingsChangeIt() {
+	public void ANicknameInUseBringsBackTheNicknameViewAndSettingsChangeIt() {
 		Boot();
 		Program.Click("ChatButton");
-		Type("UsernameContent/Input", "Zoë");
-		Program.Click(Chat + "UsernameContent/RegisterButton");
-		Until(() => Notice() != null);
-		Engine.RunFrames(600);
-		Assert.Equal(FeedbackMessage.MessageTypes.IrcNicknameError, Notice().MessageType);
-		Assert.NotNull(Find("UsernameContent"));
-		Assert.True(Manager<ChatManager>.Instance.IsDisconnected);
-		Program.Click("UI Root/FeedbackMessage/PopupPanel/Content/ContinueButton");
+		// A nickname of 15 letters gets an empty unique code, so another client can hold it first.
+		using(RawClient other = new RawClient(server.Port, "Islandfarmer123|")) {
+			Type("UsernameContent/Input", "Islandfarmer123");
+			Program.Click(Chat + "UsernameContent/RegisterButton");
+			Until(() => Notice() != null);
+			Engine.RunFrames(600);
+			Assert.Equal(FeedbackMessage.MessageTypes.IrcNicknameError, Notice().MessageType);
+			Assert.NotNull(Find("UsernameContent"));
+			Assert.True(Manager<ChatManager>.Instance.IsDisconnected);
+			Program.Click("UI Root/FeedbackMessage/PopupPanel/Content/ContinueButton");
+		}
 
 		Type("UsernameContent/Input", "Zoe");
 		Program.Click(Chat + "UsernameContent/RegisterButton");
