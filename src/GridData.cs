@@ -122,7 +122,7 @@ public static class GridData
 
     /// <summary>
     /// Whether tile x, z of the world on the layer suits the filter. Placing filters ("Free",
-    /// "Move", "Dropping", "ToolBarPurchase") need walkable ground, "Burying" open ground off the
+    /// "Move", "Dropping", "ToolBarPurchase") need walkable ground, "Burying" an open hole off the
     /// farm, "Farming" ploughed land without a crop; equipment actions need something to work on.
     /// Without checkObjects, what stands on a tile is not looked at for the placing filters.
     /// </summary>
@@ -143,15 +143,19 @@ public static class GridData
 
         switch (filter)
         {
+            case "Dropping":
+                // A free flat surface takes only an item that can be placed on one: the item
+                // selected in the quick inventory.
+                Item dropped = Manager<MenuManager>.Instance.QuickInventory.SelectedItem;
+                return empty || (tile.IsFlatSurface && entity.Item.CurrentStage.WorldData.LinkedItem == null && dropped != null && dropped.CurrentStage.WorldData.IsPlacable);
             case "Free":
                 return empty;
             case "Move":
-            case "Dropping":
             case "ToolBarPurchase":
                 // A flat surface with nothing on it takes an item too.
                 return empty || (tile.IsFlatSurface && entity.Item.CurrentStage.WorldData.LinkedItem == null);
             case "Burying":
-                return outside && empty && !worldData.IsFarmGroundAt(x, z) && IsSoftGround(worldData, x, z);
+                return outside && empty && tile != null && tile.HoleObject != null && tile.HoleObject.BuriedItem == null && !worldData.IsFarmGroundAt(x, z) && IsSoftGround(worldData, x, z);
             case "Farming":
                 return outside && empty && worldData.FarmDataLayer[x, z].IsFarmable;
             case "Ploughing":
@@ -166,6 +170,9 @@ public static class GridData
                 return entity != null && entity.Category == Entity.Categories.Rock;
             case "Cleaning":
                 return entity != null && entity.Category == Entity.Categories.Cobweb;
+            case "Catching":
+                // The net swings at the tile in front of the player wherever bugs live.
+                return outside;
             default:
                 return false;
         }

@@ -248,6 +248,7 @@ public class Player : Character
 					{
 						target.Plant.WaterReceived++;
 						target.Plant.ReceivedWater = true;
+						target.Plant.FloaterData.Remove("WATERDROP", true);
 						target.Plant.StartEvolving(1f, target.Plant);
 					}
 					break;
@@ -492,6 +493,17 @@ public class Player : Character
 			offset.y = 0f;
 			entity.DistanceToPlayer = offset.magnitude;
 		}
+
+		// A timer that has run out (its object shows the tick) is collected when the player comes
+		// up to its object: the plant grows on, the fruit or the upgrade is taken.
+		foreach (Entity entity in collidingEntities.ToArray())
+		{
+			TimeEvent timeEvent = entity.GameEvent as TimeEvent;
+			if (timeEvent != null && timeEvent.Complete && entity.EventCreator)
+			{
+				timeEvent.ManualComplete();
+			}
+		}
 	}
 
 	/// <summary>
@@ -525,12 +537,26 @@ public class Player : Character
 
 	#region Equipment
 	/// <summary>
-	/// Uses the equipped item at the target: its action (by the item's action name) starts.
+	/// Uses the equipped item at the target: its action (by the item's action name) starts. A tool
+	/// with stamina is refused when none is left; the first time the player is told why.
 	/// </summary>
 	public void UseEquipment()
 	{
 		if (equipedItem == null || (IsInactive && !IsFishing))
 		{
+			return;
+		}
+
+		PlayerStamina stamina = Manager<DataManager>.Instance.PlayerData.Stamina;
+		if (equipedItem.CurrentStage.EquipmentData.HasStamina && stamina.StaminaGiven(equipedItem.CurrentStage.StaminaData.CostPerUse) <= 0)
+		{
+			if (!stamina.HasBeenEmpty)
+			{
+				stamina.HasBeenEmpty = true;
+				((FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage")).UpdateMessage(FeedbackMessage.MessageTypes.FirstTimeNoStamina);
+				Manager<MenuManager>.Instance.Set<Message>("FeedbackMessage");
+			}
+			Debug.Log("[Player] No stamina left for " + equipedItem.ID);
 			return;
 		}
 
