@@ -271,6 +271,8 @@ public class Player : Character
 					{
 						target.Plant.FruitTree.Shake("SHAKETREE");
 						target.Plant.FruitTree.Drop();
+						// The next fruit grows on its timer.
+						target.Plant.StartSpawning();
 					}
 					break;
 				case Character.Actions.Burying:

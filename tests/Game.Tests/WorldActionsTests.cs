@@ -178,4 +178,26 @@ public class WorldActionsTests {
 		Assert.True(rock == null);
 		Assert.DoesNotContain(Game.EntitySystem.Objects, e => e == rock);
 	}
+
+	[Fact]
+	public void AFruitTreeDropsItsFruitGrowsTheNextAndIsCutDown() {
+		NewGame("AXE");
+		Plant tree = Game.PlantSystem.Objects.First(p => p.Data.Category == PlantData.Categories.Tree);
+		Assert.NotNull(tree.FruitTree.Fruit);
+		StandAt(tree.DataPositionX - 1, tree.DataPositionZ);
+
+		TapFloater("SHAKE");
+		Assert.Null(tree.FruitTree.Fruit);
+		Assert.Contains(Game.ItemSystem.Objects, i => i.ID == tree.FruitTree.FruitType && i.Property == Entity.Properties.PickUp);
+		TimeEvent spawn = (TimeEvent)tree.GameEvent;
+		spawn.Enhance(spawn.TimeLeft, false);
+		Engine.RunFrames(300);
+		Assert.NotNull(tree.FruitTree.Fruit);
+		Assert.Null(tree.GameEvent);
+
+		int trees = Game.PlantSystem.Objects.Count;
+		Equip("Cutting");
+		Assert.True(tree == null);
+		Assert.Equal(trees - 1, Game.PlantSystem.Objects.Count);
+	}
 }
