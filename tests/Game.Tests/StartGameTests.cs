@@ -41,6 +41,9 @@ public class StartGameTests {
 		Assert.Contains("sessions: 2, first session: False", second);
 		Assert.DoesNotContain("Start intro tutorial", second);
 		Assert.Contains("[SET MENU]", second);
+		// Fish and bugs are not saved: every start makes them again.
+		Assert.Contains("[INITIALIZE SEALIFE]", second);
+		Assert.Contains("[INITIALIZE BUGS]", second);
 		JsonElement resaved = Save(prefs);
 		foreach(string part in new[] { "EntitySystem", "PlantSystem", "StructureSystem", "TutorialManager", "QuestManager" }) {
 			Assert.Equal(Sorted(saved.GetProperty(part)), Sorted(resaved.GetProperty(part)));
