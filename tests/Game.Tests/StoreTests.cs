@@ -25,8 +25,11 @@ public class StoreTests {
 		Gems.Add(12);
 		Click(BuyButton("CatalogueTab", "Fish Food"));
 		Category("CatalogueTab", "Decoration");
+		StoreFrontSet("Fences");
 		Click(BuyButton("CatalogueTab", "Wooden Fence"));
 		Assert.Equal(2, Gems.Amount);
+		Click(Find(Tabs + "CatalogueTab/Content/PreviousButton"));
+		StoreFrontSet("Miscellaneous");
 		Click(BuyButton("CatalogueTab", "Red Pillow"));
 		Assert.Equal(2, Gems.Amount);
 
@@ -146,8 +149,12 @@ public class StoreTests {
 	/// the option.
 	/// </summary>
 	private static void TalkTo(NPC.NPCType type, string option) {
-		Program.Tap(new Vector2(25.6f, 185.2f));
+		// The inside door, tapped where the screen shows it.
+		Entity door = Engine.SceneObjects().Where(go => go.activeInHierarchy && go.name.StartsWith("BUILDING_DOOR")).Select(go => go.GetComponent<Entity>()).First(e => e != null);
+		Vector3 point = Manager<GameManager>.Instance.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(door.transform.position.x, Manager<GameManager>.Instance.Player.transform.position.y, door.transform.position.z));
+		Program.Tap(new Vector2(point.x, point.y));
 		Engine.RunFrames(500);
+		Assert.Equal(World3D.Worlds.World, Manager<GameManager>.Instance.Player.World3D.World);
 		NPC npc = Manager<GameManager>.Instance.NPCs[type];
 		npc.Interact(Manager<GameManager>.Instance.Player.gameObject);
 		Engine.RunFrames(400);
@@ -191,6 +198,12 @@ public class StoreTests {
 	private static void Category(string tab, string id) {
 		Click(GameObject.Find("UI Root").transform.Find(Tabs + tab).GetComponentsInChildren<CatalogueTabButton>().Single(b => b.Category != null && b.Category.ID == id).gameObject);
 		Engine.RunFrames(5);
+	}
+
+	/// <summary>Taps the set of the catalogue's store front page with the title.</summary>
+	private static void StoreFrontSet(string title) {
+		Transform badges = Find(Tabs + "CatalogueTab/Content/ScrollView/Badges").transform;
+		Click(badges.GetComponentsInChildren<CatalogueStoreFrontBadge>().Single(b => Label(b.transform.Find("CategoryTitleBanner/Title")) == title).gameObject);
 	}
 
 	private static Transform Badge(string tab, string title) {
