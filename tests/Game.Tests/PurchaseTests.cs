@@ -105,6 +105,11 @@ public class PurchaseTests {
 		}
 		Scene.Load();
 		Engine.RunFrames(300);
+		if(!fresh) {
+			// The start offers the save slots: the first holds this game.
+			Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
+			Engine.RunFrames(300);
+		}
 		Program.Click("LoadingBarButton");
 		Engine.RunFrames(900);
 		if(fresh) {

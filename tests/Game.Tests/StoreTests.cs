@@ -34,6 +34,9 @@ public class StoreTests {
 		PlayerPrefs.FilePath = prefs;
 		Scene.Load();
 		Engine.RunFrames(300);
+		// The start offers the save slots: the first holds this game.
+		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
+		Engine.RunFrames(300);
 		Program.Click("LoadingBarButton");
 		Engine.RunFrames(900);
 		Assert.Equal(new[] { "FENCE_WOOD_MIDDLE", "FISH_FOOD_BASIC" }, Manager<GameManager>.Instance.ItemSystem.Inventory.Objects.Select(i => i.ID).OrderBy(i => i).ToArray());
