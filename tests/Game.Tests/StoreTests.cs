@@ -34,7 +34,6 @@ public class StoreTests {
 		PlayerPrefs.FilePath = prefs;
 		Scene.Load();
 		Engine.RunFrames(300);
-		// The start offers the save slots: the first holds this game.
 		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
 		Engine.RunFrames(300);
 		Program.Click("LoadingBarButton");
