@@ -181,8 +181,21 @@ public class FishSystem : SavableHashtableSystem
 			return Vector3.zero;
 		}
 
-		Vector2 tile = waterTiles.RandomEntry();
+		// Fish show up in the water the camera looks at, so the player sees them near the shore.
+		List<Vector2> inView = waterTiles.FindAll(t => InView(new Vector3(t.x, WATER_HEIGHT, t.y)));
+		Vector2 tile = inView.IsFilled() ? inView.RandomEntry() : waterTiles.RandomEntry();
 		return new Vector3(tile.x, WATER_HEIGHT, tile.y);
+	}
+
+	private bool InView(Vector3 position)
+	{
+		Camera camera = Manager<GameManager>.Instance.GetCamera;
+		if (camera == null)
+		{
+			return false;
+		}
+		Vector3 point = camera.WorldToViewportPoint(position);
+		return point.x >= 0f && point.x <= 1f && point.y >= 0f && point.y <= 1f;
 	}
 
 	/// <summary>

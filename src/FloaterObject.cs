@@ -324,7 +324,8 @@ public class FloaterObject : UIObject
 		{
 			Manager<MenuManager>.Instance.FloaterObjects.ActiveObjects.Add(this);
 
-			if (!Enabled && !IsLimited) Enable();
+			// While fishing FloaterObjects skips its maximum, so the limited ones enable here too.
+			if (!Enabled && (!IsLimited || Manager<GameManager>.Instance.Player.IsFishing)) Enable();
 		}
 
 		UpdateFloaterPosition();
