@@ -38,8 +38,9 @@ public static class Program {
 				Tap(new Vector2(xy[0], xy[1]));
 				break;
 			case "drag":
-				float[] points = Numbers(command[1]);
-				Drag(new Vector2(points[0], points[1]), new Vector2(points[2], points[3]), points.Length > 4 ? (int)points[4] : 30);
+				float[] points = Numbers(string.Join(" ", command[1].Split(' ').Take(5)));
+				string[] words = command[1].Split(' ');
+				Drag(new Vector2(points[0], points[1]), new Vector2(points[2], points[3]), points.Length > 4 ? (int)points[4] : 30, words.Length > 5 ? string.Join(" ", words.Skip(5)) : null);
 				break;
 			case "type":
 				Type(command[1]);
@@ -65,6 +66,7 @@ public static class Program {
 
 	/// <summary>A touch at the screen point: it begins in one frame and ends in the next.</summary>
 	public static void Tap(Vector2 point) {
+		UICamera.lastTouchPosition = point;
 		Input.mousePosition = point;
 		Input.touches = new[] { new Touch { position = point, phase = TouchPhase.Began } };
 		Engine.RunFrames(1);
@@ -74,8 +76,16 @@ public static class Program {
 		Input.touches = new Touch[0];
 	}
 
-	/// <summary>A touch that moves from one point to the other over the frames, then ends.</summary>
-	public static void Drag(Vector2 from, Vector2 to, int frames) {
+	/// <summary>
+	/// A touch that moves from one point to the other over the frames, then ends. NGUI's camera follows the touch;
+	/// the UI object named, where one is (no UI is drawn to find it under the touch), is pressed and let go.
+	/// </summary>
+	public static void Drag(Vector2 from, Vector2 to, int frames, string pressed = null) {
+		GameObject target = pressed == null ? null : GameObject.Find(pressed);
+		UICamera.lastTouchPosition = from;
+		if(target != null) {
+			target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		}
 		Input.mousePosition = from;
 		Input.touches = new[] { new Touch { position = from, phase = TouchPhase.Began } };
 		Engine.RunFrames(1);
@@ -85,11 +95,15 @@ public static class Program {
 			Vector2 point = new Vector2(from.x + (to.x - from.x) * f, from.y + (to.y - from.y) * f);
 			Input.mousePosition = point;
 			Input.touches = new[] { new Touch { position = point, deltaPosition = point - last, phase = TouchPhase.Moved } };
+			UICamera.lastTouchPosition = point;
 			last = point;
 			Engine.RunFrames(1);
 		}
 		Input.touches = new[] { new Touch { position = to, phase = TouchPhase.Ended } };
 		Input.ReleaseMouseButton(0);
+		if(target != null) {
+			target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		}
 		Engine.RunFrames(1);
 		Input.touches = new Touch[0];
 	}
@@ -136,7 +150,8 @@ public static class Program {
 
 	/// <summary>
 	/// What the screen shows, as text (the renderer's stand-in): the active UI objects under the path that show a
-	/// text, take a click or take typed text, then the player's world and the entities in the game camera's view with their tile and the point to tap.
+	/// text, take a click or take typed text, then the player's world and the entities, insects and fish in the game
+	/// camera's view with their tile and the point to tap.
 	/// </summary>
 	public static string Screen(string path) {
 		System.Text.StringBuilder screen = new System.Text.StringBuilder();
@@ -155,12 +170,13 @@ public static class Program {
 		if(player != null && player.World3D != null && path == "UI Root") {
 			screen.AppendLine("world " + player.World3D.World);
 		}
-		foreach(Entity entity in camera == null || path != "UI Root" ? Enumerable.Empty<Entity>() : Engine.SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.GetComponents<Entity>())) {
+		foreach(MonoBehaviour entity in camera == null || path != "UI Root" ? Enumerable.Empty<MonoBehaviour>() : Engine.SceneObjects().Where(go => go.activeInHierarchy)
+			.SelectMany(go => go.GetComponents<MonoBehaviour>()).Where(c => c is Entity || c is Insect || c is Fish)) {
 			// A tap lands where its ray meets the plane at the player's height, so the point is taken there.
 			Vector3 point = camera.WorldToScreenPoint(new Vector3(entity.transform.position.x, player != null ? player.transform.position.y : 0f, entity.transform.position.z));
 			if(point.z > 0f && point.x >= 0f && point.x <= UnityEngine.Screen.width && point.y >= 0f && point.y <= UnityEngine.Screen.height) {
 				int layer = Mathf.Max(0, Mathf.FloorToInt(entity.transform.position.x / Constants.WORLD_OFFSET_VECTOR.x));
-				screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "world {0} {1} tile {2} {3} tap {4:0.0} {5:0.0}", entity.Type, entity.name,
+				screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "world {0} {1} tile {2} {3} tap {4:0.0} {5:0.0}", entity is Entity shown ? shown.Type.ToString() : entity.GetType().Name, entity.name,
 					GridData.SanitizeX(entity.transform.position.x, layer), GridData.SanitizeZ(entity.transform.position.z, layer), point.x, point.y));
 			}
 		}
