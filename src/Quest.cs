@@ -52,6 +52,7 @@ public class Quest
 
     private QuestStates questState = QuestStates.New;
     private bool complete;
+    private int currentPart;
     private bool addDynamicReward = true;
     private DynamicQuest dynamicQuest;
 
@@ -137,40 +138,41 @@ public class Quest
     }
 
     /// <summary>
-    /// The objectives of the current step: the lowest Progress that still has an unfinished
-    /// objective, or the last step once all are done.
+    /// The objectives of the current step: those of the step's Progress.
     /// </summary>
     public List<Objective> CurrentObjectives
     {
         get
         {
-            if (objectives.IsEmpty())
-            {
-                return new List<Objective>();
-            }
-
-            List<Objective> open = objectives.FindAll(o => !o.Complete);
-            List<Objective> source = open.IsFilled() ? open : objectives;
-            int progress = source[0].Progress;
-            foreach (Objective objective in source)
-            {
-                progress = open.IsFilled() ? Math.Min(progress, objective.Progress) : Math.Max(progress, objective.Progress);
-            }
-            return objectives.FindAll(o => o.Progress == progress);
+            List<int> steps = Steps;
+            return steps.IsEmpty() ? new List<Objective>() : objectives.FindAll(o => o.Progress == steps[Math.Min(currentPart, steps.Count - 1)]);
         }
     }
 
     /// <summary>
-    /// The index of the current step among the quest's steps, which is the part of the quest
-    /// dialog that talks about it.
+    /// The index of the current step among the quest's steps, which is also the part of the quest
+    /// dialog that talks about it. A step stays current until the quest is advanced past it.
     /// </summary>
     public int CurrentPart
     {
-        get
-        {
-            List<Objective> current = CurrentObjectives;
-            return current.IsEmpty() ? 0 : objectives.FindAll(o => o.Progress < current[0].Progress).ConvertAll(o => o.Progress).Distinct().Count();
-        }
+        get { return currentPart; }
+        set { currentPart = value; }
+    }
+
+    /// <summary>
+    /// A step follows the current one.
+    /// </summary>
+    public bool HasNextPart
+    {
+        get { return currentPart < Steps.Count - 1; }
+    }
+
+    /// <summary>
+    /// The Progress values of the objectives, lowest first.
+    /// </summary>
+    private List<int> Steps
+    {
+        get { return objectives.ConvertAll(o => o.Progress).Distinct().OrderBy(p => p).ToList(); }
     }
 
     /// <summary>

@@ -222,8 +222,9 @@ public class QuestManager : Manager<QuestManager>
 			objective.Deactivate();
 		}
 
-		if (!quest.Objectives.TrueForAll(o => o.Complete))
+		if (quest.HasNextPart)
 		{
+			quest.CurrentPart++;
 			quest.CurrentObjectives.ForEach(o => o.Activate(false));
 
 			HandleNewQuestsCheck();
@@ -271,6 +272,7 @@ public class QuestManager : Manager<QuestManager>
 		Quest quest = lastRequestedTree.ActiveQuest;
 		quest.CurrentObjectives.ForEach(o => o.Deactivate());
 		quest.Objectives.ForEach(o => o.Cancel());
+		quest.CurrentPart = 0;
 
 		quest.QuestState = Quest.QuestStates.Inactive;
 		lastRequestedTree.ActiveQuest = null;
@@ -453,6 +455,7 @@ public class QuestManager : Manager<QuestManager>
 					treeData.Set("DynamicQuest", questTree.ActiveQuest.DynamicQuest.GetData());
 
 				treeData.Set("ActiveQuest", questTree.ActiveQuest.DialogID);
+				treeData.Set("Part", questTree.ActiveQuest.CurrentPart);
 				treeData.Set("Objectives", new ArrayList(questTree.ActiveQuest.Objectives.Select(o => (object)o.GetData()).ToList()));
 			}
 
@@ -491,6 +494,7 @@ public class QuestManager : Manager<QuestManager>
 			{
 				questTree.ActiveQuest = activeQuest;
 				activeQuest.QuestState = Quest.QuestStates.Active;
+				activeQuest.CurrentPart = HandleData.StringToInt(0, treeData.Get("Part"));
 
 				// A tutorial quest first gets its tutorial infos, so the objectives restore their
 				// tutorial step too.
