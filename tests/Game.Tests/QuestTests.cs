@@ -1,0 +1,120 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text.Json;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// Talking to Moose and his first quest, in the game's own loop. Until the house has a door the
+/// player is put beside Moose as walking out would; the world actions call what the tools call.
+/// </summary>
+[Collection("Engine")]
+public class QuestTests {
+	private static DialogMenu DialogMenu { get { return (DialogMenu)Manager<MenuManager>.Instance.Get<Menu>("DialogMenu"); } }
+
+	internal static void NewGameAfterIntro(string prefs) {
+		PlayerPrefs.FilePath = prefs;
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+		Program.Tap(new Vector2(833.4f, 330.1f));
+		Engine.RunFrames(600);
+	}
+
+	/// <summary>Taps the NPC, then goes through the dialog: a tap on each line, the given answer buttons for options and questions. Returns the lines said.</summary>
+	private static string Talk(NPC npc, params int[] answers) {
+		GameManager game = Manager<GameManager>.Instance;
+		game.Player.World3D = npc.World3D;
+		game.Player.CachedTransform.position = npc.CachedTransform.position + new Vector3(1, 0, 0);
+		game.CameraSystem.GameCameraFollow.SnapCameraFollow(false);
+		npc.Interact(game.Player.gameObject);
+		Engine.RunFrames(60);
+		string lines = string.Empty;
+		int answer = 0;
+		for(int i = 0; i < 20 && DialogMenu.Enabled; i++) {
+			if(DialogMenu.Dialog.CurrentLine == null && answer >= answers.Length) {
+				break;
+			}
+			if(DialogMenu.Dialog.CurrentLine == null || DialogMenu.Dialog.IsQuestion) {
+				Program.Click("AnswerButton" + answers[answer++]);
+			} else {
+				lines += DialogMenu.Dialog.CurrentLine.Text + "\n";
+				Program.Click("ContinueButton");
+			}
+			Engine.RunFrames(10);
+		}
+		Engine.RunFrames(120);
+		return lines;
+	}
+
+	[Fact]
+	public void MooseIntroducesHimselfOnceAndHisFarmingQuestGivesToolsSeedsXPAndALevelUp() {
+		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		NewGameAfterIntro(prefs);
+		GameManager game = Manager<GameManager>.Instance;
+		QuestTree tree = Manager<QuestManager>.Instance.QuestTrees.Find(t => t.QuestGiver == NPC.NPCType.Moose);
+		NPC moose = game.GetNPC(NPC.NPCType.Moose);
+
+		Assert.Contains("I'm Moose", Talk(moose));
+		Assert.Contains("FIRST_FRIEND", SaveText(prefs));
+
+		// Options: chit chat, never mind, quest; the quest's question: start.
+		Assert.Contains("Here is a hoe", Talk(moose, 3, 1));
+		Assert.Equal("Farming", tree.ActiveQuest.DialogID);
+		Assert.Contains(game.ItemSystem.Equipment.Objects, i => i.ID == "HOE");
+
+		// The step is not done: Moose asks again and the seeds of the next step are not handed out.
+		Assert.Contains("plough a tile", Talk(moose, 3));
+		Assert.Equal(0, tree.ActiveQuest.CurrentPart);
+		Assert.DoesNotContain(game.ItemSystem.Inventory.Objects, i => i.ID == "TOMATO_SEEDBOX");
+
+		Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Plough, Objective.UpdateTypes.Add);
+		Assert.Contains("Here are tomato seeds", Talk(moose, 3));
+		Assert.Equal(1, tree.ActiveQuest.CurrentPart);
+		Assert.Contains(game.ItemSystem.Equipment.Objects, i => i.ID == "WATERING_CAN");
+
+		Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Farm, Objective.UpdateTypes.Add, game.ItemSystem.Inventory.Objects.Find(i => i.ID == "TOMATO_SEEDBOX"));
+		Assert.Contains("a real farmer", Talk(moose, 3));
+		Engine.RunFrames(1200);
+		Assert.Null(tree.ActiveQuest);
+		Assert.Contains(game.ItemSystem.Equipment.Objects, i => i.ID == "MOVE_TOOL");
+		Assert.Equal(100, Manager<LevelManager>.Instance.XP);
+		Assert.Equal(2, Manager<LevelManager>.Instance.Level);
+		Assert.True(Manager<MenuManager>.Instance.Get<Popup>("LevelUpPopup").Enabled);
+		Assert.Equal("Chores", Manager<QuestManager>.Instance.GetOfferedQuest(tree).DialogID);
+
+		// After a restart (the game as its own process) Moose still knows the player and the quest
+		// stays done: the save written from the loaded game holds them again.
+		PlayerPrefs.Save();
+		string log = Run(prefs, "frames 300\nclick LoadingBarButton\nframes 900\nquit\n");
+		Assert.Contains("level: 2, XP: 100", log);
+		JsonElement resaved = Save(prefs);
+		Assert.True(resaved.GetProperty("NPCs")[0].GetProperty("DialogData").GetProperty("Introduced").GetBoolean());
+		Assert.Equal("Farming", resaved.GetProperty("QuestManager").GetProperty("QuestTrees")[0].GetProperty("Complete")[0].GetString());
+	}
+
+	internal static string Run(string prefs, string commands) {
+		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
+		start.ArgumentList.Add(prefs);
+		using Process process = Process.Start(start);
+		process.StandardInput.Write(commands);
+		process.StandardInput.Close();
+		string output = process.StandardOutput.ReadToEnd();
+		process.WaitForExit();
+		return output;
+	}
+
+	private static string SaveText(string prefs) {
+		PlayerPrefs.Save();
+		return Save(prefs).GetRawText();
+	}
+
+	internal static JsonElement Save(string prefs) {
+		string record = JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("strings").GetProperty(HandleData.SAVE_ID).GetString();
+		return JsonDocument.Parse(record).RootElement.Clone();
+	}
+}
