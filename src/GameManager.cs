@@ -329,6 +329,8 @@ public partial class GameManager : Manager<GameManager>
 
 		DebugUtility.StartTimer ("SORT STORE DICTIONARY");
 		Manager<StoreManager>.Instance.SortDictionary ();
+		((CatalogueTab)Manager<MenuManager>.Instance.InventoryPopup.Tabs[InventoryPopup.TabPaths.CatalogueTab]).InitializeCategories(Manager<StoreManager>.Instance.Catalogue);
+		((OutfitTab)Manager<MenuManager>.Instance.InventoryPopup.Tabs[InventoryPopup.TabPaths.OutfitTab]).InitializeCategories(Manager<StoreManager>.Instance.Outfits);
 		DebugUtility.StopTimer ();
 		transition.UpdatePercentage (UnityEngine.Random.Range (0.59f, 0.61f));
 		yield return new WaitForSeconds (Time.deltaTime);
@@ -339,7 +341,7 @@ public partial class GameManager : Manager<GameManager>
 		transition.UpdatePercentage (UnityEngine.Random.Range (0.62f, 0.64f));
 		yield return new WaitForSeconds (Time.deltaTime);
 		
-		if (StartTutorial) {
+		{ // Sea life and bugs are not saved: they are made on every start, not only a new game's.
 			DebugUtility.StartTimer ("INITIALIZE SEALIFE");
 			fishSystem.Init ();
 			DebugUtility.StopTimer ();

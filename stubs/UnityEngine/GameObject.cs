@@ -45,6 +45,7 @@ namespace UnityEngine {
 		internal static void ClearScene() {
 			foreach(GameObject go in scene.ToList()) {
 				go.destroyed = true;
+				go.components.ForEach(c => c.destroyed = true);
 			}
 			scene.Clear();
 		}
@@ -137,6 +138,9 @@ namespace UnityEngine {
 		internal void AddComponentInternal(Component c) {
 			c.owner = this;
 			components.Add(c);
+			if(c is Collider collider) {
+				Physics.colliders.Add(collider);
+			}
 		}
 
 		internal void RemoveComponent(Component c) {
