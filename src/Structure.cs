@@ -157,6 +157,28 @@ public class Structure : Entity
 	}
 
 	/// <summary>
+	/// Reading a structure that can be built or upgraded opens its BuildPopup; the silo otherwise
+	/// shows what it holds (ResourcePopup, whose button upgrades it).
+	/// </summary>
+	public override void Read()
+	{
+		if (IsUnlockable || IsUpgradable)
+		{
+			((BuildPopup)Manager<MenuManager>.Instance.Get<Popup>("BuildPopup")).Structure = this;
+			Manager<MenuManager>.Instance.Set<Popup>("BuildPopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
+		}
+		else if (data.Type == StructureData.Types.Silo && gameEvent == null)
+		{
+			((ResourcePopup)Manager<MenuManager>.Instance.Get<Popup>("ResourcePopup")).Silo = this;
+			Manager<MenuManager>.Instance.Set<Popup>("ResourcePopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
+		}
+		else
+		{
+			base.Read();
+		}
+	}
+
+	/// <summary>
 	/// Builds the objects of the current stage under the structure and shows them.
 	/// </summary>
 	public void InitializeObject()
