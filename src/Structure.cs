@@ -206,6 +206,12 @@ public class Structure : Entity
 		}
 
 		Property = upgrading ? Properties.None : stageProperty;
+
+		// A silo holds as many stacks as its finished stage allows.
+		if (data.Type == StructureData.Types.Silo && !upgrading)
+		{
+			Manager<GameManager>.Instance.ItemSystem.Silo.MaxStacks = CurrentStage.ResourceLimit;
+		}
 	}
 
 	private static void SetActive(Transform child, bool active)

@@ -4,7 +4,7 @@ using Xunit;
 /// <summary>
 /// Building and upgrading the silo from a new game: its READ floater opens the BuildPopup, the
 /// build is paid in gems and finishes after its time once the player comes near; the built silo
-/// opens its ResourcePopup, whose button upgrades it.
+/// opens its ResourcePopup, whose button upgrades it; each stage holds more stacks.
 /// </summary>
 [Collection("Engine")]
 public class StructureTests {
@@ -51,6 +51,7 @@ public class StructureTests {
 		Finish(silo);
 		Assert.Null(silo.GameEvent);
 		Assert.Equal(xp + 1, Manager<LevelManager>.Instance.XP);
+		Assert.Equal(40, Game.ItemSystem.Silo.MaxStacks);
 
 		Program.Click("UI Root/FloaterObjects/Anchor_Center/READ");
 		Engine.RunFrames(60);
@@ -62,5 +63,6 @@ public class StructureTests {
 		Finish(silo);
 		Assert.Null(silo.GameEvent);
 		Assert.True(silo.LastStage);
+		Assert.Equal(60, Game.ItemSystem.Silo.MaxStacks);
 	}
 }
