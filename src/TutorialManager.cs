@@ -232,6 +232,10 @@ public class TutorialManager : Manager<TutorialManager>
 		if (tutorialInfo == info)
 			tutorialInfo = null;
 
+		// A quest's tutorial steps are over: their text goes away, as the intro's does at its end.
+		if (!info.Intro)
+			Manager<MenuManager>.Instance.InGameMenu.TextBar.Disable();
+
 		if (introTutorial && info.Intro && (string.IsNullOrEmpty(info.DialogID) || currentTutorialQuest == null))
 			StartNextIntroTutorial();
 	}
