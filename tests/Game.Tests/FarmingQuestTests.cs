@@ -1,76 +1,39 @@
-using System.Globalization;
+using System;
+using System.IO;
 using System.Linq;
-using System.Text.RegularExpressions;
-using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Moose's Farming quest from a new game through the device's commands only: the hoe he gives
-/// ploughs, the seed box he gives is sown, and the quest pays its reward with a level-up.
+/// Moose's Farming quest from a new game through the device's commands only, the game as its own
+/// process: the hoe he gives ploughs, the seed box he gives is sown, and the quest pays its reward
+/// with a level-up.
 /// </summary>
-[Collection("Engine")]
 public class FarmingQuestTests {
-	private const string QuickEquipment = "UI Root/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/Bar/";
-
-	/// <summary>Taps the point the screen lists for the world object.</summary>
-	private static void TapListed(string entry, int frames) {
-		Match match = Regex.Match(Program.Screen("UI Root"), "world " + entry + " tile \\d+ \\d+ tap ([\\d.]+) ([\\d.]+)");
-		Assert.True(match.Success, entry + " is not on the screen");
-		Program.Tap(new Vector2(float.Parse(match.Groups[1].Value, CultureInfo.InvariantCulture), float.Parse(match.Groups[2].Value, CultureInfo.InvariantCulture)));
-		Engine.RunFrames(frames);
-	}
-
-	private static void Click(string name, int frames) {
-		Program.Click(name);
-		Engine.RunFrames(frames);
-	}
-
-	private static void TalkToMoose(params string[] buttons) {
-		TapListed("NPC Moose", 200);
-		Click("TALK", 60);
-		foreach(string button in buttons) {
-			Click(button, 30);
-		}
-		Engine.RunFrames(120);
-	}
+	private const string QuickEquipment = "click UI Root/InGameMenu/Anchor_BottomRight/EquipmentButton/QuickEquipment/QuickEquipmentPanel/Bar/";
+	private const string TalkToMoose = "tap 517.0 387.2\nframes 200\nclick TALK\nframes 60\nclick ContinueButton\nframes 30\nclick ContinueButton\nframes 300\n";
 
 	[Fact]
 	public void MoosesHoePloughsHisSeedBoxIsSownAndTheQuestPaysWithALevelUp() {
-		QuestTests.NewGameAfterIntro(null);
-		TapListed("Entity BUILDING_DOOR\\(Clone\\)", 600);
-		TalkToMoose(Enumerable.Repeat("ContinueButton", 6).ToArray());
-		TalkToMoose("AnswerButton3", "ContinueButton", "AnswerButton1", "ContinueButton");
+		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		string log = QuestTests.Run(prefs, "frames 300\nclick LoadingBarButton\nframes 900\ntap 833.4 330.1\nframes 600\n"
+			// Out of the house, to Moose: his introduction, then his Farming quest taken.
+			+ "tap 5.6 218.4\nframes 600\ntap 712.4 282.5\nframes 300\nclick TALK\nframes 60\n" + string.Concat(Enumerable.Repeat("click ContinueButton\nframes 20\n", 6))
+			+ "click TALK\nframes 60\nclick AnswerButton3\nframes 30\nclick ContinueButton\nframes 30\nclick AnswerButton1\nframes 30\nclick ContinueButton\nframes 300\n"
+			// The hoe from the quick equipment ploughs the grass in front.
+			+ QuickEquipment + "ExpandButton\nframes 60\n" + QuickEquipment + "Items/ItemsPanel/Grid/00_QuickEquipmentButton\nframes 200\n" + QuickEquipment + "ExpandButton\nframes 60\n"
+			+ TalkToMoose + "click UI Root/InGameMenu/Anchor_Left/QuestButtonGrid/00_QuestButton\nframes 60\nscreen UI Root/QuestPopup\nclick UI Root/QuestPopup/PopupPanel/CloseButton\nframes 60\n"
+			// The seed box from the quick inventory on the field.
+			+ "click UI Root/InGameMenu/Anchor_TopLeft/InventoryButton/QuickInventory/QuickInventoryPanel/BarOffset/Bar/ExpandButton\nframes 60\ntap 555 415\nframes 120\n"
+			+ "click UI Root/FloaterObjects/Anchor_Center/TOMATO_SEEDBOX\nframes 300\n" + TalkToMoose + "frames 900\nscreen\nquit\n");
 
-		Click(QuickEquipment + "ExpandButton", 60);
-		Click(QuickEquipment + "Items/ItemsPanel/Grid/00_QuickEquipmentButton", 200);
-		Click(QuickEquipment + "ExpandButton", 60);
-		WorldData world = Manager<GameManager>.Instance.ExteriorWorldData;
-		Vector3 player = Manager<GameManager>.Instance.Player.CachedTransform.position;
-		(int x, int y) field = Enumerable.Range(-1, 3).SelectMany(x => Enumerable.Range(-1, 3).Select(z => (x: Mathf.RoundToInt(player.x) + x, y: Mathf.RoundToInt(player.z) + z))).Single(t => world.IsFarmGroundAt(t.x, t.y));
-		Assert.DoesNotContain("TextBar/Text", Program.Screen("UI Root/InGameMenu"));
-
-		TalkToMoose("ContinueButton", "ContinueButton");
-		Assert.Contains("Description \"Plough a field with the hoe and sow a seed box on it.\"", OpenQuest());
-		Click("UI Root/InGameMenu/Anchor_TopLeft/InventoryButton/QuickInventory/QuickInventoryPanel/BarOffset/Bar/ExpandButton", 60);
-		Vector3 point = Manager<GameManager>.Instance.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(field.x, GridData.GetHeight(field.x, field.y, 0), field.y));
-		Program.Tap(new Vector2(point.x, point.y));
-		Engine.RunFrames(120);
-		Click("UI Root/FloaterObjects/Anchor_Center/TOMATO_SEEDBOX", 300);
-		Assert.Contains("world Plant TOMATO_CROP tile " + field.x + " " + field.y, Program.Screen("UI Root"));
-
-		TalkToMoose("ContinueButton", "ContinueButton");
-		Engine.RunFrames(900);
-		string screen = Program.Screen("UI Root");
-		Assert.Contains("LevelUpPopup/PopupPanel/Content/Level \"2\"", screen);
-		Assert.Contains("Gems/Count \"10\"", screen);
-		Assert.Equal(100, Manager<LevelManager>.Instance.XP);
-		Assert.Contains(Manager<GameManager>.Instance.ItemSystem.Equipment.Objects, i => i.ID == "MOVE_TOOL");
-	}
-
-	private static string OpenQuest() {
-		Click("UI Root/InGameMenu/Anchor_Left/QuestButtonGrid/00_QuestButton", 60);
-		string popup = Program.Screen("UI Root/QuestPopup");
-		Click("UI Root/QuestPopup/PopupPanel/CloseButton", 60);
-		return popup;
+		Assert.Contains("CheckConditions Action, Ploughing", log);
+		Assert.Contains("QuestPopup/PopupPanel/Content/Description \"Plough a field with the hoe and sow a seed box on it.\"", log);
+		Assert.Contains("QuestPopup/PopupPanel/Content/Objectives/00_ObjectiveBadge/TypeAmount \"Sow  0/1\"", log);
+		string end = log.Substring(log.LastIndexOf("ui UI Root/BaseObjectMenu/Anchor_TopRight/CreditsButton [click]"));
+		Assert.Contains("world Plant TOMATO_CROP", end);
+		Assert.Contains("LevelUpPopup/PopupPanel/Content/Level \"2\"", end);
+		Assert.Contains("Gems/Count \"10\"", end);
+		Assert.DoesNotContain("TextBar/Text", end);
+		Assert.Equal("Farming", QuestTests.Save(prefs).GetProperty("QuestManager").GetProperty("QuestTrees")[0].GetProperty("Complete")[0].GetString());
 	}
 }
