@@ -31,6 +31,7 @@ namespace UnityEngine {
 			Time.Reset();
 			Input.Reset();
 			Physics.Reset();
+			Resources.Reset();
 			QuitRequested = false;
 			PlayerPrefs.Reload();
 		}
