@@ -18,12 +18,12 @@ public class DailyTests {
 	[Fact]
 	public void OnTheNextDayTheDailyRewardIsGivenAndANewSetOfChallengesStarts() {
 		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
-		QuestTests.Run(prefs, NewGameToIsland + "tap 833.4 330.1\nframes 600\nquit\n");
+		StartGameTests.Run(prefs, NewGameToIsland + "tap 833.4 330.1\nframes 600\nquit\n");
 		JsonElement first = QuestTests.Save(prefs).GetProperty("DailyChallengeManager");
 		Assert.Equal(3, first.GetProperty("StaticDailyChallenges").GetArrayLength() + first.GetProperty("DynamicDailyChallenges").GetArrayLength());
 
 		MoveSave(prefs, 1);
-		string log = QuestTests.Run(prefs, Slot1ToIsland + "click CloseButton\nframes 60\nquit\n");
+		string log = StartGameTests.Run(prefs, Slot1ToIsland + "click CloseButton\nframes 60\nquit\n");
 		Assert.DoesNotContain("Host: no active object CloseButton", log);
 		JsonElement next = QuestTests.Save(prefs);
 		Assert.Single(next.GetProperty("DailyRewardManager").GetProperty("Calendar").EnumerateArray());
@@ -31,10 +31,10 @@ public class DailyTests {
 
 		// Playing the next day again counts on; a missed day starts the sequence over.
 		MoveSave(prefs, 1);
-		QuestTests.Run(prefs, Slot1ToIsland + "click CloseButton\nframes 60\nquit\n");
+		StartGameTests.Run(prefs, Slot1ToIsland + "click CloseButton\nframes 60\nquit\n");
 		Assert.Equal(1, QuestTests.Save(prefs).GetProperty("DailyRewardManager").GetProperty("SequencedDays").GetInt32());
 		MoveSave(prefs, 2);
-		QuestTests.Run(prefs, Slot1ToIsland + "click CloseButton\nframes 60\nquit\n");
+		StartGameTests.Run(prefs, Slot1ToIsland + "click CloseButton\nframes 60\nquit\n");
 		JsonElement missed = QuestTests.Save(prefs).GetProperty("DailyRewardManager");
 		Assert.Equal(0, missed.GetProperty("SequencedDays").GetInt32());
 		Assert.Single(missed.GetProperty("Calendar").EnumerateArray());

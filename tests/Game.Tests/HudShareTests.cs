@@ -8,7 +8,7 @@ public class SavedIsland {
 	public readonly string Prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
 
 	public SavedIsland() {
-		HudShareTests.Run(Prefs, "frames 300\nclick LoadingBarButton\nframes 900\ntap 833.4 330.1\nframes 600\nquit\n");
+		StartGameTests.Run(Prefs, "frames 300\nclick LoadingBarButton\nframes 900\ntap 833.4 330.1\nframes 600\nquit\n");
 	}
 }
 
@@ -24,22 +24,10 @@ public class HudShareTests : IClassFixture<SavedIsland> {
 
 	[Fact]
 	public void ARecordingStartedFromItsPopupEndsInTheRecordersShareView() {
-		string log = Run(loadIsland, "frames 300\nclick UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton\nframes 300\nclick LoadingBarButton\nframes 600\n" +
+		string log = StartGameTests.Run(loadIsland, "frames 300\nclick UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton\nframes 300\nclick LoadingBarButton\nframes 600\n" +
 			"click " + Hud + "RecordButton\nframes 10\nclick UI Root/ShareFootagePopup/PopupPanel/Content/RecordButton\nframes 300\nclick " + Hud + "RecordButton\nframes 10\nquit\n");
 		Assert.DoesNotContain("Exception", log);
 		Assert.Contains("[Kamcord] share view: Island", log);
 	}
 
-	/// <summary>Starts the game as its own process and returns what it printed.</summary>
-	public static string Run(string prefs, string commands) {
-		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
-		start.ArgumentList.Add(prefs);
-		using Process process = Process.Start(start);
-		process.StandardInput.Write(commands);
-		process.StandardInput.Close();
-		string output = process.StandardOutput.ReadToEnd();
-		process.WaitForExit();
-		return output;
-	}
 }

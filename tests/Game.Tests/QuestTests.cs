@@ -89,24 +89,13 @@ public class QuestTests {
 		// After a restart (the game as its own process) Moose still knows the player and the quest
 		// stays done: the save written from the loaded game holds them again.
 		PlayerPrefs.Save();
-		string log = Run(prefs, "frames 300\nclick UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton\nframes 300\nclick LoadingBarButton\nframes 900\nquit\n");
+		string log = StartGameTests.Run(prefs, "frames 300\nclick UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton\nframes 300\nclick LoadingBarButton\nframes 900\nquit\n");
 		Assert.Contains("level: 2, XP: 100", log);
 		JsonElement resaved = Save(prefs);
 		Assert.True(resaved.GetProperty("NPCs").EnumerateArray().Single(n => n.GetProperty("Type").GetInt32() == (int)NPC.NPCType.Moose).GetProperty("DialogData").GetProperty("Introduced").GetBoolean());
 		Assert.Equal("Farming", resaved.GetProperty("QuestManager").GetProperty("QuestTrees")[0].GetProperty("Complete")[0].GetString());
 	}
 
-	internal static string Run(string prefs, string commands) {
-		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
-		start.ArgumentList.Add(prefs);
-		using Process process = Process.Start(start);
-		process.StandardInput.Write(commands);
-		process.StandardInput.Close();
-		string output = process.StandardOutput.ReadToEnd();
-		process.WaitForExit();
-		return output;
-	}
 
 	private static string SaveText(string prefs) {
 		PlayerPrefs.Save();

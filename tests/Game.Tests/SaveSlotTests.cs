@@ -11,13 +11,13 @@ public class SaveSlotTests {
 	[Fact]
 	public void ASecondSlotIsMadeChosenAtTheStartAndLoadedAndTheFirstIsDeleted() {
 		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
-		Run(prefs, "frames 300\n" + ToIslandAndEndIntro);
+		StartGameTests.Run(prefs, "frames 300\n" + ToIslandAndEndIntro);
 
-		string second = Run(prefs, "frames 300\nclick " + Slots + "SaveFile2/SaveFileButton\nframes 300\n" + ToIslandAndEndIntro);
+		string second = StartGameTests.Run(prefs, "frames 300\nclick " + Slots + "SaveFile2/SaveFileButton\nframes 300\n" + ToIslandAndEndIntro);
 		Assert.Contains("Save: SaveData2, sessions: 1, first session: True", second);
 		Assert.True(Strings(prefs).TryGetProperty("SaveData", out _));
 
-		string third = Run(prefs, "frames 300\nclick " + Slots + "SaveFile1/DeleteButton\nframes 5\nclick UI Root/DeleteSaveGamePopup/PopupPanel/Content/DeleteButton\nframes 5\n" +
+		string third = StartGameTests.Run(prefs, "frames 300\nclick " + Slots + "SaveFile1/DeleteButton\nframes 5\nclick UI Root/DeleteSaveGamePopup/PopupPanel/Content/DeleteButton\nframes 5\n" +
 			"click " + Slots + "SaveFile2/SaveFileButton\nframes 300\nclick LoadingBarButton\nframes 300\nquit\n");
 		Assert.Contains("Save: SaveData2, sessions: 2, first session: False", third);
 		Assert.False(Strings(prefs).TryGetProperty("SaveData", out _));
@@ -28,16 +28,4 @@ public class SaveSlotTests {
 		return JsonDocument.Parse(File.ReadAllText(prefs)).RootElement.GetProperty("strings").Clone();
 	}
 
-	/// <summary>Starts the game as its own process and returns what it printed.</summary>
-	private static string Run(string prefs, string commands) {
-		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
-		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
-		start.ArgumentList.Add(prefs);
-		using Process process = Process.Start(start);
-		process.StandardInput.Write(commands);
-		process.StandardInput.Close();
-		string output = process.StandardOutput.ReadToEnd();
-		process.WaitForExit();
-		return output;
-	}
 }
