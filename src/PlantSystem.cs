@@ -23,6 +23,7 @@ public class PlantSystem : ObjectSystem<Plant>
 
 	private Dictionary<PlantData.Categories, List<Plant>> categories = new Dictionary<PlantData.Categories, List<Plant>>();
 	private Dictionary<string, string> startingFruit = new Dictionary<string, string>();
+	private bool grownOnIsland;
 	#endregion
 
 	#region Properties
@@ -145,7 +146,9 @@ public class PlantSystem : ObjectSystem<Plant>
 	/// </summary>
 	public override void NewGame()
 	{
+		grownOnIsland = true;
 		SpawnOnIsland(categories[PlantData.Categories.Tree].ConvertAll(p => p.ID), NEW_GAME_TREES);
+		grownOnIsland = false;
 		SpawnOnIsland(categories[PlantData.Categories.Weed].ConvertAll(p => p.ID), NEW_GAME_WEEDS);
 	}
 
@@ -155,6 +158,11 @@ public class PlantSystem : ObjectSystem<Plant>
 
 		if (plant != null && !fromData)
 		{
+			// The island's own trees stand full grown.
+			if (grownOnIsland)
+			{
+				plant.GrowthIndex = plant.Data.Stages.Count - 1;
+			}
 			plant.UpdatePlant();
 		}
 		return plant;
