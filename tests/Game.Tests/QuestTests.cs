@@ -51,7 +51,7 @@ public class QuestTests {
 	}
 
 	[Fact]
-	public void MooseIntroducesHimselfOnceAndHisFarmingQuestGivesToolsSeedsXPAndALevelUp() {
+	public void MooseIntroducesHimselfOnceAndHisFarmingQuestGivesToolsSeedsXPAndALevelUpThenChoresPayForThePeach() {
 		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
 		NewGameAfterIntro(prefs);
 		GameManager game = Manager<GameManager>.Instance;
@@ -94,6 +94,23 @@ public class QuestTests {
 		JsonElement resaved = Save(prefs);
 		Assert.True(resaved.GetProperty("NPCs").EnumerateArray().Single(n => n.GetProperty("Type").GetInt32() == (int)NPC.NPCType.Moose).GetProperty("DialogData").GetProperty("Introduced").GetBoolean());
 		Assert.Equal("Farming", resaved.GetProperty("QuestManager").GetProperty("QuestTrees")[0].GetProperty("Complete")[0].GetString());
+
+		// Chores: a tree cut and a rock broken, then the peach he hands out is delivered (the
+		// DELIVERY option, "Here you go!"), and the next talk pays the rod and the net.
+		Program.Click("UI Root/LevelUpPopup/PopupPanel/CloseButton");
+		Engine.RunFrames(60);
+		Assert.Contains("Here are an axe", Talk(moose, 3, 1));
+		Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Cut, Objective.UpdateTypes.Add, game.PlantSystem.Objects.Find(p => p.ID == "APPLE_TREE"));
+		Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Destroy, Objective.UpdateTypes.Add, game.EntitySystem.Objects.Find(e => e.ID == "ROCK"));
+		Assert.Contains("take this peach", Talk(moose, 3));
+		Assert.Contains(game.ItemSystem.Inventory.Objects, i => i.ID == "PEACH");
+		Assert.Contains("ripest one", Talk(moose, 3, 1));
+		Assert.DoesNotContain(game.ItemSystem.Inventory.Objects, i => i.ID == "PEACH");
+		Assert.Contains("a fishing rod and a bug net", Talk(moose, 3));
+		Engine.RunFrames(600);
+		Assert.Contains(game.ItemSystem.Equipment.Objects, i => i.ID == "FISHING_ROD");
+		Assert.Contains(game.ItemSystem.Equipment.Objects, i => i.ID == "BUG_NET");
+		Assert.True(tree.Quests.Find(q => q.DialogID == "Chores").Complete);
 	}
 
 
