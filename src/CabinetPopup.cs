@@ -244,6 +244,7 @@ public class CabinetPopup : CollectionPopup
                         if ( result )
                         {
                             badge.Item.RemoveObject();
+                            OriginCollection.Remove( badge.Item );
                         }
 
                         // Terminate the loop since all the items have been transfered.
