@@ -12,7 +12,9 @@ using UnityEngine;
 public static class Program {
 	public static void Main(string[] args) {
 		PlayerPrefs.FilePath = args.Length > 0 ? args[0] : Path.Combine(AppContext.BaseDirectory, "PlayerPrefs.prefs.json");
-		UnityEngine.Random.InitState(Environment.TickCount);
+		// SEED (a number) makes a run repeat the same island and the same chances.
+		string seed = Environment.GetEnvironmentVariable("SEED");
+		UnityEngine.Random.InitState(seed != null ? int.Parse(seed) : Environment.TickCount);
 		UseGameServer(Environment.GetEnvironmentVariable("GAME_SERVER"));
 		Scene.Load();
 		Engine.RunFrames(1);

@@ -90,6 +90,7 @@ public class StartGameTests {
 		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
 		start.ArgumentList.Add(prefs);
+		start.Environment["SEED"] = "1";
 		using Process process = Process.Start(start);
 		process.StandardInput.Write(commands);
 		process.StandardInput.Close();

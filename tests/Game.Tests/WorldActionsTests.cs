@@ -200,4 +200,22 @@ public class WorldActionsTests {
 		Assert.True(tree == null);
 		Assert.Equal(trees - 1, Game.PlantSystem.Objects.Count);
 	}
+
+	[Fact]
+	public void TheNetCatchesABugInReachWithItsPopupAndSwingsAtNothingElsewhere() {
+		NewGame("BUG_NET");
+		Insect bug = Game.InsectSystem.ActiveInsects.First();
+		string caught = bug.InsectName.ToString();
+		StandAt(Mathf.RoundToInt(bug.CachedTransform.position.x) - 1, Mathf.RoundToInt(bug.CachedTransform.position.z));
+		// Taken next to the bug, the net swings at once.
+		Equip("Catching");
+		Assert.True(bug == null);
+		Assert.Equal(caught, Game.ItemSystem.Inventory.Objects.Single().ID);
+		Assert.True(Manager<MenuManager>.Instance.Get<Popup>("BugCaughtPopup").gameObject.activeInHierarchy);
+
+		// The other bugs are out of view: a swing catches nothing.
+		Game.Player.UseEquipment();
+		Engine.RunFrames(300);
+		Assert.Single(Game.ItemSystem.Inventory.Objects);
+	}
 }
