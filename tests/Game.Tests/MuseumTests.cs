@@ -52,7 +52,7 @@ public class MuseumTests {
 		}
 		squirrel.Interact(Game.Player.gameObject);
 		Engine.RunFrames(100);
-		Program.Click(PathOf(Find(Panel + "Answers").GetComponentsInChildren<AnswerButton>().Single(b => Label(b.transform.Find("AnswerText")) == "DONATE").transform));
+		Program.Click(PathOf(Find(Panel + "Answers").GetComponentsInChildren<AnswerButton>().Single(b => Label(b.transform.Find("AnswerText")) == "Donate").transform));
 		Engine.RunFrames(10);
 		Program.Click(Find(Panel + "ContinueButton").name);
 		Engine.RunFrames(30);
