@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -199,6 +200,22 @@ public class WorldActionsTests {
 		Equip("Cutting");
 		Assert.True(tree == null);
 		Assert.Equal(trees - 1, Game.PlantSystem.Objects.Count);
+	}
+
+	[Fact]
+	public void TheIslandsTreesComeBackFromTheSaveWithTheirFruit() {
+		NewGame();
+		PlayerPrefs.FilePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + System.Guid.NewGuid().ToString("N") + ".json");
+		Engine.Quit();
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+		List<Plant> trees = Game.PlantSystem.Objects.FindAll(p => p.Data.Category == PlantData.Categories.Tree);
+		Assert.NotEmpty(trees);
+		Assert.All(trees, tree => Assert.True(tree.FullGrown && tree.FruitTree.Shakable));
 	}
 
 	[Fact]
