@@ -219,20 +219,23 @@ public class WorldActionsTests {
 	}
 
 	[Fact]
-	public void TheNetCatchesABugInReachWithItsPopupAndSwingsAtNothingElsewhere() {
-		NewGame("BUG_NET");
+	public void TheNetCatchesABugInReachWithItsPopupButNotOneFurtherOff() {
+		Player player = Outside(30, 40, "BUG_NET");
+		Equip("Catching");
+		int held = Game.ItemSystem.Inventory.Objects.Count;
 		Insect bug = Game.InsectSystem.ActiveInsects.First();
 		string caught = bug.InsectName.ToString();
-		StandAt(Mathf.RoundToInt(bug.CachedTransform.position.x) - 1, Mathf.RoundToInt(bug.CachedTransform.position.z));
-		// Taken next to the bug, the net swings at once.
-		Equip("Catching");
-		Assert.True(bug == null);
-		Assert.Equal(caught, Game.ItemSystem.Inventory.Objects.Single().ID);
-		Assert.True(Manager<MenuManager>.Instance.Get<Popup>("BugCaughtPopup").gameObject.activeInHierarchy);
 
-		// The other bugs are out of view: a swing catches nothing.
-		Game.Player.UseEquipment();
-		Engine.RunFrames(300);
-		Assert.Single(Game.ItemSystem.Inventory.Objects);
+		// West of the bug and facing it: two tiles off the net misses, half a tile off it catches.
+		foreach(float apart in new[] { 2f, 0.5f }) {
+			Vector3 at = bug.CachedTransform.position;
+			player.GetComponent<Teleportable>().Teleport(new Vector3(at.x - apart, player.CachedTransform.position.y, at.z), new Vector3(0f, 90f, 0f));
+			player.UseEquipment();
+			Engine.RunFrames(300);
+			Assert.Equal(apart < 1f, bug == null);
+		}
+		Assert.Equal(held + 1, Game.ItemSystem.Inventory.Objects.Count);
+		Assert.Equal(caught, Game.ItemSystem.Inventory.Objects.Last().ID);
+		Assert.True(Manager<MenuManager>.Instance.Get<Popup>("BugCaughtPopup").gameObject.activeInHierarchy);
 	}
 }
