@@ -48,7 +48,7 @@ public class CabinetTests {
 
 	[Fact]
 	public void ASeedBoxStoredInTheCabinetIsKeptAfterARestartAndGoesBackOntoItsStack() {
-		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		string prefs = StartGameTests.TempPrefs();
 		NewGameWithCabinet(prefs);
 		Game.ItemSystem.CreateStoredItem("TOMATO_SEEDBOX", 2, false, true);
 		Click("UI Root/FloaterObjects/Anchor_Center/READ");
@@ -57,13 +57,7 @@ public class CabinetTests {
 		Assert.Equal("TOMATO_SEEDBOX 1", Stacks(Game.ItemSystem.Cabinet));
 		Click(Popup + "CloseButton");
 
-		Engine.Quit();
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
+		StartGameTests.Restart();
 		Program.Click("UI Root/StarterPackPopup/PopupPanel/CloseButton");
 		Assert.Equal("TOMATO_SEEDBOX 1", Stacks(Game.ItemSystem.Cabinet));
 

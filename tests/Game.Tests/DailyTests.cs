@@ -17,7 +17,7 @@ public class DailyTests {
 
 	[Fact]
 	public void OnTheNextDayTheDailyRewardIsGivenAndANewSetOfChallengesStarts() {
-		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		string prefs = StartGameTests.TempPrefs();
 		StartGameTests.Run(prefs, NewGameToIsland + "tap 833.4 330.1\nframes 600\nquit\n");
 		JsonElement first = QuestTests.Save(prefs).GetProperty("DailyChallengeManager");
 		Assert.Equal(3, first.GetProperty("StaticDailyChallenges").GetArrayLength() + first.GetProperty("DynamicDailyChallenges").GetArrayLength());

@@ -14,7 +14,7 @@ public class FarmingQuestTests {
 
 	[Fact]
 	public void MoosesHoePloughsHisSeedBoxIsSownAndTheQuestPaysWithALevelUp() {
-		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		string prefs = StartGameTests.TempPrefs();
 		string log = StartGameTests.Run(prefs, "frames 300\nclick LoadingBarButton\nframes 900\ntap 833.4 330.1\nframes 600\n"
 			// Out of the house, to Moose: his introduction, then his Farming quest taken.
 			+ "tap 5.6 218.4\nframes 600\ntap 712.4 282.5\nframes 300\nclick TALK\nframes 60\n" + string.Concat(Enumerable.Repeat("click ContinueButton\nframes 20\n", 6))

@@ -13,22 +13,13 @@ using Xunit;
 public class FishingTests {
 	private static GameManager Game { get { return Manager<GameManager>.Instance; } }
 
-	private static void StandAt(int x, int z) {
-		Player player = Game.Player;
-		player.GetComponent<Teleportable>().Teleport(new Vector3(x, GridData.GetHeight(x, z, 0), z), new Vector3(0f, 90f, 0f));
-		player.World3D = Game.WorldSystem.FindWorld3D(World3D.Worlds.World);
-		Game.CameraSystem.GameCameraFollow.SetInside(false);
-		Game.CameraSystem.GameCameraFollow.SnapCameraFollow();
-		Engine.RunFrames(60);
-	}
-
 	private static bool PopupShown(string name) {
 		return Manager<MenuManager>.Instance.Get<Popup>(name).gameObject.activeInHierarchy;
 	}
 
 	[Fact]
 	public void AFishBitesIsReeledInWithItsPopupAndKeptAfterARestart() {
-		PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
 		Scene.Load();
 		Engine.RunFrames(300);
 		Program.Click("LoadingBarButton");
@@ -38,7 +29,7 @@ public class FishingTests {
 		Game.ItemSystem.CreateStoredItem("FISHING_ROD");
 
 		// On the east shore, the rod's floater casts into the water in front.
-		StandAt(71, 40);
+		WorldActionsTests.StandAt(71, 40);
 		QuickEquipment quick = Manager<MenuManager>.Instance.QuickEquipment;
 		quick.ToggleQuickMenu();
 		Engine.RunFrames(30);
@@ -56,13 +47,7 @@ public class FishingTests {
 		Assert.True(PopupShown("FishCaughtPopup"));
 		Assert.Equal(fish, Game.ItemSystem.Inventory.Objects.Single().ID);
 
-		Engine.Quit();
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
+		StartGameTests.Restart();
 		Assert.Equal(fish, Game.ItemSystem.Inventory.Objects.Single().ID);
 	}
 }

@@ -5,7 +5,7 @@ using Xunit;
 
 /// <summary>A saved game after the intro, made once by playing it; the HUD's share buttons show when it is loaded.</summary>
 public class SavedIsland {
-	public readonly string Prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+	public readonly string Prefs = StartGameTests.TempPrefs();
 
 	public SavedIsland() {
 		StartGameTests.Run(Prefs, "frames 300\nclick LoadingBarButton\nframes 900\ntap 833.4 330.1\nframes 600\nquit\n");
@@ -17,7 +17,7 @@ public class HudShareTests : IClassFixture<SavedIsland> {
 	private readonly string loadIsland;
 
 	public HudShareTests(SavedIsland island) {
-		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		string prefs = StartGameTests.TempPrefs();
 		File.Copy(island.Prefs, prefs);
 		loadIsland = prefs;
 	}

@@ -30,7 +30,7 @@ public class MuseumTests {
 
 	[Fact]
 	public void AFishIsDonatedToTheSquirrelAndKeptAfterARestart() {
-		PlayerPrefs.FilePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
 		QuestTests.NewGameAfterIntro(PlayerPrefs.FilePath);
 		Game.ItemSystem.CreateStoredItem("YELLOW_BOXFISH");
 		Func<bool> donated = () => Game.MuseumSystem.Collectables[ItemCollectableData.CollectableTypes.Fish].Collectables["YELLOW_BOXFISH"].Donated;
@@ -75,13 +75,7 @@ public class MuseumTests {
 		Engine.RunFrames(60);
 		Assert.False(Find("DialogMenu").activeSelf);
 
-		Engine.Quit();
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
+		StartGameTests.Restart();
 		Assert.True(donated());
 	}
 }

@@ -101,7 +101,7 @@ public class PurchaseTests {
 		AndroidInAppPurchaseManager.ActionProductConsumed = delegate { };
 		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished = delegate { };
 		if(fresh) {
-			PlayerPrefs.FilePath = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+			PlayerPrefs.FilePath = StartGameTests.TempPrefs();
 		}
 		Scene.Load();
 		Engine.RunFrames(300);

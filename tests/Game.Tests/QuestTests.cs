@@ -52,7 +52,7 @@ public class QuestTests {
 
 	[Fact]
 	public void MooseIntroducesHimselfOnceAndHisFarmingQuestGivesToolsSeedsXPAndALevelUpThenChoresPayForThePeach() {
-		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		string prefs = StartGameTests.TempPrefs();
 		NewGameAfterIntro(prefs);
 		GameManager game = Manager<GameManager>.Instance;
 		QuestTree tree = Manager<QuestManager>.Instance.QuestTrees.Find(t => t.QuestGiver == NPC.NPCType.Moose);

@@ -10,7 +10,7 @@ public class SaveSlotTests {
 
 	[Fact]
 	public void ASecondSlotIsMadeChosenAtTheStartAndLoadedAndTheFirstIsDeleted() {
-		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
+		string prefs = StartGameTests.TempPrefs();
 		StartGameTests.Run(prefs, "frames 300\n" + ToIslandAndEndIntro);
 
 		string second = StartGameTests.Run(prefs, "frames 300\nclick " + Slots + "SaveFile2/SaveFileButton\nframes 300\n" + ToIslandAndEndIntro);

@@ -86,6 +86,17 @@ public class StartGameTests {
 	}
 
 	/// <summary>Starts the game as its own process, as a player does, and returns what it printed.</summary>
+	/// <summary>In the test's own process: the game quits (and saves), starts again and loads the first slot.</summary>
+	internal static void Restart() {
+		Engine.Quit();
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+	}
+
 	internal static string Run(string prefs, string commands) {
 		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));

@@ -14,7 +14,7 @@ public class StoreTests {
 
 	[Fact]
 	public void ItemsBoughtWithGemsAreInTheInventoryAfterARestartAndOneTooDearIsRefused() {
-		string prefs = NewGameAfterIntro();
+		NewGameAfterIntro();
 		OpenTab("CatalogueTabButton");
 
 		Click(BuyButton("CatalogueTab", "Fish Food"));
@@ -33,14 +33,7 @@ public class StoreTests {
 		Click(BuyButton("CatalogueTab", "Red Pillow"));
 		Assert.Equal(2, Gems.Amount);
 
-		Engine.Quit();
-		PlayerPrefs.FilePath = prefs;
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
+		StartGameTests.Restart();
 		Assert.Equal(new[] { "FENCE_WOOD_MIDDLE", "FISH_FOOD_BASIC" }, Manager<GameManager>.Instance.ItemSystem.Inventory.Objects.Select(i => i.ID).OrderBy(i => i).ToArray());
 		Assert.Equal(2, Gems.Amount);
 	}
@@ -175,16 +168,14 @@ public class StoreTests {
 		get { return Manager<DataManager>.Instance.PlayerData.Currency.Gems; }
 	}
 
-	private static string NewGameAfterIntro() {
-		string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
-		PlayerPrefs.FilePath = prefs;
+	private static void NewGameAfterIntro() {
+		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
 		Scene.Load();
 		Engine.RunFrames(300);
 		Program.Click("LoadingBarButton");
 		Engine.RunFrames(900);
 		Program.Tap(new Vector2(833.4f, 330.1f));
 		Engine.RunFrames(600);
-		return prefs;
 	}
 
 	private static void OpenTab(string tabButton) {

@@ -33,7 +33,7 @@ public class WorldActionsTests {
 	}
 
 	/// <summary>The player outside on the tile, facing the next tile east.</summary>
-	private static Player StandAt(int x, int z) {
+	internal static Player StandAt(int x, int z) {
 		Player player = Game.Player;
 		player.GetComponent<Teleportable>().Teleport(new Vector3(x, GridData.GetHeight(x, z, 0), z), new Vector3(0f, 90f, 0f));
 		player.World3D = Game.WorldSystem.FindWorld3D(World3D.Worlds.World);
@@ -205,14 +205,8 @@ public class WorldActionsTests {
 	[Fact]
 	public void TheIslandsTreesComeBackFromTheSaveWithTheirFruit() {
 		NewGame();
-		PlayerPrefs.FilePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "prefs-" + System.Guid.NewGuid().ToString("N") + ".json");
-		Engine.Quit();
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
+		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
+		StartGameTests.Restart();
 		List<Plant> trees = Game.PlantSystem.Objects.FindAll(p => p.Data.Category == PlantData.Categories.Tree);
 		Assert.NotEmpty(trees);
 		Assert.All(trees, tree => Assert.True(tree.FullGrown && tree.FruitTree.Shakable));
