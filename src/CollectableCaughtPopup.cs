@@ -246,7 +246,7 @@ public class CollectableCaughtPopup : Popup {
     if (!isCaught || !Manager<DataManager>.Instance.Options.ShareMessages) {
       Close();
     } else {
-      if (collectableType == ItemCollectableData.CollectableTypes.Bug) {
+      if (collectableType == ItemCollectableData.CollectableTypes.Bug || collectableType == ItemCollectableData.CollectableTypes.Jellyfish) {
         Manager<FacebookManager>.Instance.StartCoroutine(Manager<FacebookManager>.Instance.ShowSharePopup(OpenGraph.GraphAction.Catch, item.ID, FacebookManager.ScreenshotType.TakeScreenshot, this));
       } else if (collectableType == ItemCollectableData.CollectableTypes.Shell) {
         Manager<FacebookManager>.Instance.StartCoroutine(Manager<FacebookManager>.Instance.ShowSharePopup(OpenGraph.GraphAction.Find, item.ID, FacebookManager.ScreenshotType.TakeScreenshot, this));

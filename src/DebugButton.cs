@@ -39,14 +39,13 @@ public class DebugButton : UIObject {
 	}
 
 	/// <summary>
-	/// Options with sub-options open them in the popup; leaf options log their title and apply.
+	/// Options with sub-options open them in the popup; leaf options only log their title.
 	/// </summary>
 	public void Handle() {
 		if (option.SubOptions != null) {
 			Manager<MenuManager>.Instance.Get<DebugPopup>("DebugPopup").UpdateOptions(option.SubOptions);
 		} else {
 			Debug.Log(option.Title);
-			option.Apply();
 		}
 	}
 }

@@ -26,13 +26,13 @@ public class DebugManager : Manager<DebugManager>
 		{
 			new DebugOption("Game", new List<DebugOption>
 			{
-				new DebugOption("Save the game", () => HandleData.SaveGame()),
-				new DebugOption("Log the game", LogGame)
+				new DebugOption("Save the game"),
+				new DebugOption("Log the game")
 			}),
 			new DebugOption("Audio", new List<DebugOption>
 			{
-				new DebugOption("Audio log on", () => Manager<AudioManager>.Instance.DebugMode = true),
-				new DebugOption("Audio log off", () => Manager<AudioManager>.Instance.DebugMode = false)
+				new DebugOption("Audio log on"),
+				new DebugOption("Audio log off")
 			})
 		};
 	}

@@ -375,7 +375,7 @@ public partial class GameManager : Manager<GameManager>
 
 
 		// This is the negation of StartTutorial. Gender outfit data is initialized only when no
-		// tutorial starts, while sea life and bugs above are initialized only when it does.
+		// tutorial starts.
 		if ((!BuildProfile.Instance.HandleSaveData && !BuildProfile.Instance.StartTutorial) || (BuildProfile.Instance.HandleSaveData && HandleData.HasKey(HandleData.ActiveSaveId))) {
 			DebugUtility.StartTimer ("INITIALIZE GENDER");
 			Manager <DataManager>.Instance.PlayerData.Outfit.GenderData [Manager <DataManager>.Instance.PlayerData.Gender].Initialize ();

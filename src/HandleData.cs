@@ -425,8 +425,9 @@ public static class HandleData
 		if (string.IsNullOrEmpty(saveId))
 			saveId = ActiveSaveId;
 		
-		// PlayerPrefs.Save writes every modified pref to disk, not only the given slot.
-		PlayerPrefs.Save();
+		// The save layer (PlayerPrefs, or the store's cloud sync on top of it) writes every modified
+		// pref, not only the given slot.
+		CloudSyncBase.Instance.Synchronize();
 	}
 	
 	/// <summary>
@@ -436,8 +437,8 @@ public static class HandleData
 	/// <param name="key">Key.</param>
 	public static int GetInt(string key)
 	{
-		// PlayerPrefs.GetInt returns 0 for a missing key.
-		return PlayerPrefs.GetInt(key);
+		// A missing key gives 0.
+		return CloudSyncBase.Instance.GetInt(key);
 	}
 	
 	/// <summary>
@@ -455,7 +456,7 @@ public static class HandleData
 		if (exists)
 			return ta.text;
 		else
-			return PlayerPrefs.GetString(key);
+			return CloudSyncBase.Instance.GetString(key);
 	}
 	
 	/// <summary>
@@ -465,7 +466,7 @@ public static class HandleData
 	/// <param name="value">Value.</param>
 	public static void SetInt(string key, int value)
 	{
-		PlayerPrefs.SetInt(key, value);
+		CloudSyncBase.Instance.SetInt(key, value);
 	}
 	
 	/// <summary>
@@ -475,7 +476,7 @@ public static class HandleData
 	/// <param name="value">Value.</param>
 	public static void SetString(string key, string value)
 	{
-		PlayerPrefs.SetString(key, value);
+		CloudSyncBase.Instance.SetString(key, value);
 	}
 	
 	/// <summary>
@@ -484,7 +485,7 @@ public static class HandleData
 	/// <param name="key">Key.</param>
 	public static void DeleteKey(string key)
 	{
-		PlayerPrefs.DeleteKey(key);
+		CloudSyncBase.Instance.DeleteKey(key);
 	}
 	
 	/// <summary>
@@ -599,7 +600,7 @@ public static class HandleData
 		if (BuildProfile.Instance.OverrideSaveSlot(key).Exists())
 			return true;
 		
-		return PlayerPrefs.HasKey(key);
+		return CloudSyncBase.Instance.HasKey(key);
 	}
 	
 	/// <summary>

@@ -7,7 +7,8 @@ public class ItemCollectableData : ItemBaseData {
 		Fish,
 		Bug,
 		Shell,
-		Badge
+		Badge,
+		Jellyfish
 	}
 	
 	[SerializeField]

@@ -146,10 +146,13 @@ public class StarterPack
     }
 
     /// <summary>
-    /// The purchase went through: the reward is given and the offer ends.
+    /// The purchase went through: the reward is given and the offer ends. A purchase the store
+    /// reports again (a restore) pays once.
     /// </summary>
     public void HandlePurchase()
     {
+        if (purchased)
+            return;
         purchased = true;
         reward.HandleReward(false);
         Manager<StarterPackManager>.Instance.DeactivateStarterPack(id);

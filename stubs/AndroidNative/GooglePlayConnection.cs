@@ -14,6 +14,7 @@ public class GooglePlayConnection : SA_Singleton<GooglePlayConnection> {
 	/// The sign-in is cancelled, so the player stays disconnected and ActionPlayerConnected never fires.
 	/// </summary>
 	public void connect() {
+		UnityEngine.Debug.Log("[GooglePlayConnection] sign-in cancelled: not signed in to Google Play Games");
 		_state = GPConnectionState.STATE_DISCONNECTED;
 	}
 

@@ -8,8 +8,9 @@ using UnityEngine;
 public static class Scene {
 	private static readonly string[] screenBases = { "Menu", "Popup", "Message", "Transition" };
 	private static readonly string[] hudParts = { "BaseObjectMenu", "FloaterObjects", "AnimationObjects" };
-	/// <summary>The scene's other scripts that nothing else creates, each on an object of its own.</summary>
-	private static readonly string[] sceneScripts = { "AndroidManager", "NativeSharing", "PlatformManager", "SteamCallbackManager", "TakeScreenshot" };
+	/// <summary>The scene's other scripts that nothing else creates, each on an object of its own, in this order
+	/// (the save layer first, so that a store's cloud sync that a later script adds wakes after it).</summary>
+	private static readonly string[] sceneScripts = { "CloudSyncBase", "AndroidManager", "NativeSharing", "PlatformManager", "SteamCallbackManager", "TakeScreenshot" };
 
 	/// <summary>
 	/// A fresh player: empties the loop, then makes a "Managers" object with one child per manager
@@ -35,8 +36,8 @@ public static class Scene {
 			GameObject.Instantiate(prefab, ui.transform).name = prefab.name;
 		}
 		GameObject scripts = Root("Scene");
-		foreach(Type type in types.Where(t => sceneScripts.Contains(t.Name))) {
-			Add(scripts.transform, "Scene/Objects/", type);
+		foreach(string name in sceneScripts) {
+			Add(scripts.transform, "Scene/Objects/", types.First(t => t.Name == name));
 		}
 		foreach(GameObject root in new[] { managers, ui, scripts }) {
 			foreach(MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true)) {

@@ -1,11 +1,12 @@
-// Stand-in for UnityEngine.Application, Screen and SystemInfo (Unity engine): fixed plain values of a player on this machine.
+// Stand-in for UnityEngine.Application, Screen and SystemInfo (Unity engine): fixed plain values of the phone
+// this player stands in for (an Android phone held in landscape).
 namespace UnityEngine {
 	public enum RuntimePlatform { OSXEditor, OSXPlayer, WindowsPlayer, OSXWebPlayer, WindowsWebPlayer, WindowsEditor, IPhonePlayer, Android, FlashPlayer }
 
 	public static class Application {
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.WindowsPlayer; } }
+		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
 		public static int targetFrameRate = -1;
 		public static bool runInBackground;
 

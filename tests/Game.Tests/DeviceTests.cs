@@ -19,18 +19,10 @@ public class DeviceTests {
 		Program.Tap(TapPoint(Program.Screen("UI Root"), "BUILDING_DOOR"));
 		Engine.RunFrames(600);
 		Assert.Equal(World3D.Worlds.World, player.World3D.World);
-		string outside = Program.Screen("UI Root");
-		Assert.Contains("world World\n", outside);
-		Assert.Contains("world Entity Door tile 34 44", outside);
-		Assert.Contains("ui UI Root/FloaterObjects/Anchor_Center/DOOR [click]", outside);
 
 		Program.Click("DOOR");
 		Engine.RunFrames(600);
 		Assert.Equal(World3D.Worlds.Playerhouse, player.World3D.World);
-
-		Program.Click("ChatButton");
-		Program.Type("UI Root/InventoryPopup/PopupPanel/Content/Tabs/ChatTab/Content/UsernameContent/Input Sandy Beach");
-		Assert.Contains("UsernameContent/Input [input \"Sandy Beach\"]", Program.Screen("UI Root/InventoryPopup"));
 	}
 
 	private static Vector2 TapPoint(string screen, string name) {

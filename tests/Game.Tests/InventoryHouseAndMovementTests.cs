@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -177,14 +178,21 @@ public class InventoryHouseAndMovementTests {
 	}
 
 	[Fact]
-	public void ADebugOptionChosenInTheDebugMenuIsApplied() {
+	public void TheNineKeyOpensTheDebugMenuAndALeafOptionLogsItsTitle() {
 		StartInTheHouse();
-		Assert.True(Manager<AudioManager>.Instance.DebugMode);
-		Manager<DebugManager>.Instance.OpenDebugPopup();
+		Program.Key(KeyCode.Alpha9, 1);
+		Assert.True(Manager<MenuManager>.Instance.DebugPopups.Assigned);
 		Program.Click("UI Root/DebugPopup/PopupPanel/Content/Options/01_DebugButton");
 		Assert.Equal("[2] Audio log off", GameObject.Find("UI Root/DebugPopup/PopupPanel/Content/Options/01_DebugButton/Title").GetComponent<UILabel>().text);
-		Program.Click("UI Root/DebugPopup/PopupPanel/Content/Options/01_DebugButton");
-		Assert.False(Manager<AudioManager>.Instance.DebugMode);
+		TextWriter console = System.Console.Out;
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
+		try {
+			Program.Click("UI Root/DebugPopup/PopupPanel/Content/Options/01_DebugButton");
+		} finally {
+			System.Console.SetOut(console);
+		}
+		Assert.Equal("Audio log off", log.ToString().Trim());
 		Program.Click("UI Root/DebugPopup/PopupPanel/BackButton");
 		Program.Click("UI Root/DebugPopup/PopupPanel/BackButton");
 		Assert.False(Manager<MenuManager>.Instance.DebugPopups.Assigned);

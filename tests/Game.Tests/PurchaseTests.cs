@@ -62,10 +62,13 @@ public class PurchaseTests {
 		GooglePurchaseTemplate paid = new GooglePurchaseTemplate(pack.CurrentPurchase.ProductId + Constants.IAP_Google_Suffix, string.Empty, GooglePurchaseState.PURCHASED);
 		AndroidInAppPurchaseManager.ActionProductConsumed(new BillingResult(0, "Paid by the test.", paid));
 		Engine.RunFrames(5);
+		Assert.Equal(1, Manager<InAppPurchaseManager>.Instance.InAppPurchaseCount);
+		// Billing may report the same purchase again (a restore): it pays once.
+		AndroidInAppPurchaseManager.ActionProductConsumed(new BillingResult(0, "Paid by the test.", paid));
+		Engine.RunFrames(5);
 		Assert.False(pack.IsActive);
 		Assert.Equal((500, 5), (Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount, Manager<DataManager>.Instance.PlayerData.Currency.SpeedUps.Amount));
 		Assert.Equal("LAMP_FRENCH", Manager<GameManager>.Instance.ItemSystem.Inventory.Objects.Single().ID);
-		Assert.Equal(1, Manager<InAppPurchaseManager>.Instance.InAppPurchaseCount);
 	}
 
 	/// <summary>
@@ -79,12 +82,15 @@ public class PurchaseTests {
 	}
 
 	/// <summary>
-	/// The second start of a new game: the pack is offered once the intro is over.
+	/// The second start of a new game: the pack is offered once the intro is over, after the
+	/// Facebook send-gifts popup that every later start opens first.
 	/// </summary>
 	private static StarterPack NewStartWithStarterPack() {
 		NewGame(true);
 		Engine.Quit();
 		NewGame(false);
+		Engine.RunFrames(120);
+		Click(Find("FacebookSendGiftsPopup/PopupPanel/CloseButton"));
 		Engine.RunFrames(120);
 		StarterPack pack = Manager<StarterPackManager>.Instance.ActiveStarterPacks.Single();
 		Assert.Equal(pack.LocalizedTitle, Label(Find("StarterPackPopup/PopupPanel/TitleBar").transform));

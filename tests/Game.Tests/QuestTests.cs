@@ -7,8 +7,8 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// Talking to Moose and his first quest, in the game's own loop. Until the house has a door the
-/// player is put beside Moose as walking out would; the world actions call what the tools call.
+/// Talking to Moose and his first quest, in the game's own loop. The player is put beside Moose;
+/// the world actions call what the tools call.
 /// </summary>
 [Collection("Engine")]
 public class QuestTests {

@@ -85,8 +85,10 @@ public class StartGameTests {
 		return JsonDocument.Parse(record).RootElement.Clone();
 	}
 
-	/// <summary>Starts the game as its own process, as a player does, and returns what it printed.</summary>
-	/// <summary>In the test's own process: the game quits (and saves), starts again and loads the first slot.</summary>
+	/// <summary>
+	/// In the test's own process: the game quits (and saves), starts again and loads the first slot;
+	/// the Facebook send-gifts popup that a later start opens first is closed.
+	/// </summary>
 	internal static void Restart() {
 		Engine.Quit();
 		Scene.Load();
@@ -95,8 +97,11 @@ public class StartGameTests {
 		Engine.RunFrames(300);
 		Program.Click("LoadingBarButton");
 		Engine.RunFrames(900);
+		Program.Click("UI Root/FacebookSendGiftsPopup/PopupPanel/CloseButton");
+		Engine.RunFrames(120);
 	}
 
+	/// <summary>Starts the game as its own process, as a player does, and returns what it printed.</summary>
 	internal static string Run(string prefs, string commands) {
 		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));

@@ -5,8 +5,8 @@ using Xunit;
 
 /// <summary>
 /// The world actions from a new game past the intro, with the tools given as the quests would and
-/// the player put outside (the door out of the house is the device issue's): taps on floaters run
-/// the tools and hand actions through the game's own classes.
+/// the player put outside: taps on floaters run the tools and hand actions through the game's own
+/// classes.
 /// </summary>
 [Collection("Engine")]
 public class WorldActionsTests {
@@ -203,13 +203,17 @@ public class WorldActionsTests {
 	}
 
 	[Fact]
-	public void TheIslandsTreesComeBackFromTheSaveWithTheirFruit() {
+	public void TheIslandsTreesComeBackFromTheSaveWithTheirFruitAndAShakenOneWithout() {
 		NewGame();
 		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
+		Plant shaken = Game.PlantSystem.Objects.First(p => p.Data.Category == PlantData.Categories.Tree);
+		int x = shaken.DataPositionX, z = shaken.DataPositionZ;
+		StandAt(x - 1, z);
+		TapFloater("SHAKE");
 		StartGameTests.Restart();
 		List<Plant> trees = Game.PlantSystem.Objects.FindAll(p => p.Data.Category == PlantData.Categories.Tree);
-		Assert.NotEmpty(trees);
-		Assert.All(trees, tree => Assert.True(tree.FullGrown && tree.FruitTree.Shakable));
+		Assert.Contains(trees, tree => tree.DataPositionX == x && tree.DataPositionZ == z);
+		Assert.All(trees, tree => Assert.True(tree.FullGrown && tree.FruitTree.Shakable != (tree.DataPositionX == x && tree.DataPositionZ == z)));
 	}
 
 	[Fact]
