@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static StartGameTests;
 
 /// <summary>
 /// The cabinet from a new game: bought (put in the inventory as a purchase does), set down in the
@@ -20,10 +21,6 @@ public class CabinetTests {
 		Engine.RunFrames(10);
 	}
 
-	private static string PathOf(Transform t) {
-		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
-	}
-
 	/// <summary>The popup's badge of the item taken to the selection, then Transfer.</summary>
 	private static void Transfer(string id) {
 		ItemBadge badge = ((CabinetPopup)Manager<MenuManager>.Instance.Get<Popup>("CabinetPopup")).FindItemBadge(id);
@@ -37,7 +34,7 @@ public class CabinetTests {
 
 	/// <summary>A new game with a cabinet set down in front of the player and opened.</summary>
 	private static void NewGameWithCabinet(string prefs) {
-		QuestTests.NewGameAfterIntro(prefs);
+		StartGameTests.NewGameAfterIntro(prefs);
 		Game.ItemSystem.CreateStoredItem("CABINET_WOOD", 1, false, true);
 		Click("UI Root/InGameMenu/Anchor_TopLeft/InventoryButton");
 		Click("UI Root/InventoryPopup/PopupPanel/Content/Tabs/InventoryTab/Content/ItemGrid/00_ItemBadge");

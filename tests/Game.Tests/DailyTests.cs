@@ -42,7 +42,7 @@ public class DailyTests {
 
 	[Fact]
 	public void ACompletedChallengePaysItsSmallRewardWhileTheBigRewardWaitsForEnoughPoints() {
-		QuestTests.NewGameAfterIntro(null);
+		StartGameTests.NewGameAfterIntro(null);
 		DailyChallengeManager manager = Manager<DailyChallengeManager>.Instance;
 		DailyChallenge challenge = manager.ActiveDailyChallenges.Find(c => c.IsUnlocked);
 		Assert.NotNull(challenge);

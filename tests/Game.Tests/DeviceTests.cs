@@ -7,13 +7,7 @@ using Xunit;
 public class DeviceTests {
 	[Fact]
 	public void TheHouseDoorTakesThePlayerOutOnItsTriggerAndItsFloaterBringsThePlayerBackIn() {
-		PlayerPrefs.FilePath = null;
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
-		Program.Tap(new Vector2(833.4f, 330.1f));
-		Engine.RunFrames(600);
+		StartGameTests.NewGameAfterIntro();
 		Player player = Manager<GameManager>.Instance.Player;
 
 		Program.Tap(TapPoint(Program.Screen("UI Root"), "BUILDING_DOOR"));

@@ -19,13 +19,7 @@ public class FishingTests {
 
 	[Fact]
 	public void AFishBitesIsReeledInWithItsPopupAndKeptAfterARestart() {
-		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
-		Program.Tap(new Vector2(833.4f, 330.1f));
-		Engine.RunFrames(600);
+		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
 		Game.ItemSystem.CreateStoredItem("FISHING_ROD");
 
 		// On the east shore, the rod's floater casts into the water in front.

@@ -11,17 +11,6 @@ public class InventoryHouseAndMovementTests {
 
 	private static GameManager Game { get { return Manager<GameManager>.Instance; } }
 
-	/// <summary>A new game, through the intro, with the player in the house.</summary>
-	private static void StartInTheHouse() {
-		PlayerPrefs.FilePath = null;
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
-		Program.Tap(new Vector2(833.4f, 330.1f));
-		Engine.RunFrames(600);
-	}
-
 	/// <summary>A double tap on the item opens the tool bar on it; its pick-up button stores it.</summary>
 	private static Item PickUp(string id) {
 		Item item = Game.ItemSystem.Objects.First(i => i.ID == id);
@@ -43,7 +32,7 @@ public class InventoryHouseAndMovementTests {
 
 	[Fact]
 	public void AnItemPickedUpIsDroppedInFrontOfThePlayerFromTheQuickInventory() {
-		StartInTheHouse();
+		StartGameTests.NewGameAfterIntro();
 		Item bed = PickUp("BED_BLUE_FOOTBOARD");
 		Assert.Contains(bed, Game.ItemSystem.Inventory.Objects);
 
@@ -66,7 +55,7 @@ public class InventoryHouseAndMovementTests {
 
 	[Fact]
 	public void ABadgeTappedInTheInventoryIsSelectedAndUseCoversTheRoomWithAWallpaper() {
-		StartInTheHouse();
+		StartGameTests.NewGameAfterIntro();
 		Item wallpaper = Game.ItemSystem.CreateStoredItem("WALLPAPER_BAMBOO", 1, false, true);
 		RoomData room = Manager<DataManager>.Instance.PlayerData.House.GetRoomData(Game.Player.CachedTransform.position);
 		string oldWall = room.WallDeployer.ID;
@@ -84,7 +73,7 @@ public class InventoryHouseAndMovementTests {
 
 	[Fact]
 	public void OnlyAPlaceableItemIsDroppedOnAFreeFlatSurfaceAndIsLinkedToIt() {
-		StartInTheHouse();
+		StartGameTests.NewGameAfterIntro();
 		Item table = Game.ItemSystem.CreateItem("TABLE_WOOD", 42, 38, 1);
 		Item lamp = Game.ItemSystem.CreateStoredItem("LAMP_FRENCH", 1, false, true);
 		Game.ItemSystem.CreateStoredItem("FENCE_WOOD_MIDDLE", 1, false, true);
@@ -112,7 +101,7 @@ public class InventoryHouseAndMovementTests {
 
 	[Fact]
 	public void ThePlayerWalksAroundFurnitureAndStaysWhenNoPathLeadsToTheTarget() {
-		StartInTheHouse();
+		StartGameTests.NewGameAfterIntro();
 		Player player = Game.Player;
 		player.CachedTransform.position = new Vector3(150f, 0.5f, 41.5f);
 		player.SetNavigating(new Vector3(146f, 0.5f, 41.5f));
@@ -140,7 +129,7 @@ public class InventoryHouseAndMovementTests {
 
 	[Fact]
 	public void SoundOffSilencesSoundEffectsAndASecondLanguageChangesTheTextsBothKept() {
-		StartInTheHouse();
+		StartGameTests.NewGameAfterIntro();
 		Program.Click("InventoryButton");
 		Program.Click("SettingsTabButton");
 		Program.Click(Settings + "Settings/SettingsPanel/Table/01_SoundSettings/Sound/SoundButton");
@@ -162,7 +151,7 @@ public class InventoryHouseAndMovementTests {
 
 	[Fact]
 	public void TheWorldMapMarksMooseWhereHeStandsSeenThroughTheMapCamera() {
-		StartInTheHouse();
+		StartGameTests.NewGameAfterIntro();
 		Program.Click("WorldMapButton");
 		Engine.RunFrames(10);
 		WorldMapButtonFloater marker = Manager<MenuManager>.Instance.FloaterObjects.GetComponentsInChildren<WorldMapButtonFloater>().Single(f => f.Entity is NPC);
@@ -179,7 +168,7 @@ public class InventoryHouseAndMovementTests {
 
 	[Fact]
 	public void TheNineKeyOpensTheDebugMenuAndALeafOptionLogsItsTitle() {
-		StartInTheHouse();
+		StartGameTests.NewGameAfterIntro();
 		Program.Key(KeyCode.Alpha9, 1);
 		Assert.True(Manager<MenuManager>.Instance.DebugPopups.Assigned);
 		Program.Click("UI Root/DebugPopup/PopupPanel/Content/Options/01_DebugButton");
@@ -200,7 +189,7 @@ public class InventoryHouseAndMovementTests {
 
 	[Fact]
 	public void MooseFarmingQuestRunsItsTutorialStepByStepAfterTheIntro() {
-		StartInTheHouse();
+		StartGameTests.NewGameAfterIntro();
 		QuestTree moose = Manager<QuestManager>.Instance.QuestTrees.Find(t => t.QuestGiver == NPC.NPCType.Moose);
 		Manager<QuestManager>.Instance.LastRequestedTree = moose;
 		Manager<QuestManager>.Instance.LastRequestedQuest = moose.Quests.Find(q => q.DialogID == "Farming");

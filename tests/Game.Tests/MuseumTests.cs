@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static StartGameTests;
 
 /// <summary>
 /// The museum's keeper from a new game: with a fish caught (put in the inventory as a catch
@@ -14,24 +15,12 @@ public class MuseumTests {
 	private static GameManager Game { get { return Manager<GameManager>.Instance; } }
 	private const string Panel = "DialogMenu/Anchor_Bottom/DialogPanel/";
 
-	private static GameObject Find(string path) {
-		return GameObject.Find("UI Root").transform.Find(path).gameObject;
-	}
-
 	private static DialogMenu DialogMenu { get { return (DialogMenu)Manager<MenuManager>.Instance.Get<Menu>("DialogMenu"); } }
-
-	private static string PathOf(Transform t) {
-		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
-	}
-
-	private static string Label(Transform t) {
-		return t.GetComponent<UILabel>().text;
-	}
 
 	[Fact]
 	public void AFishIsDonatedToTheSquirrelAndKeptAfterARestart() {
 		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
-		QuestTests.NewGameAfterIntro(PlayerPrefs.FilePath);
+		StartGameTests.NewGameAfterIntro(PlayerPrefs.FilePath);
 		Game.ItemSystem.CreateStoredItem("YELLOW_BOXFISH");
 		Func<bool> donated = () => Game.MuseumSystem.Collectables[ItemCollectableData.CollectableTypes.Fish].Collectables["YELLOW_BOXFISH"].Donated;
 

@@ -6,13 +6,7 @@ using Xunit;
 public class NotificationTests {
 	[Fact]
 	public void TheFirstNotificationIsAskedForAndOnceAcceptedIsScheduledAndSaved() {
-		PlayerPrefs.FilePath = null;
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
-		Program.Tap(new Vector2(833.4f, 330.1f));
-		Engine.RunFrames(600);
+		StartGameTests.NewGameAfterIntro();
 		// Two levels' worth of XP, then the level up popup is closed.
 		Manager<LevelManager>.Instance.AddXP(400, false);
 		Engine.RunFrames(60);

@@ -3,16 +3,15 @@ using Xunit;
 
 /// <summary>
 /// The shipped phone build's outside services from the player's screens: Google Play sign-in and
-/// its cloud save layer, Facebook and ads, whose stand-ins refuse.
+/// its cloud save layer, and Facebook, whose stand-ins refuse (an ad: StoreTests).
 /// </summary>
 [Collection("Engine")]
 public class PhoneBuildTests {
-	private const string Catalogue = "UI Root/InventoryPopup/PopupPanel/Content/Tabs/CatalogueTab/Content/";
 	private const string Settings = "UI Root/InventoryPopup/PopupPanel/Content/Tabs/SettingsTab/Content/Settings/SettingsPanel/Table/";
 
 	[Fact]
 	public void AGooglePlayLoginIsRefusedAndTheSaveIsKeptThroughTheCloudLayer() {
-		QuestTests.NewGameAfterIntro(StartGameTests.TempPrefs());
+		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
 		Program.Click("InventoryButton");
 		Program.Click("SettingsTabButton");
 		Program.Click(Settings + "08_GameCircleSettings/GameCircle/GameCircleButton");
@@ -27,7 +26,7 @@ public class PhoneBuildTests {
 
 	[Fact]
 	public void AFacebookConnectIsCancelledAndItsPopupCloses() {
-		QuestTests.NewGameAfterIntro(StartGameTests.TempPrefs());
+		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
 		Program.Click("InventoryButton");
 		Program.Click("SettingsTabButton");
 		Program.Click(Settings + "05_FacebookSettings/FacebookConnect/FacebookConnectButton");
@@ -38,21 +37,5 @@ public class PhoneBuildTests {
 		Engine.RunFrames(30);
 		Assert.False(Manager<FacebookManager>.Instance.IsLoggedIn);
 		Assert.NotSame(connect, Manager<MenuManager>.Instance.Popups.Current);
-	}
-
-	[Fact]
-	public void AWatchOfferAsksTheAdProvidersAndGivesNothingWithoutAnAd() {
-		QuestTests.NewGameAfterIntro(StartGameTests.TempPrefs());
-		Program.Click("InventoryButton");
-		Program.Click("CatalogueTabButton");
-		// The Currency tab, then its third badge: the "Free Gems" offer to watch.
-		Program.Click(Catalogue + "TabButtons/03_CatalogueTabButton");
-		Assert.Equal("Watch", GameObject.Find(Catalogue + "ScrollView/Badges/002_CatalogueBadge/Content/Currency/BuyButton/Title").GetComponent<UILabel>().text);
-
-		Program.Click(Catalogue + "ScrollView/Badges/002_CatalogueBadge/Content/Currency/BuyButton");
-		Engine.RunFrames(60);
-		Assert.True(Manager<AdvertisementManager>.Instance.CurrentRotation.ContainsKey(AdvertisementType.RewardedVideo));
-		Assert.False(Manager<AdvertisementManager>.Instance.IsShowingAdvertisement);
-		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
 	}
 }

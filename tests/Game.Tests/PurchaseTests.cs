@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static StartGameTests;
 
 /// <summary>
 /// Purchases with real money: a gem pack, a starter pack and a subscription reach Google Play
@@ -107,35 +108,14 @@ public class PurchaseTests {
 		AndroidInAppPurchaseManager.ActionProductConsumed = delegate { };
 		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished = delegate { };
 		if(fresh) {
-			PlayerPrefs.FilePath = StartGameTests.TempPrefs();
+			NewGameAfterIntro(TempPrefs());
+			return;
 		}
 		Scene.Load();
 		Engine.RunFrames(300);
-		if(!fresh) {
-			Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
-			Engine.RunFrames(300);
-		}
+		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
+		Engine.RunFrames(300);
 		Program.Click("LoadingBarButton");
 		Engine.RunFrames(900);
-		if(fresh) {
-			Program.Tap(new Vector2(833.4f, 330.1f));
-			Engine.RunFrames(600);
-		}
-	}
-
-	private static GameObject Find(string path) {
-		return GameObject.Find("UI Root").transform.Find(path).gameObject;
-	}
-
-	private static string Label(Transform transform) {
-		return transform.GetComponent<UILabel>().text;
-	}
-
-	private static void Click(GameObject target) {
-		Assert.True(target.activeInHierarchy);
-		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Engine.RunFrames(5);
 	}
 }

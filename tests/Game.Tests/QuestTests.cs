@@ -14,16 +14,6 @@ using Xunit;
 public class QuestTests {
 	private static DialogMenu DialogMenu { get { return (DialogMenu)Manager<MenuManager>.Instance.Get<Menu>("DialogMenu"); } }
 
-	internal static void NewGameAfterIntro(string prefs) {
-		PlayerPrefs.FilePath = prefs;
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
-		Program.Tap(new Vector2(833.4f, 330.1f));
-		Engine.RunFrames(600);
-	}
-
 	/// <summary>Taps the NPC, then goes through the dialog: a tap on each line, the given answer buttons for options and questions. Returns the lines said.</summary>
 	private static string Talk(NPC npc, params int[] answers) {
 		GameManager game = Manager<GameManager>.Instance;
@@ -53,7 +43,7 @@ public class QuestTests {
 	[Fact]
 	public void MooseIntroducesHimselfOnceAndHisFarmingQuestGivesToolsSeedsXPAndALevelUpThenChoresPayForThePeach() {
 		string prefs = StartGameTests.TempPrefs();
-		NewGameAfterIntro(prefs);
+		StartGameTests.NewGameAfterIntro(prefs);
 		GameManager game = Manager<GameManager>.Instance;
 		QuestTree tree = Manager<QuestManager>.Instance.QuestTrees.Find(t => t.QuestGiver == NPC.NPCType.Moose);
 		NPC moose = game.GetNPC(NPC.NPCType.Moose);

@@ -64,6 +64,43 @@ public class StartGameTests {
 		Assert.Contains("not a save", File.ReadAllText(prefs));
 	}
 
+	/// <summary>A new game to the end of its intro (a tap on the intro's target), with its save in the file given (none: kept in memory).</summary>
+	internal static void NewGameAfterIntro(string prefs = null) {
+		PlayerPrefs.FilePath = prefs;
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+		Program.Tap(new Vector2(833.4f, 330.1f));
+		Engine.RunFrames(600);
+	}
+
+	/// <summary>The UI object at the path under UI Root, active or not.</summary>
+	internal static GameObject Find(string path) {
+		return GameObject.Find("UI Root").transform.Find(path).gameObject;
+	}
+
+	internal static string Label(string path) {
+		return Label(GameObject.Find("UI Root").transform.Find(path));
+	}
+
+	internal static string Label(Transform transform) {
+		return transform.GetComponent<UILabel>().text;
+	}
+
+	/// <summary>What NGUI sends to a tapped object, as the Host's click does.</summary>
+	internal static void Click(GameObject target) {
+		Assert.True(target.activeInHierarchy);
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Engine.RunFrames(5);
+	}
+
+	internal static string PathOf(Transform t) {
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+
 	internal static string TempPrefs() {
 		return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
 	}

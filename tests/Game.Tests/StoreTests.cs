@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static StartGameTests;
 
 /// <summary>
 /// The catalogue, outfits and currency offers, reached as a player does: a new game, the intro,
@@ -14,7 +15,7 @@ public class StoreTests {
 
 	[Fact]
 	public void ItemsBoughtWithGemsAreInTheInventoryAfterARestartAndOneTooDearIsRefused() {
-		NewGameAfterIntro();
+		NewGameAfterIntro(TempPrefs());
 		OpenTab("CatalogueTabButton");
 
 		Click(BuyButton("CatalogueTab", "Fish Food"));
@@ -40,7 +41,7 @@ public class StoreTests {
 
 	[Fact]
 	public void AnOutfitBoughtIsWornAndALockedOneHasNoBuyButton() {
-		NewGameAfterIntro();
+		NewGameAfterIntro(TempPrefs());
 		OpenTab("OutfitTabButton");
 		Gems.Add(10);
 
@@ -61,7 +62,7 @@ public class StoreTests {
 
 	[Fact]
 	public void GemsConvertToPearlsAndBackAndAConversionWithoutEnoughIsRefused() {
-		NewGameAfterIntro();
+		NewGameAfterIntro(TempPrefs());
 		InAppPurchaseManager purchases = Manager<InAppPurchaseManager>.Instance;
 		Currency pearls = Manager<DataManager>.Instance.PlayerData.Currency.Pearls;
 
@@ -78,7 +79,7 @@ public class StoreTests {
 
 	[Fact]
 	public void ADepositAtTheBankGeckoComesBackWithInterestAfterItsTimeAndOneOverTheBalanceIsRefused() {
-		NewGameAfterIntro();
+		NewGameAfterIntro(TempPrefs());
 		TalkTo(NPC.NPCType.GeckoFemale, "Bank my gems");
 		BankSystem bank = Manager<GameManager>.Instance.BankSystem;
 		string content = "BankPopup/PopupPanel/Content/";
@@ -104,7 +105,7 @@ public class StoreTests {
 
 	[Fact]
 	public void SharesBoughtAndSoldAtTheStockMarketChangeTheBalance() {
-		NewGameAfterIntro();
+		NewGameAfterIntro(TempPrefs());
 		TalkTo(NPC.NPCType.GeckoMale, "Trade shares");
 		Gems.Add(500);
 		StockMarket market = Manager<StockManager>.Instance.GetStockMarketByID(Manager<StockManager>.Instance.SelectedMarket);
@@ -125,7 +126,7 @@ public class StoreTests {
 
 	[Fact]
 	public void AGemOfferForAnAdFindsNoAdAndGivesNothing() {
-		NewGameAfterIntro();
+		NewGameAfterIntro(TempPrefs());
 		OpenTab("CatalogueTabButton");
 		Category("CatalogueTab", "Currency");
 		Transform badges = Find(Tabs + "CatalogueTab/Content/ScrollView/Badges").transform;
@@ -133,6 +134,9 @@ public class StoreTests {
 
 		Click(offer.transform.Find("BuyButton").gameObject);
 		Engine.RunFrames(60);
+		// The ad providers were asked (one is in the rotation) and none had an ad to show.
+		Assert.True(Manager<AdvertisementManager>.Instance.CurrentRotation.ContainsKey(AdvertisementType.RewardedVideo));
+		Assert.False(Manager<AdvertisementManager>.Instance.IsShowingAdvertisement);
 		Assert.Equal(0, Gems.Amount);
 		Assert.True(Manager<InAppPurchaseManager>.Instance.InAppPurchases.Values.Single(p => p.PurchaseType == InAppPurchase.PurchaseTypes.Ad).IsPurchasable);
 	}
@@ -160,22 +164,8 @@ public class StoreTests {
 		Click(Find(panel + "Answers").GetComponentsInChildren<AnswerButton>().Single(b => Label(b.transform.Find("AnswerText")) == option).gameObject);
 	}
 
-	private static GameObject Find(string path) {
-		return GameObject.Find("UI Root").transform.Find(path).gameObject;
-	}
-
 	private static Currency Gems {
 		get { return Manager<DataManager>.Instance.PlayerData.Currency.Gems; }
-	}
-
-	private static void NewGameAfterIntro() {
-		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
-		Program.Tap(new Vector2(833.4f, 330.1f));
-		Engine.RunFrames(600);
 	}
 
 	private static void OpenTab(string tabButton) {
@@ -204,22 +194,5 @@ public class StoreTests {
 
 	private static GameObject BuyButton(string tab, string title) {
 		return Badge(tab, title).Find("Front/Active/BuyButton").gameObject;
-	}
-
-	private static string Label(string path) {
-		return Label(GameObject.Find("UI Root").transform.Find(path));
-	}
-
-	private static string Label(Transform transform) {
-		return transform.GetComponent<UILabel>().text;
-	}
-
-	/// <summary>What NGUI sends to a tapped object, as the Host's click does.</summary>
-	private static void Click(GameObject target) {
-		Assert.True(target.activeInHierarchy);
-		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Engine.RunFrames(5);
 	}
 }

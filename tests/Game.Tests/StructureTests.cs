@@ -18,13 +18,7 @@ public class StructureTests {
 
 	[Fact]
 	public void TheSiloIsBuiltAndUpgradedAfterItsTime() {
-		PlayerPrefs.FilePath = null;
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
-		Program.Tap(new Vector2(833.4f, 330.1f));
-		Engine.RunFrames(600);
+		StartGameTests.NewGameAfterIntro();
 		Structure silo = Game.StructureSystem.Objects.Find(s => s.ID == "SILO");
 		// Out of the house's door and up to the silo, as the player taps.
 		Program.Tap(new Vector2(5.6f, 218.4f));

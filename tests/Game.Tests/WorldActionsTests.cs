@@ -20,13 +20,7 @@ public class WorldActionsTests {
 	}
 
 	private static void NewGame(params string[] tools) {
-		PlayerPrefs.FilePath = null;
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
-		Program.Tap(new Vector2(833.4f, 330.1f));
-		Engine.RunFrames(600);
+		StartGameTests.NewGameAfterIntro();
 		foreach(string tool in tools) {
 			Game.ItemSystem.CreateStoredItem(tool);
 		}
