@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static StartGameTests;
 
 /// <summary>
 /// Purchases with real money: a gem pack, a starter pack and a subscription reach Google Play
@@ -62,10 +63,13 @@ public class PurchaseTests {
 		GooglePurchaseTemplate paid = new GooglePurchaseTemplate(pack.CurrentPurchase.ProductId + Constants.IAP_Google_Suffix, string.Empty, GooglePurchaseState.PURCHASED);
 		AndroidInAppPurchaseManager.ActionProductConsumed(new BillingResult(0, "Paid by the test.", paid));
 		Engine.RunFrames(5);
+		Assert.Equal(1, Manager<InAppPurchaseManager>.Instance.InAppPurchaseCount);
+		// Billing may report the same purchase again (a restore): it pays once.
+		AndroidInAppPurchaseManager.ActionProductConsumed(new BillingResult(0, "Paid by the test.", paid));
+		Engine.RunFrames(5);
 		Assert.False(pack.IsActive);
 		Assert.Equal((500, 5), (Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount, Manager<DataManager>.Instance.PlayerData.Currency.SpeedUps.Amount));
 		Assert.Equal("LAMP_FRENCH", Manager<GameManager>.Instance.ItemSystem.Inventory.Objects.Single().ID);
-		Assert.Equal(1, Manager<InAppPurchaseManager>.Instance.InAppPurchaseCount);
 	}
 
 	/// <summary>
@@ -79,12 +83,15 @@ public class PurchaseTests {
 	}
 
 	/// <summary>
-	/// The second start of a new game: the pack is offered once the intro is over.
+	/// The second start of a new game: the pack is offered once the intro is over, after the
+	/// Facebook send-gifts popup that every later start opens first.
 	/// </summary>
 	private static StarterPack NewStartWithStarterPack() {
 		NewGame(true);
 		Engine.Quit();
 		NewGame(false);
+		Engine.RunFrames(120);
+		Click(Find("FacebookSendGiftsPopup/PopupPanel/CloseButton"));
 		Engine.RunFrames(120);
 		StarterPack pack = Manager<StarterPackManager>.Instance.ActiveStarterPacks.Single();
 		Assert.Equal(pack.LocalizedTitle, Label(Find("StarterPackPopup/PopupPanel/TitleBar").transform));
@@ -101,35 +108,14 @@ public class PurchaseTests {
 		AndroidInAppPurchaseManager.ActionProductConsumed = delegate { };
 		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished = delegate { };
 		if(fresh) {
-			PlayerPrefs.FilePath = StartGameTests.TempPrefs();
+			NewGameAfterIntro(TempPrefs());
+			return;
 		}
 		Scene.Load();
 		Engine.RunFrames(300);
-		if(!fresh) {
-			Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
-			Engine.RunFrames(300);
-		}
+		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
+		Engine.RunFrames(300);
 		Program.Click("LoadingBarButton");
 		Engine.RunFrames(900);
-		if(fresh) {
-			Program.Tap(new Vector2(833.4f, 330.1f));
-			Engine.RunFrames(600);
-		}
-	}
-
-	private static GameObject Find(string path) {
-		return GameObject.Find("UI Root").transform.Find(path).gameObject;
-	}
-
-	private static string Label(Transform transform) {
-		return transform.GetComponent<UILabel>().text;
-	}
-
-	private static void Click(GameObject target) {
-		Assert.True(target.activeInHierarchy);
-		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Engine.RunFrames(5);
 	}
 }

@@ -1,0 +1,41 @@
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The shipped phone build's outside services from the player's screens: Google Play sign-in and
+/// its cloud save layer, and Facebook, whose stand-ins refuse (an ad: StoreTests).
+/// </summary>
+[Collection("Engine")]
+public class PhoneBuildTests {
+	private const string Settings = "UI Root/InventoryPopup/PopupPanel/Content/Tabs/SettingsTab/Content/Settings/SettingsPanel/Table/";
+
+	[Fact]
+	public void AGooglePlayLoginIsRefusedAndTheSaveIsKeptThroughTheCloudLayer() {
+		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
+		Program.Click("InventoryButton");
+		Program.Click("SettingsTabButton");
+		Program.Click(Settings + "08_GameCircleSettings/GameCircle/GameCircleButton");
+		Assert.Equal(GPConnectionState.STATE_DISCONNECTED, GooglePlayConnection.state);
+		Assert.Equal("Log in", GameObject.Find(Settings + "08_GameCircleSettings/GameCircle/GameCircleButton/Title").GetComponent<UILabel>().text);
+
+		StartGameTests.Restart();
+		Assert.IsType<GoogleCloudSync>(CloudSyncBase.Instance);
+		Assert.Equal(2, HandleData.NumberOfSessions);
+		Assert.False(Manager<TutorialManager>.Instance.IntroTutorial);
+	}
+
+	[Fact]
+	public void AFacebookConnectIsCancelledAndItsPopupCloses() {
+		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
+		Program.Click("InventoryButton");
+		Program.Click("SettingsTabButton");
+		Program.Click(Settings + "05_FacebookSettings/FacebookConnect/FacebookConnectButton");
+		Popup connect = Manager<MenuManager>.Instance.Get<Popup>("FacebookConnectPopup");
+		Assert.Same(connect, Manager<MenuManager>.Instance.Popups.Current);
+
+		Program.Click("UI Root/FacebookConnectPopup/PopupPanel/Content/ConnectButton");
+		Engine.RunFrames(30);
+		Assert.False(Manager<FacebookManager>.Instance.IsLoggedIn);
+		Assert.NotSame(connect, Manager<MenuManager>.Instance.Popups.Current);
+	}
+}
