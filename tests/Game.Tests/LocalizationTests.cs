@@ -14,32 +14,31 @@ public class LocalizationTests {
 	[Fact]
 	public void EveryLanguageSettingsOffersHasEachScreensFileAndATextForEveryEnglishKey() {
 		Dictionary<LocalizationManager.Languages, string[]> read = new Dictionary<LocalizationManager.Languages, string[]>();
-		string prefs = StartGameTests.TempPrefs();
-		PlayerPrefs.FilePath = prefs;
+		PlayerPrefs.FilePath = null;
 		Scene.Load();
 		LocalizationManager.Languages[] languages = Manager<LocalizationManager>.Instance.LocalizationLanguages.Where(l => l.IsEnabled).Select(l => l.Language).ToArray();
 		Assert.Contains(LocalizationManager.Languages.German, languages);
 		foreach(LocalizationManager.Languages language in languages) {
-			// A start in the language, as after choosing it in Settings, so every file is first read from its folder.
+			// A new game in the language, as after choosing it in Settings, so every file is first read from its folder.
+			PlayerPrefs.FilePath = StartGameTests.TempPrefs();
+			PlayerPrefs.DeleteAll();
 			PlayerPrefs.SetInt(HandleData.LANGUAGE_ID, (int)language);
 			PlayerPrefs.Save();
-			Scene.Load();
-			Engine.RunFrames(300);
-			Program.Click("LoadingBarButton");
-			Engine.RunFrames(900);
+			StartGameTests.NewGameAfterIntro(PlayerPrefs.FilePath);
+			Assert.Equal(GameManager.GameState.INGAME, Manager<GameManager>.Instance.CurrentGameState);
 			read[language] = GameObject.Find("UI Root").GetComponentsInChildren<LocalizedObject>(true)
-				.Where(l => l.GetString(l.ObjectName) != l.ObjectName).Select(l => Path(l.transform) + " " + l.ObjectName).ToArray();
+				.Where(l => l.GetString(l.ObjectName) != l.ObjectName).Select(l => StartGameTests.PathOf(l.transform) + " " + l.ObjectName).ToArray();
 		}
 		foreach(LocalizationManager.Languages language in languages) {
 			Assert.Empty(read[LocalizationManager.Languages.English_US].Except(read[language]));
 			Assert.Empty(read[language].Except(read[LocalizationManager.Languages.English_US]));
 		}
 
-		string english = System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "Localization", LocalizationManager.Languages.English_US.ToString());
+		string english = Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "Localization", LocalizationManager.Languages.English_US.ToString());
 		List<string> missing = new List<string>();
 		foreach(string file in Directory.GetFiles(english, "*.txt", SearchOption.AllDirectories)) {
-			string folder = System.IO.Path.GetRelativePath(english, System.IO.Path.GetDirectoryName(file)).Replace('\\', '/');
-			LocalizationFile englishFile = Read(LocalizationManager.Languages.English_US, folder, System.IO.Path.GetFileNameWithoutExtension(file));
+			string folder = Path.GetRelativePath(english, Path.GetDirectoryName(file)).Replace('\\', '/');
+			LocalizationFile englishFile = Read(LocalizationManager.Languages.English_US, folder, Path.GetFileNameWithoutExtension(file));
 			Assert.NotEmpty(englishFile.Objects);
 			foreach(LocalizationManager.Languages language in languages) {
 				LocalizationFile translated = Read(language, folder, englishFile.FileName);
@@ -54,9 +53,5 @@ public class LocalizationTests {
 		LocalizationFile file = new LocalizationFile(name);
 		file.UpdateLocalizationObjects(string.Format("Data/Localization/{0}/{1}", language, folder));
 		return file;
-	}
-
-	private static string Path(Transform t) {
-		return t.parent == null ? t.name : Path(t.parent) + "/" + t.name;
 	}
 }
