@@ -229,6 +229,8 @@ public class BankPopup : Popup
                 {
                     opening = false;
                     Manager<GameManager>.Instance.BankSystem.RetrieveGems();
+                    // With no deposit left the popup shows the deals again.
+                    Manager<MenuManager>.Instance.Set<Popup>("BankPopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
                     yield break;
                 }
             }

@@ -24,7 +24,11 @@ public class EventManager : Manager<EventManager>
 	/// </summary>
 	public void AddEvent(string date, int duration, TimeEvent.TimeEventTypes timeEventType, string id, params Entity[] entities)
 	{
-		TimeEvent timeEvent = CreateEvent(timeEventType, date, duration);
+		AddEvent(CreateEvent(timeEventType, date, duration), timeEventType, id, entities);
+	}
+
+	private void AddEvent(TimeEvent timeEvent, TimeEvent.TimeEventTypes timeEventType, string id, Entity[] entities)
+	{
 		timeEvent.ID = id;
 
 		gameEvents.Add(timeEvent);
@@ -115,7 +119,10 @@ public class EventManager : Manager<EventManager>
 			if (needsEntities && entities.IsEmpty())
 				continue;
 
-			AddEvent(eventData.Get("Date"), HandleData.StringToInt(0, eventData.Get("Duration")), timeEventType, id, entities.ToArray());
+			// An event saved running (a starter pack's offer once shown) runs on from its date.
+			TimeEvent timeEvent = CreateEvent(timeEventType, eventData.Get("Date"), HandleData.StringToInt(0, eventData.Get("Duration")));
+			timeEvent.IsActive = HandleData.StringToBool(true, eventData.Get("IsActive"));
+			AddEvent(timeEvent, timeEventType, id, entities.ToArray());
 		}
 	}
 	#endregion

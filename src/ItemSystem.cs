@@ -287,7 +287,8 @@ public class ItemSystem : ObjectSystem<Item>
 	}
 
 	/// <summary>
-	/// Buries one of the item in the open hole at TargetPosition; the hole closes over it.
+	/// Buries one of the item in the open hole at TargetPosition; the hole closes over it. A bulb
+	/// is planted there instead: the hole gives way to its plant, which grows after its time.
 	/// </summary>
 	private bool BuryItem(Item item)
 	{
@@ -301,6 +302,15 @@ public class ItemSystem : ObjectSystem<Item>
 		}
 
 		Hole hole = worldData.ObjectTileDataLayer[x, z].HoleObject;
+		if (item != null && item.CurrentStage.WorldData.CreatesPlant)
+		{
+			Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Bury, Objective.UpdateTypes.Add, item);
+			Manager<DailyChallengeManager>.Instance.UpdateObjectives(DailyChallengeObjective.ObjectiveTypes.Bury, DailyChallengeObjective.UpdateTypes.Add, 1, item);
+			hole.RemoveObject(true);
+			DeployItem(item);
+			return true;
+		}
+
 		Item buried = TakeOne(item);
 		if (buried == null)
 		{
@@ -432,6 +442,7 @@ public class ItemSystem : ObjectSystem<Item>
 		if (target == Vector3.zero)
 		{
 			((FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage")).UpdateMessage(FeedbackMessage.MessageTypes.NoDropLocation);
+			Manager<MenuManager>.Instance.Set<Message>("FeedbackMessage");
 			return;
 		}
 		StartAction(item, action, target, true);

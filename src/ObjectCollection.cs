@@ -31,6 +31,7 @@ public class ObjectCollection <T> where T : Entity {
 
 	// Getters / Setters
 	public string ID { get{ return id; }} // The ID for ObjectCollection
+	public int MaxObjects { get{ return maxObjects; } set{ maxObjects = value; }}
 	public int MaxStacks { get{ return maxStacks; } set{ maxStacks = value; }}
 	public List<T> Objects {get{ return objects; }} // Current collection
 	public bool Changed {get{ return changed; } set{ changed = value; }}

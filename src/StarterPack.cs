@@ -39,6 +39,7 @@ public class StarterPack
 
     private bool purchased;
     private bool ignored;
+    private bool expired;
     private TimeEvent timeEvent;
 
     public string ID
@@ -82,11 +83,11 @@ public class StarterPack
 
     /// <summary>
     /// The pack can be offered: the player has its level, and has neither bought it nor turned the
-    /// ad pack down.
+    /// ad pack down, and its offer's time has not run out.
     /// </summary>
     public bool IsAvailable
     {
-        get { return !purchased && !ignored && Manager<LevelManager>.Instance.Level >= levelRequired; }
+        get { return !purchased && !ignored && !expired && Manager<LevelManager>.Instance.Level >= levelRequired; }
     }
 
     /// <summary>
@@ -164,6 +165,14 @@ public class StarterPack
         Manager<StarterPackManager>.Instance.DeactivateStarterPack(id);
     }
 
+    /// <summary>
+    /// The offer's time ran out: it is not offered again.
+    /// </summary>
+    public void HandleExpired()
+    {
+        expired = true;
+    }
+
     public void ShowHelperAd()
     {
         Manager<InAppPurchaseManager>.Instance.ShowHelperAd(InAppPurchase.ProductTypes.Pack);
@@ -185,20 +194,22 @@ public class StarterPack
     {
         purchased = HandleData.StringToBool(false, data.Get("Purchased"));
         ignored = HandleData.StringToBool(false, data.Get("Ignored"));
+        expired = HandleData.StringToBool(false, data.Get("Expired"));
     }
 
     /// <summary>
-    /// Null while there is nothing to remember (not bought, not turned down).
+    /// Null while there is nothing to remember (not bought, not turned down, not run out).
     /// </summary>
     public Hashtable GetData()
     {
-        if (!purchased && !ignored)
+        if (!purchased && !ignored && !expired)
             return null;
 
         Hashtable data = new Hashtable();
         data.Set("ID", id);
         data.SetIf("Purchased", purchased, purchased);
         data.SetIf("Ignored", ignored, ignored);
+        data.SetIf("Expired", expired, expired);
         return data;
     }
     #endregion

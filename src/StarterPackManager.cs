@@ -75,13 +75,17 @@ public class StarterPackManager : Manager<StarterPackManager>
 	}
 
 	/// <summary>
-	/// Called when the pack's time event ends.
+	/// Called when the pack's time event ends (a pack whose time ran out is not offered again), or
+	/// the pack is bought or turned down.
 	/// </summary>
 	public void DeactivateStarterPack(string id)
 	{
 		StarterPack starterPack = activeStarterPacks.Find(p => p.ID == id);
 		if (starterPack == null)
 			return;
+
+		if (starterPack.TimeEvent.Complete)
+			starterPack.HandleExpired();
 
 		starterPack.TimeEvent = null;
 		activeStarterPacks.Remove(starterPack);

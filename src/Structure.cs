@@ -207,10 +207,13 @@ public class Structure : Entity
 
 		Property = upgrading ? Properties.None : stageProperty;
 
-		// A silo holds as many stacks as its finished stage allows.
+		// A silo holds as many stacks (and objects) as its finished stage allows; one not built
+		// yet holds none (an object limit below zero, which every harvest is past).
 		if (data.Type == StructureData.Types.Silo && !upgrading)
 		{
-			Manager<GameManager>.Instance.ItemSystem.Silo.MaxStacks = CurrentStage.ResourceLimit;
+			ItemCollection silo = Manager<GameManager>.Instance.ItemSystem.Silo;
+			silo.MaxStacks = CurrentStage.ResourceLimit;
+			silo.MaxObjects = FirstStage ? -1 : CurrentStage.ResourceLimit;
 		}
 	}
 

@@ -68,6 +68,7 @@ public class TimeEvent : GameEvent
 	public bool IsActive
 	{
 		get { return isActive; }
+		set { isActive = value; }
 	}
 
 	/// <summary>

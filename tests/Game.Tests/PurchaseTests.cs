@@ -68,6 +68,27 @@ public class PurchaseTests {
 		Assert.Equal(1, Manager<InAppPurchaseManager>.Instance.InAppPurchaseCount);
 	}
 
+	[Fact]
+	public void AStarterPacksOfferRunsOnFromItsStartAfterARestartAndIsNotOfferedAgainOnceItsTimeIsUp() {
+		TimeEvent offer = NewStartWithStarterPack().TimeEvent;
+		Click(Find("StarterPackPopup/PopupPanel/CloseButton"));
+		Engine.Quit();
+		NewGame(false);
+		Engine.RunFrames(120);
+		Assert.False(Find("StarterPackPopup").activeSelf);
+		StarterPack pack = Manager<StarterPackManager>.Instance.ActiveStarterPacks.Single();
+		Assert.True(pack.TimeEvent.IsActive);
+		Assert.Equal(offer.Date, pack.TimeEvent.Date);
+
+		pack.TimeEvent.Enhance(pack.TimeEvent.TimeLeft);
+		Assert.Empty(Manager<StarterPackManager>.Instance.ActiveStarterPacks);
+		Engine.Quit();
+		NewGame(false);
+		Engine.RunFrames(120);
+		Assert.Empty(Manager<StarterPackManager>.Instance.ActiveStarterPacks);
+		Assert.False(Find("StarterPackPopup").activeSelf);
+	}
+
 	/// <summary>
 	/// The server says yes; the billing stand-in then closes the store unpaid, and the player is
 	/// told.

@@ -83,7 +83,7 @@ public class WorldActionsTests {
 	}
 
 	[Fact]
-	public void ASeedIsPlantedOnPloughedLandWateredGrownAndHarvestedIntoTheSilo() {
+	public void ASeedIsPlantedOnPloughedLandWateredGrownAndHarvestedIntoTheSiloOnceItIsBuilt() {
 		Outside(30, 40, "HOE", "WATERING_CAN");
 		// The suggested hoe ploughs the grass in front as soon as it is taken.
 		Equip("Ploughing");
@@ -113,10 +113,31 @@ public class WorldActionsTests {
 			Assert.Equal(next, plant.CurrentStage.GrowthState);
 		}
 		PutAway();
+		// The silo is not built yet, so it has no room: the harvest is refused with the message,
+		// whose button leads to the silo's build.
+		TapFloater("HARVEST");
+		Assert.Same(plant, At(31, 40));
+		Assert.Empty(Game.ItemSystem.Silo.Objects);
+		Assert.Equal(FeedbackMessage.MessageTypes.SiloFull, ((FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage")).MessageType);
+		Manager<DataManager>.Instance.PlayerData.Currency.Gems.Add(5);
+		foreach(string button in new[] { "FeedbackMessage/PopupPanel/Content/ContinueButton", "ResourcePopup/PopupPanel/Content/UpgradeButton", "BuildPopup/PopupPanel/Content/BuildButton" }) {
+			Program.Click("UI Root/" + button);
+			Engine.RunFrames(60);
+		}
+		TimeEvent build = (TimeEvent)Game.StructureSystem.Objects.Find(s => s.ID == "SILO").GameEvent;
+		build.Enhance(build.TimeLeft, false);
+		// The build finishes once the player comes near the silo.
+		StandAt(38, 44);
+		Engine.RunFrames(600);
+		StandAt(30, 40);
+
 		TapFloater("HARVEST");
 		Assert.Null(At(31, 40));
 		Assert.Equal(3, Game.ItemSystem.Silo.Objects.Find(i => i.ID == "TOMATO").CurrentStage.InventoryData.EffectiveStacks());
-		Assert.Equal(2 + 5, Manager<LevelManager>.Instance.XP);
+		Assert.Equal(2 + 1 + 5, Manager<LevelManager>.Instance.XP);
+		// The built silo holds 40: a harvest of 3 more past that is refused too.
+		Game.ItemSystem.CreateStoredItem("TOMATO", 36);
+		Assert.True(Game.ItemSystem.Silo.ReachedMax("TOMATO", 3));
 	}
 
 	[Fact]
@@ -163,6 +184,36 @@ public class WorldActionsTests {
 		Assert.False(hole.Closed);
 		Assert.Equal("YELLOW_BOXFISH", Game.ItemSystem.Inventory.Objects.Single().ID);
 		Assert.Equal(Character.Modes.Idle, player.Mode);
+	}
+
+	[Fact]
+	public void ABulbOfferedAtAnOpenHoleIsPlantedThereAndGrowsIntoItsFlowerKeptAfterARestart() {
+		Outside(30, 40, "SHOVEL", "WATERING_CAN");
+		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
+		Equip("Digging");
+		PutAway();
+		Manager<DataManager>.Instance.PlayerData.Currency.Gems.Add(4);
+		OpenQuickInventory();
+		Assert.Equal(QuickInventory.FilterTypes.Burying, Manager<MenuManager>.Instance.QuickInventory.FilterType);
+		TapTile(31, 40);
+		// The bulb is offered from the catalogue among the bar's items: its button is tapped.
+		Manager<MenuManager>.Instance.QuickInventory.GetComponentsInChildren<QuickInventoryButton>().Single(b => b.Item != null && b.Item.ID == "TULIP_BULB").SelectButton();
+		Engine.RunFrames(30);
+		TapFloater("TULIP_BULB");
+		Plant tulip = (Plant)At(31, 40);
+		Assert.Equal("TULIP", tulip.ID);
+		Assert.Empty(Game.HoleSystem.Objects);
+		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
+		Manager<MenuManager>.Instance.QuickInventory.ToggleQuickMenu();
+
+		Equip("Watering");
+		TapFloater("WATERING_CAN");
+		TimeEvent grow = (TimeEvent)tulip.GameEvent;
+		grow.Enhance(grow.TimeLeft, false);
+		Engine.RunFrames(300);
+		Assert.True(tulip.FullGrown);
+		StartGameTests.Restart();
+		Assert.True(((Plant)At(31, 40)).FullGrown);
 	}
 
 	[Fact]
