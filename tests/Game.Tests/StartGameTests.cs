@@ -64,6 +64,43 @@ public class StartGameTests {
 		Assert.Contains("not a save", File.ReadAllText(prefs));
 	}
 
+	/// <summary>A new game to the end of its intro (a tap on the intro's target), with its save in the file given (none: kept in memory).</summary>
+	internal static void NewGameAfterIntro(string prefs = null) {
+		PlayerPrefs.FilePath = prefs;
+		Scene.Load();
+		Engine.RunFrames(300);
+		Program.Click("LoadingBarButton");
+		Engine.RunFrames(900);
+		Program.Tap(new Vector2(833.4f, 330.1f));
+		Engine.RunFrames(600);
+	}
+
+	/// <summary>The UI object at the path under UI Root, active or not.</summary>
+	internal static GameObject Find(string path) {
+		return GameObject.Find("UI Root").transform.Find(path).gameObject;
+	}
+
+	internal static string Label(string path) {
+		return Label(GameObject.Find("UI Root").transform.Find(path));
+	}
+
+	internal static string Label(Transform transform) {
+		return transform.GetComponent<UILabel>().text;
+	}
+
+	/// <summary>What NGUI sends to a tapped object, as the Host's click does.</summary>
+	internal static void Click(GameObject target) {
+		Assert.True(target.activeInHierarchy);
+		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
+		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
+		Engine.RunFrames(5);
+	}
+
+	internal static string PathOf(Transform t) {
+		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
+	}
+
 	internal static string TempPrefs() {
 		return Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N") + ".json");
 	}
@@ -85,8 +122,10 @@ public class StartGameTests {
 		return JsonDocument.Parse(record).RootElement.Clone();
 	}
 
-	/// <summary>Starts the game as its own process, as a player does, and returns what it printed.</summary>
-	/// <summary>In the test's own process: the game quits (and saves), starts again and loads the first slot.</summary>
+	/// <summary>
+	/// In the test's own process: the game quits (and saves), starts again and loads the first slot;
+	/// the Facebook send-gifts popup that a later start opens first is closed.
+	/// </summary>
 	internal static void Restart() {
 		Engine.Quit();
 		Scene.Load();
@@ -95,8 +134,11 @@ public class StartGameTests {
 		Engine.RunFrames(300);
 		Program.Click("LoadingBarButton");
 		Engine.RunFrames(900);
+		Program.Click("UI Root/FacebookSendGiftsPopup/PopupPanel/CloseButton");
+		Engine.RunFrames(120);
 	}
 
+	/// <summary>Starts the game as its own process, as a player does, and returns what it printed.</summary>
 	internal static string Run(string prefs, string commands) {
 		ProcessStartInfo start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
 		start.ArgumentList.Add(Path.Combine(AppContext.BaseDirectory, "Host.dll"));
