@@ -119,6 +119,49 @@ public class WorldActionsTests {
 		Assert.Equal(2 + 5, Manager<LevelManager>.Instance.XP);
 	}
 
+	/// <summary>A tomato sown on ploughed land and watered, so its timer runs.</summary>
+	private static Plant GrowingTomato() {
+		Outside(30, 40, "HOE", "WATERING_CAN");
+		Equip("Ploughing");
+		Game.ItemSystem.CreateStoredItem("TOMATO_SEEDBOX", 1);
+		PutAway();
+		OpenQuickInventory();
+		TapTile(31, 40);
+		TapFloater("TOMATO_SEEDBOX");
+		Manager<MenuManager>.Instance.QuickInventory.ToggleQuickMenu();
+		Equip("Watering");
+		TapFloater("WATERING_CAN");
+		return (Plant)At(31, 40);
+	}
+
+	[Fact]
+	public void TheTimersFloaterFinishesAGrowingPlantAtOnceWithItsSpeedUps() {
+		Plant plant = GrowingTomato();
+		Currency speedUps = Manager<DataManager>.Instance.PlayerData.Currency.SpeedUps;
+		speedUps.Add(3);
+		int required = ((TimeEvent)plant.GameEvent).SpeedUpsRequired(true);
+		Assert.True(required > 0);
+
+		TapFloater("ENHANCERSPROGRESSBARFLOATER/SpeedUps");
+		Assert.Null(plant.GameEvent);
+		Assert.Equal(PlantStageData.GrowthStates.Young, plant.CurrentStage.GrowthState);
+		Assert.Equal(3 - required, speedUps.Amount);
+	}
+
+	[Fact]
+	public void TooFewSpeedUpsAreRefusedWithTheMessageAndTheTimerRunsOn() {
+		Plant plant = GrowingTomato();
+		TimeEvent grow = (TimeEvent)plant.GameEvent;
+
+		TapFloater("ENHANCERSPROGRESSBARFLOATER/SpeedUps");
+		Assert.Same(grow, plant.GameEvent);
+		Assert.True(grow.TimeLeft > 0);
+		Assert.Equal(0, Manager<DataManager>.Instance.PlayerData.Currency.SpeedUps.Amount);
+		FeedbackMessage message = (FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage");
+		Assert.Same(message, Manager<MenuManager>.Instance.Messages.Current);
+		Assert.Equal(FeedbackMessage.MessageTypes.NotEnoughGemsPremium, message.MessageType);
+	}
+
 	[Fact]
 	public void ToolsSpendStaminaAreRefusedWithoutAndItComesBackOverTime() {
 		Outside(30, 40, "HOE");
