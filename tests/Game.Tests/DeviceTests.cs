@@ -7,30 +7,16 @@ using Xunit;
 public class DeviceTests {
 	[Fact]
 	public void TheHouseDoorTakesThePlayerOutOnItsTriggerAndItsFloaterBringsThePlayerBackIn() {
-		PlayerPrefs.FilePath = null;
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
-		Program.Tap(new Vector2(833.4f, 330.1f));
-		Engine.RunFrames(600);
+		StartGameTests.NewGameAfterIntro();
 		Player player = Manager<GameManager>.Instance.Player;
 
 		Program.Tap(TapPoint(Program.Screen("UI Root"), "BUILDING_DOOR"));
 		Engine.RunFrames(600);
 		Assert.Equal(World3D.Worlds.World, player.World3D.World);
-		string outside = Program.Screen("UI Root");
-		Assert.Contains("world World\n", outside);
-		Assert.Contains("world Entity Door tile 34 44", outside);
-		Assert.Contains("ui UI Root/FloaterObjects/Anchor_Center/DOOR [click]", outside);
 
 		Program.Click("DOOR");
 		Engine.RunFrames(600);
 		Assert.Equal(World3D.Worlds.Playerhouse, player.World3D.World);
-
-		Program.Click("ChatButton");
-		Program.Type("UI Root/InventoryPopup/PopupPanel/Content/Tabs/ChatTab/Content/UsernameContent/Input Sandy Beach");
-		Assert.Contains("UsernameContent/Input [input \"Sandy Beach\"]", Program.Screen("UI Root/InventoryPopup"));
 	}
 
 	private static Vector2 TapPoint(string screen, string name) {

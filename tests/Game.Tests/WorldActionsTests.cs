@@ -5,8 +5,8 @@ using Xunit;
 
 /// <summary>
 /// The world actions from a new game past the intro, with the tools given as the quests would and
-/// the player put outside (the door out of the house is the device issue's): taps on floaters run
-/// the tools and hand actions through the game's own classes.
+/// the player put outside: taps on floaters run the tools and hand actions through the game's own
+/// classes.
 /// </summary>
 [Collection("Engine")]
 public class WorldActionsTests {
@@ -20,13 +20,7 @@ public class WorldActionsTests {
 	}
 
 	private static void NewGame(params string[] tools) {
-		PlayerPrefs.FilePath = null;
-		Scene.Load();
-		Engine.RunFrames(300);
-		Program.Click("LoadingBarButton");
-		Engine.RunFrames(900);
-		Program.Tap(new Vector2(833.4f, 330.1f));
-		Engine.RunFrames(600);
+		StartGameTests.NewGameAfterIntro();
 		foreach(string tool in tools) {
 			Game.ItemSystem.CreateStoredItem(tool);
 		}
@@ -246,13 +240,17 @@ public class WorldActionsTests {
 	}
 
 	[Fact]
-	public void TheIslandsTreesComeBackFromTheSaveWithTheirFruit() {
+	public void TheIslandsTreesComeBackFromTheSaveWithTheirFruitAndAShakenOneWithout() {
 		NewGame();
 		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
+		Plant shaken = Game.PlantSystem.Objects.First(p => p.Data.Category == PlantData.Categories.Tree);
+		int x = shaken.DataPositionX, z = shaken.DataPositionZ;
+		StandAt(x - 1, z);
+		TapFloater("SHAKE");
 		StartGameTests.Restart();
 		List<Plant> trees = Game.PlantSystem.Objects.FindAll(p => p.Data.Category == PlantData.Categories.Tree);
-		Assert.NotEmpty(trees);
-		Assert.All(trees, tree => Assert.True(tree.FullGrown && tree.FruitTree.Shakable));
+		Assert.Contains(trees, tree => tree.DataPositionX == x && tree.DataPositionZ == z);
+		Assert.All(trees, tree => Assert.True(tree.FullGrown && tree.FruitTree.Shakable != (tree.DataPositionX == x && tree.DataPositionZ == z)));
 	}
 
 	[Fact]
