@@ -50,4 +50,58 @@ public class FishingTests {
 		StartGameTests.Restart();
 		Assert.Equal(fish, Game.ItemSystem.Inventory.Objects.Single().ID);
 	}
+
+	[Fact]
+	public void AfterACatchContinueClosesThePopupAndTheNextTapWalksOnToTheNet() {
+		QuestTests.NewGameAfterIntro(StartGameTests.TempPrefs());
+		Game.ItemSystem.CreateStoredItem("FISHING_ROD");
+		Game.ItemSystem.CreateStoredItem("BUG_NET");
+		WorldActionsTests.StandAt(71, 40);
+		Cast();
+		for(int i = 0; i < 60 && Game.FishSystem.FishBiting == null; i++) {
+			Engine.RunFrames(60);
+		}
+		Program.Click("UI Root/FloaterObjects/Anchor_Center/FISHING_ROD");
+		Engine.RunFrames(300);
+		Assert.True(PopupShown("FishCaughtPopup"));
+
+		Program.Click("UI Root/FishCaughtPopup/PopupPanel/Content/ContinueButton");
+		Engine.RunFrames(60);
+		Assert.False(PopupShown("FishCaughtPopup"));
+		Assert.False(Manager<MenuManager>.Instance.PopupActive);
+
+		// A tap six tiles west walks the player there.
+		Vector3 from = Game.Player.CachedTransform.position;
+		Vector3 point = Game.CameraSystem.GameCamera.WorldToScreenPoint(from + new Vector3(-6f, 0f, 0f));
+		Program.Tap(new Vector2(point.x, point.y));
+		Engine.RunFrames(300);
+		Assert.True(Vector3.Distance(from, Game.Player.CachedTransform.position) > 4f);
+
+		// The net: a bug's popup closes with Continue too.
+		Game.Player.EquipedItem.Unequip();
+		Engine.RunFrames(120);
+		QuickEquipment quick = Manager<MenuManager>.Instance.QuickEquipment;
+		quick.ToggleQuickMenu();
+		Engine.RunFrames(30);
+		quick.FindButton(ItemEquipmentData.Actions.Catching).UpdateEquipment();
+		Engine.RunFrames(120);
+		Insect bug = Game.InsectSystem.ActiveInsects.First();
+		Vector3 at = bug.CachedTransform.position;
+		Game.Player.GetComponent<Teleportable>().Teleport(new Vector3(at.x - 0.5f, Game.Player.CachedTransform.position.y, at.z), new Vector3(0f, 90f, 0f));
+		Program.Click("UI Root/FloaterObjects/Anchor_Center/BUG_NET");
+		Engine.RunFrames(300);
+		Assert.True(PopupShown("BugCaughtPopup"));
+		Program.Click("UI Root/BugCaughtPopup/PopupPanel/Content/ContinueButton");
+		Engine.RunFrames(60);
+		Assert.False(Manager<MenuManager>.Instance.PopupActive);
+	}
+
+	private static void Cast() {
+		QuickEquipment quick = Manager<MenuManager>.Instance.QuickEquipment;
+		quick.ToggleQuickMenu();
+		Engine.RunFrames(30);
+		quick.FindButton(ItemEquipmentData.Actions.Fishing).UpdateEquipment();
+		Engine.RunFrames(120);
+		Program.Click("UI Root/FloaterObjects/Anchor_Center/FISHING_ROD");
+	}
 }
