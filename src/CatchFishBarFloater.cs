@@ -5,4 +5,12 @@ using UnityEngine;
 /// </summary>
 public class CatchFishBarFloater : ProgressBarFloater
 {
+	/// <summary>
+	/// The bar stands at the bobber, with no entity: it shows while the fish system holds it for a
+	/// bite.
+	/// </summary>
+	public override bool GetHideFloater()
+	{
+		return Manager<GameManager>.Instance.FishSystem.CatchFishBarFloater != this || Manager<GameManager>.Instance.CameraSystem.IsTransitioning || !IsTargetUIEnabled();
+	}
 }

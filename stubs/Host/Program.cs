@@ -152,7 +152,7 @@ public static class Program {
 
 	/// <summary>
 	/// What the screen shows, as text (the renderer's stand-in): the active UI objects under the path that show a
-	/// text, take a click or take typed text, then the player's world and the entities, insects and fish in the game
+	/// text, take a click, take typed text or fill a bar (a slider's value), then the player's world and the entities, insects and fish in the game
 	/// camera's view with their tile and the point to tap.
 	/// </summary>
 	public static string Screen(string path) {
@@ -162,9 +162,10 @@ public static class Program {
 			UILabel label = t.GetComponent<UILabel>();
 			bool clickable = t.gameObject.GetComponents<MonoBehaviour>().Any(c => Receives(c.GetType()));
 			UIInput input = t.GetComponent<UIInput>();
-			if(clickable || input != null || (label != null && label.enabled && label.text.Length > 0)) {
+			UISlider slider = t.GetComponent<UISlider>();
+			if(clickable || input != null || slider != null || (label != null && label.enabled && label.text.Length > 0)) {
 				screen.AppendLine("ui " + PathOf(t) + (label != null ? " \"" + label.text.Replace("\n", "\\n") + "\"" : string.Empty) + (clickable ? " [click]" : string.Empty)
-					+ (input != null ? " [input \"" + input.value + "\"]" : string.Empty));
+					+ (input != null ? " [input \"" + input.value + "\"]" : string.Empty) + (slider != null ? string.Format(CultureInfo.InvariantCulture, " [bar {0:0.00}]", slider.value) : string.Empty));
 			}
 		}
 		Camera camera = Manager<GameManager>.Instance.CameraSystem == null ? null : Manager<GameManager>.Instance.CameraSystem.GameCamera;

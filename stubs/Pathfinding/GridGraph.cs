@@ -2,7 +2,9 @@
 // world by centre, rotation and node size. A scan tests every node against the colliders on the collision mask
 // (a node is unwalkable where such a collider stands in the column of the collision height above it); an area
 // update tests the nodes in its bounds again; a search finds the shortest walkable way between two points.
-// The ground height test is not made: nodes lie on the grid's plane.
+// The height test: a node with no ground (a collider on the height mask's layers: a mesh's triangles, or the box
+// of a collider without any) under it is unwalkable; a graph with no such ground over it at all is walked on its
+// plane. Nodes keep the grid's height.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -85,6 +87,9 @@ namespace Pathfinding {
 					walkable[x + z * width] = true;
 				}
 			}
+			if(collision.heightCheck) {
+				MarkNoGround(x0, z0, x1, z1);
+			}
 			if(!collision.collisionCheck) {
 				return;
 			}
@@ -112,6 +117,69 @@ namespace Pathfinding {
 					}
 				}
 			}
+		}
+
+		/// <summary>Marks unwalkable the nodes from (x0, z0) to (x1, z1) that no ground lies under (seen from above).</summary>
+		private void MarkNoGround(int x0, int z0, int x1, int z1) {
+			bool[] ground = new bool[width * depth];
+			bool any = false;
+			Matrix4x4 toGrid = matrix.inverse;
+			foreach(GameObject go in GameObject.SceneObjects()) {
+				if(!go.activeInHierarchy || (collision.heightMask & (1 << go.layer)) == 0) {
+					continue;
+				}
+				foreach(Collider c in go.GetComponents<Collider>()) {
+					MeshCollider meshCollider = c as MeshCollider;
+					if(!c.enabled || c.isTrigger) {
+						continue;
+					}
+					if(meshCollider != null && meshCollider.sharedMesh != null && meshCollider.sharedMesh.triangles.Length > 0) {
+						Vector3[] v = meshCollider.sharedMesh.vertices;
+						int[] t = meshCollider.sharedMesh.triangles;
+						for(int i = 0; i + 2 < t.Length; i += 3) {
+							any |= MarkUnder(ground, toGrid, x0, z0, x1, z1, c.transform.TransformPoint(v[t[i]]), c.transform.TransformPoint(v[t[i + 1]]), c.transform.TransformPoint(v[t[i + 2]]), null);
+						}
+					} else {
+						Bounds box = c.bounds;
+						any |= MarkUnder(ground, toGrid, x0, z0, x1, z1, box.min, box.max, box.min, box);
+					}
+				}
+			}
+			if(!any) {
+				return;
+			}
+			for(int z = z0; z <= z1; z++) {
+				for(int x = x0; x <= x1; x++) {
+					walkable[x + z * width] &= ground[x + z * width];
+				}
+			}
+		}
+
+		/// <summary>Marks the nodes of the range under the triangle a, b, c (or, where a box is given, under the box); true when the shape lies over the grid.</summary>
+		private bool MarkUnder(bool[] ground, Matrix4x4 toGrid, int x0, int z0, int x1, int z1, Vector3 a, Vector3 b, Vector3 c, Bounds? box) {
+			Vector3 ga = toGrid.MultiplyPoint3x4(a), gb = toGrid.MultiplyPoint3x4(b), gc = toGrid.MultiplyPoint3x4(c);
+			int bx0 = System.Math.Max(0, Mathf.FloorToInt(Mathf.Min(ga.x, Mathf.Min(gb.x, gc.x)))), bx1 = System.Math.Min(width - 1, Mathf.CeilToInt(Mathf.Max(ga.x, Mathf.Max(gb.x, gc.x))));
+			int bz0 = System.Math.Max(0, Mathf.FloorToInt(Mathf.Min(ga.z, Mathf.Min(gb.z, gc.z)))), bz1 = System.Math.Min(depth - 1, Mathf.CeilToInt(Mathf.Max(ga.z, Mathf.Max(gb.z, gc.z))));
+			if(bx0 > bx1 || bz0 > bz1) {
+				return false;
+			}
+			for(int z = System.Math.Max(z0, bz0); z <= System.Math.Min(z1, bz1); z++) {
+				for(int x = System.Math.Max(x0, bx0); x <= System.Math.Min(x1, bx1); x++) {
+					Vector3 p = NodePosition(x, z);
+					if(box.HasValue ? p.x >= box.Value.min.x && p.x <= box.Value.max.x && p.z >= box.Value.min.z && p.z <= box.Value.max.z : Inside(p, a, b, c)) {
+						ground[x + z * width] = true;
+					}
+				}
+			}
+			return true;
+		}
+
+		/// <summary>Whether the point lies in the triangle, seen from above.</summary>
+		private static bool Inside(Vector3 p, Vector3 a, Vector3 b, Vector3 c) {
+			float d1 = (p.x - b.x) * (a.z - b.z) - (a.x - b.x) * (p.z - b.z);
+			float d2 = (p.x - c.x) * (b.z - c.z) - (b.x - c.x) * (p.z - c.z);
+			float d3 = (p.x - a.x) * (c.z - a.z) - (c.x - a.x) * (p.z - a.z);
+			return !((d1 < 0f || d2 < 0f || d3 < 0f) && (d1 > 0f || d2 > 0f || d3 > 0f));
 		}
 
 		/// <summary>The walkable node nearest to the point (by grid steps outward from the node under it); false when none.</summary>

@@ -30,16 +30,13 @@ public class FishingTests {
 
 		// On the east shore, the rod's floater casts into the water in front.
 		WorldActionsTests.StandAt(71, 40);
-		QuickEquipment quick = Manager<MenuManager>.Instance.QuickEquipment;
-		quick.ToggleQuickMenu();
-		Engine.RunFrames(30);
-		quick.FindButton(ItemEquipmentData.Actions.Fishing).UpdateEquipment();
-		Engine.RunFrames(120);
-		Program.Click("UI Root/FloaterObjects/Anchor_Center/FISHING_ROD");
+		Cast();
 		for(int i = 0; i < 60 && Game.FishSystem.FishBiting == null; i++) {
 			Engine.RunFrames(60);
 		}
 		Assert.NotNull(Game.FishSystem.FishBiting);
+		// The bite bar stands at the bobber while the fish bites.
+		Assert.True(Game.FishSystem.CatchFishBarFloater.gameObject.activeInHierarchy);
 		string fish = Game.FishSystem.FishBitingItem.ID;
 		// Reeling in while it bites.
 		Program.Click("UI Root/FloaterObjects/Anchor_Center/FISHING_ROD");
@@ -76,6 +73,13 @@ public class FishingTests {
 		Program.Tap(new Vector2(point.x, point.y));
 		Engine.RunFrames(300);
 		Assert.True(Vector3.Distance(from, Game.Player.CachedTransform.position) > 4f);
+		// A tap on the water (tile 77 40) walks back to the shore, not onto the water.
+		point = Game.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(77f, 0f, 40f));
+		Program.Tap(new Vector2(point.x, point.y));
+		Engine.RunFrames(600);
+		Vector3 stop = Game.Player.CachedTransform.position;
+		Assert.True(stop.x > 69f);
+		Assert.False(Game.ExteriorWorldData.IsWaterAt(Mathf.RoundToInt(stop.x), Mathf.RoundToInt(stop.z)));
 
 		// The net: a bug's popup closes with Continue too.
 		Game.Player.EquipedItem.Unequip();

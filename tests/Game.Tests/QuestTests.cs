@@ -113,6 +113,31 @@ public class QuestTests {
 		Assert.True(tree.Quests.Find(q => q.DialogID == "Chores").Complete);
 	}
 
+	[Fact]
+	public void SamAsksForAReviewInTheFifthSessionAndAnAnswerEndsTheTalkSoThePlayerWalksOn() {
+		NewGameAfterIntro(StartGameTests.TempPrefs());
+		Assert.Contains("I'm Sam", Talk(Manager<GameManager>.Instance.GetNPC(NPC.NPCType.Squirrel)));
+		for(int session = 2; session <= 5; session++) {
+			StartGameTests.Restart();
+		}
+		Assert.Equal(5, HandleData.NumberOfSessions);
+
+		// The review question, answered "Maybe later": the talk ends and is not asked again this session.
+		Program.Click("UI Root/StarterPackPopup/PopupPanel/CloseButton");
+		GameManager game = Manager<GameManager>.Instance;
+		WorldActionsTests.StandAt(38, 37);
+		Assert.Contains("No problem", Talk(game.GetNPC(NPC.NPCType.Squirrel), 2));
+		Assert.False(DialogMenu.Enabled);
+		Assert.Equal(1, Manager<DataManager>.Instance.ReviewAttempts);
+		Assert.Equal(5, Manager<DataManager>.Instance.LastReviewIndex);
+		Assert.False(Manager<DataManager>.Instance.CanReview);
+
+		Vector3 from = game.Player.CachedTransform.position;
+		Vector3 point = game.CameraSystem.GameCamera.WorldToScreenPoint(from + new Vector3(6f, 0f, 0f));
+		Program.Tap(new Vector2(point.x, point.y));
+		Engine.RunFrames(300);
+		Assert.True(Vector3.Distance(from, game.Player.CachedTransform.position) > 4f);
+	}
 
 	private static string SaveText(string prefs) {
 		PlayerPrefs.Save();
