@@ -53,17 +53,7 @@ public class FishingTests {
 		QuestTests.NewGameAfterIntro(StartGameTests.TempPrefs());
 		Game.ItemSystem.CreateStoredItem("FISHING_ROD");
 		Game.ItemSystem.CreateStoredItem("BUG_NET");
-		WorldActionsTests.StandAt(71, 40);
-		Cast();
-		for(int i = 0; i < 60 && Game.FishSystem.FishBiting == null; i++) {
-			Engine.RunFrames(60);
-		}
-		Program.Click("UI Root/FloaterObjects/Anchor_Center/FISHING_ROD");
-		Engine.RunFrames(300);
-		Assert.True(PopupShown("FishCaughtPopup"));
-
-		Program.Click("UI Root/FishCaughtPopup/PopupPanel/Content/ContinueButton");
-		Engine.RunFrames(60);
+		CatchAFish();
 		Assert.False(PopupShown("FishCaughtPopup"));
 		Assert.False(Manager<MenuManager>.Instance.PopupActive);
 
@@ -82,6 +72,26 @@ public class FishingTests {
 		Assert.False(Game.ExteriorWorldData.IsWaterAt(Mathf.RoundToInt(stop.x), Mathf.RoundToInt(stop.z)));
 
 		// The net: a bug's popup closes with Continue too.
+		CatchABug();
+		Assert.False(Manager<MenuManager>.Instance.PopupActive);
+	}
+
+	/// <summary>On the east shore, a cast and the bite reeled in; its popup's Continue.</summary>
+	internal static void CatchAFish() {
+		WorldActionsTests.StandAt(71, 40);
+		Cast();
+		for(int i = 0; i < 60 && Game.FishSystem.FishBiting == null; i++) {
+			Engine.RunFrames(60);
+		}
+		Program.Click("UI Root/FloaterObjects/Anchor_Center/FISHING_ROD");
+		Engine.RunFrames(300);
+		Assert.True(PopupShown("FishCaughtPopup"));
+		Program.Click("UI Root/FishCaughtPopup/PopupPanel/Content/ContinueButton");
+		Engine.RunFrames(60);
+	}
+
+	/// <summary>The rod put away, the net taken, the player half a tile west of a bug, facing it: the net's floater; its popup's Continue.</summary>
+	internal static void CatchABug() {
 		Game.Player.EquipedItem.Unequip();
 		Engine.RunFrames(120);
 		QuickEquipment quick = Manager<MenuManager>.Instance.QuickEquipment;
@@ -90,14 +100,18 @@ public class FishingTests {
 		quick.FindButton(ItemEquipmentData.Actions.Catching).UpdateEquipment();
 		Engine.RunFrames(120);
 		Insect bug = Game.InsectSystem.ActiveInsects.First();
-		Vector3 at = bug.CachedTransform.position;
-		Game.Player.GetComponent<Teleportable>().Teleport(new Vector3(at.x - 0.5f, Game.Player.CachedTransform.position.y, at.z), new Vector3(0f, 90f, 0f));
+		// The camera comes along first; then the bug, which wanders meanwhile, is stepped up to again.
+		for(int step = 0; step < 2; step++) {
+			Vector3 at = bug.CachedTransform.position;
+			Game.Player.GetComponent<Teleportable>().Teleport(new Vector3(at.x - 0.5f, Game.Player.CachedTransform.position.y, at.z), new Vector3(0f, 90f, 0f));
+			Game.CameraSystem.GameCameraFollow.SnapCameraFollow();
+			Engine.RunFrames(30 * (1 - step));
+		}
 		Program.Click("UI Root/FloaterObjects/Anchor_Center/BUG_NET");
 		Engine.RunFrames(300);
 		Assert.True(PopupShown("BugCaughtPopup"));
 		Program.Click("UI Root/BugCaughtPopup/PopupPanel/Content/ContinueButton");
 		Engine.RunFrames(60);
-		Assert.False(Manager<MenuManager>.Instance.PopupActive);
 	}
 
 	private static void Cast() {

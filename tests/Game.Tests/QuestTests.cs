@@ -31,7 +31,11 @@ public class QuestTests {
 		game.Player.CachedTransform.position = npc.CachedTransform.position + new Vector3(1, 0, 0);
 		game.CameraSystem.GameCameraFollow.SnapCameraFollow(false);
 		npc.Interact(game.Player.gameObject);
-		Engine.RunFrames(60);
+		// A held tool is put away first.
+		for(int i = 0; i < 30 && !DialogMenu.Enabled; i++) {
+			Engine.RunFrames(10);
+		}
+		Engine.RunFrames(10);
 		string lines = string.Empty;
 		int answer = 0;
 		for(int i = 0; i < 20 && DialogMenu.Enabled; i++) {
@@ -51,7 +55,7 @@ public class QuestTests {
 	}
 
 	[Fact]
-	public void MooseIntroducesHimselfOnceAndHisFarmingQuestGivesToolsSeedsXPAndALevelUpThenChoresPayForThePeach() {
+	public void MooseIntroducesHimselfOnceThenFarmingChoresAndCatchingPayTheirRewardsAndTheDailyQuestFollows() {
 		string prefs = StartGameTests.TempPrefs();
 		NewGameAfterIntro(prefs);
 		GameManager game = Manager<GameManager>.Instance;
@@ -111,6 +115,37 @@ public class QuestTests {
 		Assert.Contains(game.ItemSystem.Equipment.Objects, i => i.ID == "FISHING_ROD");
 		Assert.Contains(game.ItemSystem.Equipment.Objects, i => i.ID == "BUG_NET");
 		Assert.True(tree.Quests.Find(q => q.DialogID == "Chores").Complete);
+
+		// Catching: a fish caught with the rod and a bug with the net, then its reward.
+		Program.Click("UI Root/LevelUpPopup/PopupPanel/CloseButton");
+		Program.Click("UI Root/StarterPackPopup/PopupPanel/CloseButton");
+		Engine.RunFrames(60);
+		Assert.Contains("Good luck", Talk(moose, 3, 1));
+		Assert.Equal("Catching", tree.ActiveQuest.DialogID);
+		FishingTests.CatchAFish();
+		Assert.Contains("Catch a fish", Talk(moose, 3));
+		FishingTests.CatchABug();
+		int gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount;
+		Assert.Contains("A true islander", Talk(moose, 3));
+		Engine.RunFrames(600);
+		Assert.True(tree.Quests.Find(q => q.DialogID == "Catching").Complete);
+		Assert.Equal(gems + 20, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
+
+		// After the written quests, the day's dynamic quest: ploughing, paid within its ranges.
+		Program.Click("UI Root/LevelUpPopup/PopupPanel/CloseButton");
+		Engine.RunFrames(60);
+		Assert.Contains("small job", Talk(moose, 3, 1));
+		Quest daily = tree.ActiveQuest;
+		Assert.Equal("Daily", daily.DialogID);
+		for(int i = 0; i < 6 && !daily.CurrentObjectives.TrueForAll(o => o.Complete); i++) {
+			Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Plough, Objective.UpdateTypes.Add);
+		}
+		gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount;
+		Assert.Contains("Wonderful work", Talk(moose, 3));
+		Engine.RunFrames(600);
+		Assert.True(daily.Complete);
+		Assert.InRange(Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount - gems, 5, 20);
+		Assert.Null(Manager<QuestManager>.Instance.GetOfferedQuest(tree));
 	}
 
 	[Fact]
