@@ -170,6 +170,8 @@ public class ActionFishing : CharacterAction
 		{
 			((FishingButtonFloater)floater).InteractionState.ResetState();
 		}
+		// The camera eases back from the water to the player, as the cast turned it there.
+		Manager<GameManager>.Instance.CameraSystem.GameCameraFollow.UndoDifferentFocus(length);
 		Manager<GameManager>.Instance.FishSystem.StopFishing();
 	}
 

@@ -99,14 +99,13 @@ public class FishingTests {
 		Engine.RunFrames(30);
 		quick.FindButton(ItemEquipmentData.Actions.Catching).UpdateEquipment();
 		Engine.RunFrames(120);
-		Insect bug = Game.InsectSystem.ActiveInsects.First();
-		// The camera comes along first; then the bug, which wanders meanwhile, is stepped up to again.
-		for(int step = 0; step < 2; step++) {
-			Vector3 at = bug.CachedTransform.position;
-			Game.Player.GetComponent<Teleportable>().Teleport(new Vector3(at.x - 0.5f, Game.Player.CachedTransform.position.y, at.z), new Vector3(0f, 90f, 0f));
-			Game.CameraSystem.GameCameraFollow.SnapCameraFollow();
-			Engine.RunFrames(30 * (1 - step));
-		}
+		Vector3 from = Game.Player.CachedTransform.position;
+		Insect bug = Game.InsectSystem.ActiveInsects.OrderBy(i => (i.CachedTransform.position - from).sqrMagnitude).First();
+		// Beside the nearest bug, which wanders meanwhile, then stepped up to it.
+		WorldActionsTests.StandAt(Mathf.RoundToInt(bug.CachedTransform.position.x) - 1, Mathf.RoundToInt(bug.CachedTransform.position.z));
+		Vector3 at = bug.CachedTransform.position;
+		Game.Player.GetComponent<Teleportable>().Teleport(new Vector3(at.x - 0.5f, Game.Player.CachedTransform.position.y, at.z), new Vector3(0f, 90f, 0f));
+		Engine.RunFrames(5);
 		Program.Click("UI Root/FloaterObjects/Anchor_Center/BUG_NET");
 		Engine.RunFrames(300);
 		Assert.True(PopupShown("BugCaughtPopup"));

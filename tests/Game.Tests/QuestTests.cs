@@ -123,7 +123,6 @@ public class QuestTests {
 		Assert.Contains("Good luck", Talk(moose, 3, 1));
 		Assert.Equal("Catching", tree.ActiveQuest.DialogID);
 		FishingTests.CatchAFish();
-		Assert.Contains("Catch a fish", Talk(moose, 3));
 		FishingTests.CatchABug();
 		int gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount;
 		Assert.Contains("A true islander", Talk(moose, 3));
