@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static StartGameTests;
 
 /// <summary>
 /// Purchases with real money: a gem pack, a starter pack and a subscription reach Google Play
@@ -71,6 +72,27 @@ public class PurchaseTests {
 		Assert.Equal("LAMP_FRENCH", Manager<GameManager>.Instance.ItemSystem.Inventory.Objects.Single().ID);
 	}
 
+	[Fact]
+	public void AStarterPacksOfferRunsOnFromItsStartAfterARestartAndIsNotOfferedAgainOnceItsTimeIsUp() {
+		TimeEvent offer = NewStartWithStarterPack().TimeEvent;
+		Click(Find("StarterPackPopup/PopupPanel/CloseButton"));
+		Engine.Quit();
+		NewGame(false);
+		Engine.RunFrames(120);
+		Assert.False(Find("StarterPackPopup").activeSelf);
+		StarterPack pack = Manager<StarterPackManager>.Instance.ActiveStarterPacks.Single();
+		Assert.True(pack.TimeEvent.IsActive);
+		Assert.Equal(offer.Date, pack.TimeEvent.Date);
+
+		pack.TimeEvent.Enhance(pack.TimeEvent.TimeLeft);
+		Assert.Empty(Manager<StarterPackManager>.Instance.ActiveStarterPacks);
+		Engine.Quit();
+		NewGame(false);
+		Engine.RunFrames(120);
+		Assert.Empty(Manager<StarterPackManager>.Instance.ActiveStarterPacks);
+		Assert.False(Find("StarterPackPopup").activeSelf);
+	}
+
 	/// <summary>
 	/// The server says yes; the billing stand-in then closes the store unpaid, and the player is
 	/// told.
@@ -107,35 +129,14 @@ public class PurchaseTests {
 		AndroidInAppPurchaseManager.ActionProductConsumed = delegate { };
 		AndroidInAppPurchaseManager.ActionRetrieveProducsFinished = delegate { };
 		if(fresh) {
-			PlayerPrefs.FilePath = StartGameTests.TempPrefs();
+			NewGameAfterIntro(TempPrefs());
+			return;
 		}
 		Scene.Load();
 		Engine.RunFrames(300);
-		if(!fresh) {
-			Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
-			Engine.RunFrames(300);
-		}
+		Program.Click("UI Root/SaveGamePopup/PopupPanel/Content/SaveFile1/SaveFileButton");
+		Engine.RunFrames(300);
 		Program.Click("LoadingBarButton");
 		Engine.RunFrames(900);
-		if(fresh) {
-			Program.Tap(new Vector2(833.4f, 330.1f));
-			Engine.RunFrames(600);
-		}
-	}
-
-	private static GameObject Find(string path) {
-		return GameObject.Find("UI Root").transform.Find(path).gameObject;
-	}
-
-	private static string Label(Transform transform) {
-		return transform.GetComponent<UILabel>().text;
-	}
-
-	private static void Click(GameObject target) {
-		Assert.True(target.activeInHierarchy);
-		target.SendMessage("OnPress", true, SendMessageOptions.DontRequireReceiver);
-		target.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
-		target.SendMessage("OnClick", SendMessageOptions.DontRequireReceiver);
-		Engine.RunFrames(5);
 	}
 }
