@@ -44,7 +44,7 @@ public class FishingTests {
 
 	[Fact]
 	public void AfterACatchContinueClosesThePopupAndTheNextTapWalksOnToTheNet() {
-		QuestTests.NewGameAfterIntro(StartGameTests.TempPrefs());
+		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
 		Game.ItemSystem.CreateStoredItem("FISHING_ROD");
 		Game.ItemSystem.CreateStoredItem("BUG_NET");
 		CatchAFish();

@@ -139,7 +139,7 @@ public class QuestTests {
 
 	[Fact]
 	public void SamAsksForAReviewInTheFifthSessionAndAnAnswerEndsTheTalkSoThePlayerWalksOn() {
-		NewGameAfterIntro(StartGameTests.TempPrefs());
+		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
 		Assert.Contains("I'm Sam", Talk(Manager<GameManager>.Instance.GetNPC(NPC.NPCType.Squirrel)));
 		for(int session = 2; session <= 5; session++) {
 			StartGameTests.Restart();
