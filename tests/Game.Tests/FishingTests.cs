@@ -24,16 +24,13 @@ public class FishingTests {
 
 		// On the east shore, the rod's floater casts into the water in front.
 		WorldActionsTests.StandAt(71, 40);
-		QuickEquipment quick = Manager<MenuManager>.Instance.QuickEquipment;
-		quick.ToggleQuickMenu();
-		Engine.RunFrames(30);
-		quick.FindButton(ItemEquipmentData.Actions.Fishing).UpdateEquipment();
-		Engine.RunFrames(120);
-		Program.Click("UI Root/FloaterObjects/Anchor_Center/FISHING_ROD");
+		Cast();
 		for(int i = 0; i < 60 && Game.FishSystem.FishBiting == null; i++) {
 			Engine.RunFrames(60);
 		}
 		Assert.NotNull(Game.FishSystem.FishBiting);
+		// The bite bar stands at the bobber while the fish bites.
+		Assert.True(Game.FishSystem.CatchFishBarFloater.gameObject.activeInHierarchy);
 		string fish = Game.FishSystem.FishBitingItem.ID;
 		// Reeling in while it bites.
 		Program.Click("UI Root/FloaterObjects/Anchor_Center/FISHING_ROD");
@@ -43,5 +40,79 @@ public class FishingTests {
 
 		StartGameTests.Restart();
 		Assert.Equal(fish, Game.ItemSystem.Inventory.Objects.Single().ID);
+	}
+
+	[Fact]
+	public void AfterACatchContinueClosesThePopupAndTheNextTapWalksOnToTheNet() {
+		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
+		Game.ItemSystem.CreateStoredItem("FISHING_ROD");
+		Game.ItemSystem.CreateStoredItem("BUG_NET");
+		CatchAFish();
+		Assert.False(PopupShown("FishCaughtPopup"));
+		Assert.False(Manager<MenuManager>.Instance.PopupActive);
+
+		// A tap six tiles west walks the player there.
+		Vector3 from = Game.Player.CachedTransform.position;
+		Vector3 point = Game.CameraSystem.GameCamera.WorldToScreenPoint(from + new Vector3(-6f, 0f, 0f));
+		Program.Tap(new Vector2(point.x, point.y));
+		Engine.RunFrames(300);
+		Assert.True(Vector3.Distance(from, Game.Player.CachedTransform.position) > 4f);
+		// A tap on the water (tile 77 40) walks back to the shore, not onto the water.
+		point = Game.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(77f, 0f, 40f));
+		Program.Tap(new Vector2(point.x, point.y));
+		Engine.RunFrames(600);
+		Vector3 stop = Game.Player.CachedTransform.position;
+		Assert.True(stop.x > 69f);
+		Assert.False(Game.ExteriorWorldData.IsWaterAt(Mathf.RoundToInt(stop.x), Mathf.RoundToInt(stop.z)));
+
+		// The net: a bug's popup closes with Continue too.
+		CatchABug();
+		Assert.False(Manager<MenuManager>.Instance.PopupActive);
+	}
+
+	/// <summary>On the east shore, a cast and the bite reeled in; its popup's Continue.</summary>
+	internal static void CatchAFish() {
+		WorldActionsTests.StandAt(71, 40);
+		Cast();
+		for(int i = 0; i < 60 && Game.FishSystem.FishBiting == null; i++) {
+			Engine.RunFrames(60);
+		}
+		Program.Click("UI Root/FloaterObjects/Anchor_Center/FISHING_ROD");
+		Engine.RunFrames(300);
+		Assert.True(PopupShown("FishCaughtPopup"));
+		Program.Click("UI Root/FishCaughtPopup/PopupPanel/Content/ContinueButton");
+		Engine.RunFrames(60);
+	}
+
+	/// <summary>The rod put away, the net taken, the player half a tile west of a bug, facing it: the net's floater; its popup's Continue.</summary>
+	internal static void CatchABug() {
+		Game.Player.EquipedItem.Unequip();
+		Engine.RunFrames(120);
+		QuickEquipment quick = Manager<MenuManager>.Instance.QuickEquipment;
+		quick.ToggleQuickMenu();
+		Engine.RunFrames(30);
+		quick.FindButton(ItemEquipmentData.Actions.Catching).UpdateEquipment();
+		Engine.RunFrames(120);
+		Vector3 from = Game.Player.CachedTransform.position;
+		Insect bug = Game.InsectSystem.ActiveInsects.OrderBy(i => (i.CachedTransform.position - from).sqrMagnitude).First();
+		// Beside the nearest bug, which wanders meanwhile, then stepped up to it.
+		WorldActionsTests.StandAt(Mathf.RoundToInt(bug.CachedTransform.position.x) - 1, Mathf.RoundToInt(bug.CachedTransform.position.z));
+		Vector3 at = bug.CachedTransform.position;
+		Game.Player.GetComponent<Teleportable>().Teleport(new Vector3(at.x - 0.5f, Game.Player.CachedTransform.position.y, at.z), new Vector3(0f, 90f, 0f));
+		Engine.RunFrames(5);
+		Program.Click("UI Root/FloaterObjects/Anchor_Center/BUG_NET");
+		Engine.RunFrames(300);
+		Assert.True(PopupShown("BugCaughtPopup"));
+		Program.Click("UI Root/BugCaughtPopup/PopupPanel/Content/ContinueButton");
+		Engine.RunFrames(60);
+	}
+
+	private static void Cast() {
+		QuickEquipment quick = Manager<MenuManager>.Instance.QuickEquipment;
+		quick.ToggleQuickMenu();
+		Engine.RunFrames(30);
+		quick.FindButton(ItemEquipmentData.Actions.Fishing).UpdateEquipment();
+		Engine.RunFrames(120);
+		Program.Click("UI Root/FloaterObjects/Anchor_Center/FISHING_ROD");
 	}
 }

@@ -21,7 +21,11 @@ public class QuestTests {
 		game.Player.CachedTransform.position = npc.CachedTransform.position + new Vector3(1, 0, 0);
 		game.CameraSystem.GameCameraFollow.SnapCameraFollow(false);
 		npc.Interact(game.Player.gameObject);
-		Engine.RunFrames(60);
+		// A held tool is put away first.
+		for(int i = 0; i < 30 && !DialogMenu.Enabled; i++) {
+			Engine.RunFrames(10);
+		}
+		Engine.RunFrames(10);
 		string lines = string.Empty;
 		int answer = 0;
 		for(int i = 0; i < 20 && DialogMenu.Enabled; i++) {
@@ -41,7 +45,7 @@ public class QuestTests {
 	}
 
 	[Fact]
-	public void MooseIntroducesHimselfOnceAndHisFarmingQuestGivesToolsSeedsXPAndALevelUpThenChoresPayForThePeach() {
+	public void MooseIntroducesHimselfOnceThenFarmingChoresAndCatchingPayTheirRewardsAndTheDailyQuestFollows() {
 		string prefs = StartGameTests.TempPrefs();
 		StartGameTests.NewGameAfterIntro(prefs);
 		GameManager game = Manager<GameManager>.Instance;
@@ -101,8 +105,63 @@ public class QuestTests {
 		Assert.Contains(game.ItemSystem.Equipment.Objects, i => i.ID == "FISHING_ROD");
 		Assert.Contains(game.ItemSystem.Equipment.Objects, i => i.ID == "BUG_NET");
 		Assert.True(tree.Quests.Find(q => q.DialogID == "Chores").Complete);
+
+		// Catching: a fish caught with the rod and a bug with the net, then its reward.
+		Program.Click("UI Root/LevelUpPopup/PopupPanel/CloseButton");
+		Program.Click("UI Root/StarterPackPopup/PopupPanel/CloseButton");
+		Engine.RunFrames(60);
+		Assert.Contains("Good luck", Talk(moose, 3, 1));
+		Assert.Equal("Catching", tree.ActiveQuest.DialogID);
+		FishingTests.CatchAFish();
+		FishingTests.CatchABug();
+		int gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount;
+		Assert.Contains("A true islander", Talk(moose, 3));
+		Engine.RunFrames(600);
+		Assert.True(tree.Quests.Find(q => q.DialogID == "Catching").Complete);
+		Assert.Equal(gems + 20, Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount);
+
+		// After the written quests, the day's dynamic quest: ploughing, paid within its ranges.
+		Program.Click("UI Root/LevelUpPopup/PopupPanel/CloseButton");
+		Engine.RunFrames(60);
+		Assert.Contains("small job", Talk(moose, 3, 1));
+		Quest daily = tree.ActiveQuest;
+		Assert.Equal("Daily", daily.DialogID);
+		for(int i = 0; i < 6 && !daily.CurrentObjectives.TrueForAll(o => o.Complete); i++) {
+			Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Plough, Objective.UpdateTypes.Add);
+		}
+		gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount;
+		Assert.Contains("Wonderful work", Talk(moose, 3));
+		Engine.RunFrames(600);
+		Assert.True(daily.Complete);
+		Assert.InRange(Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount - gems, 5, 20);
+		Assert.Null(Manager<QuestManager>.Instance.GetOfferedQuest(tree));
 	}
 
+	[Fact]
+	public void SamAsksForAReviewInTheFifthSessionAndAnAnswerEndsTheTalkSoThePlayerWalksOn() {
+		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
+		Assert.Contains("I'm Sam", Talk(Manager<GameManager>.Instance.GetNPC(NPC.NPCType.Squirrel)));
+		for(int session = 2; session <= 5; session++) {
+			StartGameTests.Restart();
+		}
+		Assert.Equal(5, HandleData.NumberOfSessions);
+
+		// The review question, answered "Maybe later": the talk ends and is not asked again this session.
+		Program.Click("UI Root/StarterPackPopup/PopupPanel/CloseButton");
+		GameManager game = Manager<GameManager>.Instance;
+		WorldActionsTests.StandAt(38, 37);
+		Assert.Contains("No problem", Talk(game.GetNPC(NPC.NPCType.Squirrel), 2));
+		Assert.False(DialogMenu.Enabled);
+		Assert.Equal(1, Manager<DataManager>.Instance.ReviewAttempts);
+		Assert.Equal(5, Manager<DataManager>.Instance.LastReviewIndex);
+		Assert.False(Manager<DataManager>.Instance.CanReview);
+
+		Vector3 from = game.Player.CachedTransform.position;
+		Vector3 point = game.CameraSystem.GameCamera.WorldToScreenPoint(from + new Vector3(6f, 0f, 0f));
+		Program.Tap(new Vector2(point.x, point.y));
+		Engine.RunFrames(300);
+		Assert.True(Vector3.Distance(from, game.Player.CachedTransform.position) > 4f);
+	}
 
 	private static string SaveText(string prefs) {
 		PlayerPrefs.Save();
