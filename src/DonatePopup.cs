@@ -116,7 +116,10 @@ public class DonatePopup : CollectionPopup
 		{
 			Item item = badge.Item;
 
-			Manager<GameManager>.Instance.MuseumSystem.Collectables[item.CurrentStage.CollectableData.CollectableType].Collectables[item.ID].Donate();
+			// The last donation of a kind completes its collection, whose display then swaps.
+			CollectableData museumCollection = Manager<GameManager>.Instance.MuseumSystem.Collectables[item.CurrentStage.CollectableData.CollectableType];
+			museumCollection.Collectables[item.ID].Donate();
+			museumCollection.UpdateCompletion();
 			Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Donate, Objective.UpdateTypes.Add, item);
 			Manager<DailyChallengeManager>.Instance.UpdateObjectives(DailyChallengeObjective.ObjectiveTypes.Donate, DailyChallengeObjective.UpdateTypes.Add, 1, item);
 

@@ -152,8 +152,8 @@ public static class Program {
 
 	/// <summary>
 	/// What the screen shows, as text (the renderer's stand-in): the active UI objects under the path that show a
-	/// text, take a click or take typed text, then the player's world and the entities, insects and fish in the game
-	/// camera's view with their tile and the point to tap.
+	/// text, take a click or take typed text, then the player's world and the entities, insects, fish and display pieces
+	/// in the game camera's view with their tile and the point to tap (a display piece with the parts it shows).
 	/// </summary>
 	public static string Screen(string path) {
 		System.Text.StringBuilder screen = new System.Text.StringBuilder();
@@ -173,12 +173,13 @@ public static class Program {
 			screen.AppendLine("world " + player.World3D.World);
 		}
 		foreach(MonoBehaviour entity in camera == null || path != "UI Root" ? Enumerable.Empty<MonoBehaviour>() : Engine.SceneObjects().Where(go => go.activeInHierarchy)
-			.SelectMany(go => go.GetComponents<MonoBehaviour>()).Where(c => c is Entity || c is Insect || c is Fish)) {
+			.SelectMany(go => go.GetComponents<MonoBehaviour>()).Where(c => c is Entity || c is Insect || c is Fish || c is FurnitureObject)) {
 			// A tap lands where its ray meets the plane at the player's height, so the point is taken there.
 			Vector3 point = camera.WorldToScreenPoint(new Vector3(entity.transform.position.x, player != null ? player.transform.position.y : 0f, entity.transform.position.z));
 			if(point.z > 0f && point.x >= 0f && point.x <= UnityEngine.Screen.width && point.y >= 0f && point.y <= UnityEngine.Screen.height) {
 				int layer = Mathf.Max(0, Mathf.FloorToInt(entity.transform.position.x / Constants.WORLD_OFFSET_VECTOR.x));
-				screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "world {0} {1} tile {2} {3} tap {4:0.0} {5:0.0}", entity is Entity shown ? shown.Type.ToString() : entity.GetType().Name, entity.name,
+				screen.AppendLine(string.Format(CultureInfo.InvariantCulture, "world {0} {1} tile {2} {3} tap {4:0.0} {5:0.0}", entity is Entity shown ? shown.Type.ToString() : entity.GetType().Name,
+					entity.name + (entity is FurnitureObject ? " shows " + string.Join(",", entity.transform.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.name)) : string.Empty),
 					GridData.SanitizeX(entity.transform.position.x, layer), GridData.SanitizeZ(entity.transform.position.z, layer), point.x, point.y));
 			}
 		}

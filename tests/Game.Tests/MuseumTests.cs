@@ -7,7 +7,9 @@ using Xunit;
 /// <summary>
 /// The museum's keeper from a new game: with a fish caught (put in the inventory as a catch
 /// does), the player walks out to the Squirrel, picks the donate option, moves the fish to the
-/// selection and donates it; the museum still holds it after a restart.
+/// selection and donates it; the museum still holds it after a restart. The museum building
+/// beside him leads into the Museum world, whose display of a kind swaps once its last
+/// collectable is donated.
 /// </summary>
 [Collection("Engine")]
 public class MuseumTests {
@@ -28,15 +30,12 @@ public class MuseumTests {
 		return t.GetComponent<UILabel>().text;
 	}
 
-	[Fact]
-	public void AFishIsDonatedToTheSquirrelAndKeptAfterARestart() {
-		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
-		QuestTests.NewGameAfterIntro(PlayerPrefs.FilePath);
-		Game.ItemSystem.CreateStoredItem("YELLOW_BOXFISH");
-		Func<bool> donated = () => Game.MuseumSystem.Collectables[ItemCollectableData.CollectableTypes.Fish].Collectables["YELLOW_BOXFISH"].Donated;
-
-		// Out by the inside door, where the screen shows it.
-		Entity door = Engine.SceneObjects().Where(go => go.activeInHierarchy && go.name.StartsWith("BUILDING_DOOR")).Select(go => go.GetComponent<Entity>()).First(e => e != null);
+	/// <summary>
+	/// From the house out by its inside door (where the screen shows it) to the Squirrel: he
+	/// introduces himself, then his donate option opens the DonatePopup.
+	/// </summary>
+	private static DonatePopup OpenDonatePopup() {
+		Entity door = Engine.SceneObjects().Where(go => go.activeInHierarchy && go.name.StartsWith("BUILDING_DOOR") && go.transform.parent == Manager<GameManager>.Instance.Player.World3D.ObjectHolder).Select(go => go.GetComponent<Entity>()).First(e => e != null);
 		Vector3 point = Game.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(door.transform.position.x, Game.Player.transform.position.y, door.transform.position.z));
 		Program.Tap(new Vector2(point.x, point.y));
 		Engine.RunFrames(500);
@@ -57,9 +56,31 @@ public class MuseumTests {
 		Program.Click(Find(Panel + "ContinueButton").name);
 		Engine.RunFrames(30);
 
-		// The fish's badge goes to the selection, then the donation.
 		DonatePopup popup = (DonatePopup)Manager<MenuManager>.Instance.Get<Popup>("DonatePopup");
 		Assert.True(popup.gameObject.activeInHierarchy);
+		return popup;
+	}
+
+	/// <summary>The popup closes; the Squirrel's last word ends the talk.</summary>
+	private static void CloseDonatePopup() {
+		Program.Click("UI Root/DonatePopup/PopupPanel/CloseButton");
+		Engine.RunFrames(10);
+		Assert.Equal("The museum is always glad of new finds!", DialogMenu.Dialog.CurrentLine.Text);
+		Program.Click(Find(Panel + "ContinueButton").name);
+		Engine.RunFrames(60);
+		Assert.False(Find("DialogMenu").activeSelf);
+	}
+
+	[Fact]
+	public void AFishIsDonatedToTheSquirrelAndKeptAfterARestart() {
+		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
+		QuestTests.NewGameAfterIntro(PlayerPrefs.FilePath);
+		Game.ItemSystem.CreateStoredItem("YELLOW_BOXFISH");
+		Func<bool> donated = () => Game.MuseumSystem.Collectables[ItemCollectableData.CollectableTypes.Fish].Collectables["YELLOW_BOXFISH"].Donated;
+
+		DonatePopup popup = OpenDonatePopup();
+
+		// The fish's badge goes to the selection, then the donation.
 		ItemBadge badge = popup.FindItemBadge("YELLOW_BOXFISH");
 		Program.Click(PathOf(badge.transform));
 		Engine.RunFrames(10);
@@ -68,14 +89,52 @@ public class MuseumTests {
 		Engine.RunFrames(10);
 		Assert.True(donated());
 		Assert.Empty(Game.ItemSystem.Inventory.Objects);
-		Program.Click("UI Root/DonatePopup/PopupPanel/CloseButton");
-		Engine.RunFrames(10);
-		Assert.Equal("The museum is always glad of new finds!", DialogMenu.Dialog.CurrentLine.Text);
-		Program.Click(Find(Panel + "ContinueButton").name);
-		Engine.RunFrames(60);
-		Assert.False(Find("DialogMenu").activeSelf);
+		CloseDonatePopup();
 
 		StartGameTests.Restart();
 		Assert.True(donated());
+	}
+
+	/// <summary>Whether the museum's display shows its completed collection (and not the other part).</summary>
+	private static bool Complete(string display) {
+		Transform t = Engine.SceneObjects().Select(go => go.GetComponent<FurnitureObject>()).Single(f => f != null && f.name == display).transform;
+		Assert.Equal((int)World3D.Worlds.Museum, Mathf.FloorToInt(t.position.x / Constants.WORLD_OFFSET_VECTOR.x));
+		Assert.NotEqual(t.Find("Complete").gameObject.activeSelf, t.Find("Incomplete").gameObject.activeSelf);
+		return t.Find("Complete").gameObject.activeSelf;
+	}
+
+	[Fact]
+	public void TheOneShellDonatedCompletesItsDisplayInTheMuseumAndAFishDoesNot() {
+		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
+		QuestTests.NewGameAfterIntro(PlayerPrefs.FilePath);
+		Game.ItemSystem.CreateStoredItem("SHELL_CONCH");
+		Game.ItemSystem.CreateStoredItem("YELLOW_BOXFISH");
+		Assert.False(Complete("SHELL_DISPLAY"));
+
+		DonatePopup popup = OpenDonatePopup();
+		Program.Click(PathOf(popup.FindItemBadge("SHELL_CONCH").transform));
+		Engine.RunFrames(10);
+		Program.Click(PathOf(popup.FindItemBadge("YELLOW_BOXFISH").transform));
+		Engine.RunFrames(10);
+		Program.Click("UI Root/DonatePopup/PopupPanel/Content/InformationPanel/DonateButton");
+		Engine.RunFrames(10);
+		Assert.True(Complete("SHELL_DISPLAY"));
+		Assert.False(Complete("FISH_DISPLAY"));
+		Assert.False(Complete("BUG_DISPLAY"));
+		CloseDonatePopup();
+
+		// In by the museum's door, tapped from beside the Squirrel, then its floater.
+		WorldActionsTests.StandAt(36, 36);
+		Door door = Game.StructureSystem.Objects.Find(s => s.ID == "MUSEUM").GetComponentsInChildren<Door>().First(d => d.gameObject.activeInHierarchy);
+		Vector3 point = Game.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(door.transform.position.x, Game.Player.transform.position.y, door.transform.position.z));
+		Program.Tap(new Vector2(point.x, point.y));
+		Engine.RunFrames(300);
+		Program.Click("DOOR");
+		Engine.RunFrames(400);
+		Assert.Equal(World3D.Worlds.Museum, Game.Player.World3D.World);
+
+		StartGameTests.Restart();
+		Assert.True(Complete("SHELL_DISPLAY"));
+		Assert.False(Complete("FISH_DISPLAY"));
 	}
 }

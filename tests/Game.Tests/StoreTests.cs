@@ -143,7 +143,7 @@ public class StoreTests {
 	/// </summary>
 	private static void TalkTo(NPC.NPCType type, string option) {
 		// The inside door, tapped where the screen shows it.
-		Entity door = Engine.SceneObjects().Where(go => go.activeInHierarchy && go.name.StartsWith("BUILDING_DOOR")).Select(go => go.GetComponent<Entity>()).First(e => e != null);
+		Entity door = Engine.SceneObjects().Where(go => go.activeInHierarchy && go.name.StartsWith("BUILDING_DOOR") && go.transform.parent == Manager<GameManager>.Instance.Player.World3D.ObjectHolder).Select(go => go.GetComponent<Entity>()).First(e => e != null);
 		Vector3 point = Manager<GameManager>.Instance.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(door.transform.position.x, Manager<GameManager>.Instance.Player.transform.position.y, door.transform.position.z));
 		Program.Tap(new Vector2(point.x, point.y));
 		Engine.RunFrames(500);
