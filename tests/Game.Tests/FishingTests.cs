@@ -19,6 +19,8 @@ public class FishingTests {
 
 	[Fact]
 	public void AFishBitesIsReeledInWithItsPopupAndKeptAfterARestart() {
+		// The sea's fish are drawn from the engine's random numbers: the same draw whichever tests ran before.
+		UnityEngine.Random.InitState(0);
 		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
 		Scene.Load();
 		Engine.RunFrames(300);
