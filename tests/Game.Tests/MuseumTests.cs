@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static StartGameTests;
 
 /// <summary>
 /// The museum's keeper from a new game: with a fish caught (put in the inventory as a catch
@@ -16,26 +17,14 @@ public class MuseumTests {
 	private static GameManager Game { get { return Manager<GameManager>.Instance; } }
 	private const string Panel = "DialogMenu/Anchor_Bottom/DialogPanel/";
 
-	private static GameObject Find(string path) {
-		return GameObject.Find("UI Root").transform.Find(path).gameObject;
-	}
-
 	private static DialogMenu DialogMenu { get { return (DialogMenu)Manager<MenuManager>.Instance.Get<Menu>("DialogMenu"); } }
-
-	private static string PathOf(Transform t) {
-		return t.parent == null ? t.name : PathOf(t.parent) + "/" + t.name;
-	}
-
-	private static string Label(Transform t) {
-		return t.GetComponent<UILabel>().text;
-	}
 
 	/// <summary>
 	/// From the house out by its inside door (where the screen shows it) to the Squirrel: he
 	/// introduces himself, then his donate option opens the DonatePopup.
 	/// </summary>
 	private static DonatePopup OpenDonatePopup() {
-		Entity door = Engine.SceneObjects().Where(go => go.activeInHierarchy && go.name.StartsWith("BUILDING_DOOR") && go.transform.parent == Manager<GameManager>.Instance.Player.World3D.ObjectHolder).Select(go => go.GetComponent<Entity>()).First(e => e != null);
+		Entity door = Engine.SceneObjects().Where(go => go.activeInHierarchy && go.name.StartsWith("BUILDING_DOOR") && go.transform.parent == Game.Player.World3D.ObjectHolder).Select(go => go.GetComponent<Entity>()).First(e => e != null);
 		Vector3 point = Game.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(door.transform.position.x, Game.Player.transform.position.y, door.transform.position.z));
 		Program.Tap(new Vector2(point.x, point.y));
 		Engine.RunFrames(500);
@@ -74,7 +63,7 @@ public class MuseumTests {
 	[Fact]
 	public void AFishIsDonatedToTheSquirrelAndKeptAfterARestart() {
 		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
-		QuestTests.NewGameAfterIntro(PlayerPrefs.FilePath);
+		StartGameTests.NewGameAfterIntro(PlayerPrefs.FilePath);
 		Game.ItemSystem.CreateStoredItem("YELLOW_BOXFISH");
 		Func<bool> donated = () => Game.MuseumSystem.Collectables[ItemCollectableData.CollectableTypes.Fish].Collectables["YELLOW_BOXFISH"].Donated;
 
@@ -106,7 +95,7 @@ public class MuseumTests {
 	[Fact]
 	public void TheOneShellDonatedCompletesItsDisplayInTheMuseumAndAFishDoesNot() {
 		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
-		QuestTests.NewGameAfterIntro(PlayerPrefs.FilePath);
+		StartGameTests.NewGameAfterIntro(PlayerPrefs.FilePath);
 		Game.ItemSystem.CreateStoredItem("SHELL_CONCH");
 		Game.ItemSystem.CreateStoredItem("YELLOW_BOXFISH");
 		Assert.False(Complete("SHELL_DISPLAY"));
