@@ -112,7 +112,10 @@ public class QuestTests {
 		Engine.RunFrames(60);
 		Assert.Contains("Good luck", Talk(moose, 3, 1));
 		Assert.Equal("Catching", tree.ActiveQuest.DialogID);
-		FishingTests.CatchAFish();
+		// An old tire (junk) does not count: the rod is cast again until a fish is caught.
+		for(int i = 0; i < 5 && !tree.ActiveQuest.CurrentObjectives.Exists(o => o.ObjectiveID == "CatchingFish" && o.Complete); i++) {
+			FishingTests.CatchAFish();
+		}
 		FishingTests.CatchABug();
 		int gems = Manager<DataManager>.Instance.PlayerData.Currency.Gems.Amount;
 		Assert.Contains("A true islander", Talk(moose, 3));
