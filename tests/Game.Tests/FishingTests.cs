@@ -46,6 +46,7 @@ public class FishingTests {
 
 	[Fact]
 	public void AfterACatchContinueClosesThePopupAndTheNextTapWalksOnToTheNet() {
+		UnityEngine.Random.InitState(0);
 		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
 		Game.ItemSystem.CreateStoredItem("FISHING_ROD");
 		Game.ItemSystem.CreateStoredItem("BUG_NET");

@@ -46,6 +46,8 @@ public class QuestTests {
 
 	[Fact]
 	public void MooseIntroducesHimselfOnceThenFarmingChoresAndCatchingPayTheirRewardsAndTheDailyQuestFollows() {
+		// The sea's fish are drawn from the engine's random numbers: the same draw whichever tests ran before.
+		UnityEngine.Random.InitState(0);
 		string prefs = StartGameTests.TempPrefs();
 		StartGameTests.NewGameAfterIntro(prefs);
 		GameManager game = Manager<GameManager>.Instance;
