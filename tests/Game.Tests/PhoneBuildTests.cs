@@ -9,11 +9,16 @@ using Xunit;
 public class PhoneBuildTests {
 	private const string Settings = "UI Root/InventoryPopup/PopupPanel/Content/Tabs/SettingsTab/Content/Settings/SettingsPanel/Table/";
 
-	[Fact]
-	public void AGooglePlayLoginIsRefusedAndTheSaveIsKeptThroughTheCloudLayer() {
+	/// <summary>A new game past the intro with its save in a file, and the inventory's Settings tab open.</summary>
+	private static void NewGameInSettings() {
 		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
 		Program.Click("InventoryButton");
 		Program.Click("SettingsTabButton");
+	}
+
+	[Fact]
+	public void AGooglePlayLoginIsRefusedAndTheSaveIsKeptThroughTheCloudLayer() {
+		NewGameInSettings();
 		Program.Click(Settings + "08_GameCircleSettings/GameCircle/GameCircleButton");
 		Assert.Equal(GPConnectionState.STATE_DISCONNECTED, GooglePlayConnection.state);
 		Assert.Equal("Log in", GameObject.Find(Settings + "08_GameCircleSettings/GameCircle/GameCircleButton/Title").GetComponent<UILabel>().text);
@@ -26,9 +31,7 @@ public class PhoneBuildTests {
 
 	[Fact]
 	public void AFacebookConnectIsCancelledAndItsPopupCloses() {
-		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
-		Program.Click("InventoryButton");
-		Program.Click("SettingsTabButton");
+		NewGameInSettings();
 		Program.Click(Settings + "05_FacebookSettings/FacebookConnect/FacebookConnectButton");
 		Popup connect = Manager<MenuManager>.Instance.Get<Popup>("FacebookConnectPopup");
 		Assert.Same(connect, Manager<MenuManager>.Instance.Popups.Current);
