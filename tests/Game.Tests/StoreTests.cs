@@ -119,8 +119,9 @@ public class StoreTests {
 		Assert.Equal(2, Manager<StockManager>.Instance.GetStockByID(market.ID).Amount);
 		Assert.Equal((2 * price).ToString(), Label(content + "SellStockContent/SellInfo/SellStats/Prices/Title1"));
 
+		int value = market.CurrentValue;
 		Click(Find(content + "SellStockContent/SellInfo/SellButton"));
-		Assert.Equal(500 - 2 * price + 2 * market.CurrentValue, Gems.Amount);
+		Assert.Equal(500 - 2 * price + 2 * value, Gems.Amount);
 		Assert.Equal(0, Manager<StockManager>.Instance.GetStockByID(market.ID).Amount);
 	}
 
