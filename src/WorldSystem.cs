@@ -129,7 +129,6 @@ public class WorldSystem : MonoBehaviour
 				world3D.MakePlane(true);
 				world3D.LoadTerrain();
 				world3D.LoadCollisionMesh();
-				ShapeCollisionGround(world3D.WorldData);
 			}
 			else
 			{
@@ -144,41 +143,6 @@ public class WorldSystem : MonoBehaviour
 		}
 
 		CreateNPCs();
-	}
-
-	/// <summary>
-	/// The island's collision ground (the A* scan's ground) lies under its land only: a quad a tile
-	/// that is not water, at the tile's height, so the walkable area ends at the shore. The mesh's
-	/// own corners stay, so its bounds (the grid's size) do not change.
-	/// </summary>
-	private void ShapeCollisionGround(WorldData worldData)
-	{
-		MeshCollider ground = GameObject.Find("_collisionGround").GetComponent<MeshCollider>();
-		List<Vector3> vertices = new List<Vector3>(ground.sharedMesh.vertices);
-		List<int> triangles = new List<int>();
-
-		for (int x = 0; x < Constants.WORLD_SIZE_WIDTH; x++)
-		{
-			for (int z = 0; z < Constants.WORLD_SIZE_HEIGHT; z++)
-			{
-				if (worldData.IsWaterAt(x, z))
-				{
-					continue;
-				}
-				float y = worldData.GetHeight(x, z);
-				int first = vertices.Count;
-				vertices.Add(new Vector3(x - 0.5f, y, z - 0.5f));
-				vertices.Add(new Vector3(x - 0.5f, y, z + 0.5f));
-				vertices.Add(new Vector3(x + 0.5f, y, z + 0.5f));
-				vertices.Add(new Vector3(x + 0.5f, y, z - 0.5f));
-				triangles.AddRange(new int[] { first, first + 1, first + 2, first, first + 2, first + 3 });
-			}
-		}
-
-		Mesh mesh = new Mesh();
-		mesh.vertices = vertices.ToArray();
-		mesh.triangles = triangles.ToArray();
-		ground.sharedMesh = mesh;
 	}
 
 	/// <summary>
