@@ -17,10 +17,6 @@ public class DataManager : Manager<DataManager> {
 	private Options options = new Options();
 	private PlayerData playerData;
 
-	// Review requests: asked at most maxReviewAttempts times, at least reviewSessionInterval
-	// sessions after the last time the player went to review.
-	private const int maxReviewAttempts = 3;
-	private const int reviewSessionInterval = 5;
 	private int reviewAttempts;
 	private int lastReviewIndex;
 
@@ -57,8 +53,12 @@ public class DataManager : Manager<DataManager> {
 		set { lastReviewIndex = value; }
 	}
 
+	/// <summary>
+	/// Review requests: asked at most Constants.MAX_REVIEW_ATTEMPTS times, at least
+	/// Constants.NUMBER_OF_SESSIONS_BEFORE_REVIEW sessions after the last time the player went to review.
+	/// </summary>
 	public bool CanReview {
-		get { return reviewAttempts < maxReviewAttempts && HandleData.NumberOfSessions - lastReviewIndex >= reviewSessionInterval; }
+		get { return reviewAttempts < Constants.MAX_REVIEW_ATTEMPTS && HandleData.NumberOfSessions - lastReviewIndex >= Constants.NUMBER_OF_SESSIONS_BEFORE_REVIEW; }
 	}
 	#endregion
 

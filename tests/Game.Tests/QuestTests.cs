@@ -143,13 +143,13 @@ public class QuestTests {
 	}
 
 	[Fact]
-	public void SamAsksForAReviewInTheFifthSessionAndAnAnswerEndsTheTalkSoThePlayerWalksOn() {
+	public void SamAsksForAReviewInTheThirdSessionAndAnAnswerEndsTheTalkSoThePlayerWalksOn() {
 		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
 		Assert.Contains("I'm Sam", Talk(Manager<GameManager>.Instance.GetNPC(NPC.NPCType.Squirrel)));
-		for(int session = 2; session <= 5; session++) {
+		for(int session = 2; session <= 3; session++) {
 			StartGameTests.Restart();
 		}
-		Assert.Equal(5, HandleData.NumberOfSessions);
+		Assert.Equal(3, HandleData.NumberOfSessions);
 
 		// The review question, answered "Maybe later": the talk ends and is not asked again this session.
 		Program.Click("UI Root/StarterPackPopup/PopupPanel/CloseButton");
@@ -158,7 +158,7 @@ public class QuestTests {
 		Assert.Contains("No problem", Talk(game.GetNPC(NPC.NPCType.Squirrel), 2));
 		Assert.False(DialogMenu.Enabled);
 		Assert.Equal(1, Manager<DataManager>.Instance.ReviewAttempts);
-		Assert.Equal(5, Manager<DataManager>.Instance.LastReviewIndex);
+		Assert.Equal(3, Manager<DataManager>.Instance.LastReviewIndex);
 		Assert.False(Manager<DataManager>.Instance.CanReview);
 
 		Vector3 from = game.Player.CachedTransform.position;
