@@ -207,13 +207,15 @@ public class Structure : Entity
 
 		Property = upgrading ? Properties.None : stageProperty;
 
-		// A silo holds as many stacks (and objects) as its finished stage allows; one not built
-		// yet holds none (an object limit below zero, which every harvest is past).
-		if (data.Type == StructureData.Types.Silo && !upgrading)
+		// A silo holds as many stacks (and objects) as its finished stage allows, also while the
+		// next stage is built; one not built yet holds none (its data's limit is below zero, which
+		// every harvest is past).
+		if (data.Type == StructureData.Types.Silo)
 		{
+			StructureStageData built = upgrading ? PreviousStage : CurrentStage;
 			ItemCollection silo = Manager<GameManager>.Instance.ItemSystem.Silo;
-			silo.MaxStacks = CurrentStage.ResourceLimit;
-			silo.MaxObjects = FirstStage ? -1 : CurrentStage.ResourceLimit;
+			silo.MaxStacks = Mathf.Max(0, built.ResourceLimit);
+			silo.MaxObjects = built.ResourceLimit;
 		}
 	}
 

@@ -18,7 +18,7 @@ public class StructureTests {
 
 	[Fact]
 	public void TheSiloIsBuiltAndUpgradedAfterItsTime() {
-		StartGameTests.NewGameAfterIntro();
+		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
 		Structure silo = Game.StructureSystem.Objects.Find(s => s.ID == "SILO");
 		// Out of the house's door and up to the silo, as the player taps.
 		Program.Tap(new Vector2(5.6f, 218.4f));
@@ -54,6 +54,12 @@ public class StructureTests {
 		Program.Click("UI Root/BuildPopup/PopupPanel/Content/BuildButton");
 		Engine.RunFrames(60);
 		Assert.Equal(2, silo.StageIndex);
+		// A start while the upgrade runs keeps the built stage's room: a harvest past 40 is refused.
+		StartGameTests.Restart();
+		silo = Game.StructureSystem.Objects.Find(s => s.ID == "SILO");
+		Game.ItemSystem.CreateStoredItem("TOMATO", 39);
+		Assert.True(Game.ItemSystem.Silo.ReachedMax("TOMATO", 3));
+		WorldActionsTests.StandAt(38, 44);
 		Finish(silo);
 		Assert.Null(silo.GameEvent);
 		Assert.True(silo.LastStage);
