@@ -23,6 +23,16 @@ public class ActionPickingUp : CharacterAction
 			{
 				Manager<AchievementsManager>.Instance.HandleGarbageCollected();
 			}
+			if (targetEntity.Item.CurrentStage.IsSpawnedShell)
+			{
+				// Leaderboard management:
+				targetEntity.Item.CurrentStage.CollectableData.HandleShellFound();
+				bool newRecord = Manager<LeaderboardManager>.Instance.SetLocalRecord(targetEntity.Item.ID, targetEntity.Item.CurrentStage.CollectableData.Length, ItemCollectableData.CollectableTypes.Shell);
+
+				// Update UI:
+				Manager<MenuManager>.Instance.Set<Popup>("CollectableCaughtPopup", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
+				((CollectableCaughtPopup)Manager<MenuManager>.Instance.Get<Popup>("CollectableCaughtPopup")).UpdatePanel(targetEntity.Item, true, !newRecord);
+			}
 			Manager<GameManager>.Instance.ItemSystem.StoreItem(targetEntity.Item);
 			// Clearing World3D detaches the stored item from its world object.
 			targetEntity.World3D = null;

@@ -113,6 +113,14 @@ public class CollectableCaughtPopup : Popup {
     this.item = item;
     this.isCaught = isCaught;
 
+    // A shell has no popup class of its own: this one takes its type, its found length (or its record) and the one board of all shells.
+    if (item.CurrentStage.CollectableData.CollectableType == ItemCollectableData.CollectableTypes.Shell) {
+      collectableType = ItemCollectableData.CollectableTypes.Shell;
+      scoreId = string.Format("{0}_{1}", collectableType, item.ID);
+      leaderboardId = "Shells";
+      length = isCaught ? item.CurrentStage.CollectableData.Length : Manager<LeaderboardManager>.Instance.GetLocalRecord(scoreId);
+    }
+
     if (this.item != null) {
       this.item.CreateItemAppearence();
     }

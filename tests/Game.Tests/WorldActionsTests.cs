@@ -324,4 +324,27 @@ public class WorldActionsTests {
 		Assert.Equal(caught, Game.ItemSystem.Inventory.Objects.Last().ID);
 		Assert.True(Manager<MenuManager>.Instance.Get<Popup>("BugCaughtPopup").gameObject.activeInHierarchy);
 	}
+
+	[Fact]
+	public void AWashedUpShellPickedUpShowsItsLengthAndRecordInItsPopupAndTheRecordIsSaved() {
+		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
+		Item shell = Game.ItemSystem.Objects.First(i => i.CurrentStage.IsSpawnedShell);
+		int x = shell.DataPositionX, z = shell.DataPositionZ;
+		// On the land beside it, a tap on it, then its floater.
+		int[] beside = new[] { new[] { x - 1, z }, new[] { x + 1, z }, new[] { x, z - 1 }, new[] { x, z + 1 } }.First(t => !World.IsWaterAt(t[0], t[1]) && At(t[0], t[1]) == null);
+		StandAt(beside[0], beside[1]);
+		TapTile(x, z);
+		TapFloater("PICKUP");
+		const string Content = "CollectableCaughtPopup/PopupPanel/Content/";
+		float length = shell.CurrentStage.CollectableData.Length;
+		Assert.True(length > 0f);
+		Assert.Equal(length.ToString("F"), StartGameTests.Label(Content + "InformationPanel/Information/Length/Label"));
+		Assert.Equal(length.ToString("F"), StartGameTests.Label(Content + "InformationPanel/Information/Record/Label"));
+		Program.Click("UI Root/" + Content + "ContinueButton");
+		Engine.RunFrames(60);
+		Assert.False(Manager<MenuManager>.Instance.PopupActive);
+
+		StartGameTests.Restart();
+		Assert.Equal(length, Manager<LeaderboardManager>.Instance.GetLocalRecord("Shell_SHELL_CONCH"));
+	}
 }
