@@ -18,39 +18,14 @@ public class FishingTests {
 	}
 
 	[Fact]
-	public void AFishBitesIsReeledInWithItsPopupAndKeptAfterARestart() {
+	public void AfterACatchContinueClosesThePopupAndTheNextTapWalksOnToTheNet() {
 		// The sea's fish are drawn from the engine's random numbers: the same draw whichever tests ran before.
 		UnityEngine.Random.InitState(0);
 		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
 		Game.ItemSystem.CreateStoredItem("FISHING_ROD");
-
-		// On the east shore, the rod's floater casts into the water in front.
-		WorldActionsTests.StandAt(71, 40);
-		Cast();
-		for(int i = 0; i < 60 && Game.FishSystem.FishBiting == null; i++) {
-			Engine.RunFrames(60);
-		}
-		Assert.NotNull(Game.FishSystem.FishBiting);
-		// The bite bar stands at the bobber while the fish bites.
-		Assert.True(Game.FishSystem.CatchFishBarFloater.gameObject.activeInHierarchy);
-		string fish = Game.FishSystem.FishBitingItem.ID;
-		// Reeling in while it bites.
-		Program.Click("UI Root/FloaterObjects/Anchor_Center/FISHING_ROD");
-		Engine.RunFrames(300);
-		Assert.True(PopupShown("FishCaughtPopup"));
-		Assert.Equal(fish, Game.ItemSystem.Inventory.Objects.Single().ID);
-
-		StartGameTests.Restart();
-		Assert.Equal(fish, Game.ItemSystem.Inventory.Objects.Single().ID);
-	}
-
-	[Fact]
-	public void AfterACatchContinueClosesThePopupAndTheNextTapWalksOnToTheNet() {
-		UnityEngine.Random.InitState(0);
-		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
-		Game.ItemSystem.CreateStoredItem("FISHING_ROD");
 		Game.ItemSystem.CreateStoredItem("BUG_NET");
-		CatchAFish();
+		string fish = CatchAFish();
+		Assert.Equal(fish, Game.ItemSystem.Inventory.Objects.Single().ID);
 		Assert.False(PopupShown("FishCaughtPopup"));
 		Assert.False(Manager<MenuManager>.Instance.PopupActive);
 
@@ -71,20 +46,28 @@ public class FishingTests {
 		// The net: a bug's popup closes with Continue too.
 		CatchABug();
 		Assert.False(Manager<MenuManager>.Instance.PopupActive);
+
+		StartGameTests.Restart();
+		Assert.Contains(Game.ItemSystem.Inventory.Objects, i => i.ID == fish);
 	}
 
-	/// <summary>On the east shore, a cast and the bite reeled in; its popup's Continue.</summary>
-	internal static void CatchAFish() {
+	/// <summary>On the east shore, a cast and the bite reeled in; its popup's Continue. Returns what bit.</summary>
+	internal static string CatchAFish() {
 		WorldActionsTests.StandAt(71, 40);
 		Cast();
 		for(int i = 0; i < 60 && Game.FishSystem.FishBiting == null; i++) {
 			Engine.RunFrames(60);
 		}
+		Assert.NotNull(Game.FishSystem.FishBiting);
+		// The bite bar stands at the bobber while the fish bites.
+		Assert.True(Game.FishSystem.CatchFishBarFloater.gameObject.activeInHierarchy);
+		string fish = Game.FishSystem.FishBitingItem.ID;
 		Program.Click("UI Root/FloaterObjects/Anchor_Center/FISHING_ROD");
 		Engine.RunFrames(300);
 		Assert.True(PopupShown("FishCaughtPopup"));
 		Program.Click("UI Root/FishCaughtPopup/PopupPanel/Content/ContinueButton");
 		Engine.RunFrames(60);
+		return fish;
 	}
 
 	/// <summary>The rod put away, the net taken, the player half a tile west of a bug, facing it: the net's floater; its popup's Continue.</summary>

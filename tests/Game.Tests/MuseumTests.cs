@@ -24,10 +24,7 @@ public class MuseumTests {
 	/// introduces himself, then his donate option opens the DonatePopup.
 	/// </summary>
 	private static DonatePopup OpenDonatePopup() {
-		Entity door = Engine.SceneObjects().Where(go => go.activeInHierarchy && go.name.StartsWith("BUILDING_DOOR") && go.transform.parent == Game.Player.World3D.ObjectHolder).Select(go => go.GetComponent<Entity>()).First(e => e != null);
-		Vector3 point = Game.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(door.transform.position.x, Game.Player.transform.position.y, door.transform.position.z));
-		Program.Tap(new Vector2(point.x, point.y));
-		Engine.RunFrames(500);
+		TapInsideDoor();
 		NPC squirrel = Game.NPCs[NPC.NPCType.Squirrel];
 		Assert.Equal(World3D.Worlds.World, squirrel.World3D.World);
 
@@ -60,30 +57,6 @@ public class MuseumTests {
 		Assert.False(Find("DialogMenu").activeSelf);
 	}
 
-	[Fact]
-	public void AFishIsDonatedToTheSquirrelAndKeptAfterARestart() {
-		PlayerPrefs.FilePath = StartGameTests.TempPrefs();
-		StartGameTests.NewGameAfterIntro(PlayerPrefs.FilePath);
-		Game.ItemSystem.CreateStoredItem("YELLOW_BOXFISH");
-		Func<bool> donated = () => Game.MuseumSystem.Collectables[ItemCollectableData.CollectableTypes.Fish].Collectables["YELLOW_BOXFISH"].Donated;
-
-		DonatePopup popup = OpenDonatePopup();
-
-		// The fish's badge goes to the selection, then the donation.
-		ItemBadge badge = popup.FindItemBadge("YELLOW_BOXFISH");
-		Program.Click(PathOf(badge.transform));
-		Engine.RunFrames(10);
-		Assert.False(donated());
-		Program.Click("UI Root/DonatePopup/PopupPanel/Content/InformationPanel/DonateButton");
-		Engine.RunFrames(10);
-		Assert.True(donated());
-		Assert.Empty(Game.ItemSystem.Inventory.Objects);
-		CloseDonatePopup();
-
-		StartGameTests.Restart();
-		Assert.True(donated());
-	}
-
 	/// <summary>Whether the museum's display shows its completed collection (and not the other part).</summary>
 	private static bool Complete(string display) {
 		Transform t = Engine.SceneObjects().Select(go => go.GetComponent<FurnitureObject>()).Single(f => f != null && f.name == display).transform;
@@ -98,6 +71,7 @@ public class MuseumTests {
 		StartGameTests.NewGameAfterIntro(PlayerPrefs.FilePath);
 		Game.ItemSystem.CreateStoredItem("SHELL_CONCH");
 		Game.ItemSystem.CreateStoredItem("YELLOW_BOXFISH");
+		Func<bool> donated = () => Game.MuseumSystem.Collectables[ItemCollectableData.CollectableTypes.Fish].Collectables["YELLOW_BOXFISH"].Donated;
 		Assert.False(Complete("SHELL_DISPLAY"));
 
 		DonatePopup popup = OpenDonatePopup();
@@ -105,8 +79,11 @@ public class MuseumTests {
 		Engine.RunFrames(10);
 		Program.Click(PathOf(popup.FindItemBadge("YELLOW_BOXFISH").transform));
 		Engine.RunFrames(10);
+		Assert.False(donated());
 		Program.Click("UI Root/DonatePopup/PopupPanel/Content/InformationPanel/DonateButton");
 		Engine.RunFrames(10);
+		Assert.True(donated());
+		Assert.Empty(Game.ItemSystem.Inventory.Objects);
 		Assert.True(Complete("SHELL_DISPLAY"));
 		Assert.False(Complete("FISH_DISPLAY"));
 		Assert.False(Complete("BUG_DISPLAY"));
@@ -123,6 +100,7 @@ public class MuseumTests {
 		Assert.Equal(World3D.Worlds.Museum, Game.Player.World3D.World);
 
 		StartGameTests.Restart();
+		Assert.True(donated());
 		Assert.True(Complete("SHELL_DISPLAY"));
 		Assert.False(Complete("FISH_DISPLAY"));
 	}

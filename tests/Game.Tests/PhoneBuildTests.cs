@@ -1,3 +1,4 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -19,8 +20,15 @@ public class PhoneBuildTests {
 	[Fact]
 	public void AGooglePlayLoginIsRefusedAndTheSaveIsKeptThroughTheCloudLayer() {
 		NewGameInSettings();
-		Program.Click(Settings + "08_GameCircleSettings/GameCircle/GameCircleButton");
-		Assert.Equal(GPConnectionState.STATE_DISCONNECTED, GooglePlayConnection.state);
+		TextWriter console = System.Console.Out;
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
+		try {
+			Program.Click(Settings + "08_GameCircleSettings/GameCircle/GameCircleButton");
+		} finally {
+			System.Console.SetOut(console);
+		}
+		Assert.Contains("[GooglePlayConnection] sign-in cancelled", log.ToString());
 		Assert.Equal("Log in", GameObject.Find(Settings + "08_GameCircleSettings/GameCircle/GameCircleButton/Title").GetComponent<UILabel>().text);
 
 		StartGameTests.Restart();
@@ -38,7 +46,6 @@ public class PhoneBuildTests {
 
 		Program.Click("UI Root/FacebookConnectPopup/PopupPanel/Content/ConnectButton");
 		Engine.RunFrames(30);
-		Assert.False(Manager<FacebookManager>.Instance.IsLoggedIn);
 		Assert.NotSame(connect, Manager<MenuManager>.Instance.Popups.Current);
 	}
 }

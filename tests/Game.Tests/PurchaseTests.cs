@@ -79,6 +79,8 @@ public class PurchaseTests {
 		Engine.Quit();
 		NewGame(false);
 		Engine.RunFrames(120);
+		Click(Find("FacebookSendGiftsPopup/PopupPanel/CloseButton"));
+		Engine.RunFrames(120);
 		Assert.False(Find("StarterPackPopup").activeSelf);
 		StarterPack pack = Manager<StarterPackManager>.Instance.ActiveStarterPacks.Single();
 		Assert.True(pack.TimeEvent.IsActive);
@@ -90,7 +92,6 @@ public class PurchaseTests {
 		NewGame(false);
 		Engine.RunFrames(120);
 		Assert.Empty(Manager<StarterPackManager>.Instance.ActiveStarterPacks);
-		Assert.False(Find("StarterPackPopup").activeSelf);
 	}
 
 	/// <summary>

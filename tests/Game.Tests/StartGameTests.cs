@@ -75,6 +75,15 @@ public class StartGameTests {
 		Engine.RunFrames(600);
 	}
 
+	/// <summary>The house's inside door, tapped where the screen shows it: the player walks onto it and out.</summary>
+	internal static void TapInsideDoor() {
+		GameManager game = Manager<GameManager>.Instance;
+		Entity door = Engine.SceneObjects().Where(go => go.activeInHierarchy && go.name.StartsWith("BUILDING_DOOR") && go.transform.parent == game.Player.World3D.ObjectHolder).Select(go => go.GetComponent<Entity>()).First(e => e != null);
+		Vector3 point = game.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(door.transform.position.x, game.Player.transform.position.y, door.transform.position.z));
+		Program.Tap(new Vector2(point.x, point.y));
+		Engine.RunFrames(500);
+	}
+
 	/// <summary>The UI object at the path under UI Root, active or not.</summary>
 	internal static GameObject Find(string path) {
 		return GameObject.Find("UI Root").transform.Find(path).gameObject;

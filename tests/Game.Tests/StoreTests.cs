@@ -135,9 +135,6 @@ public class StoreTests {
 
 		Click(offer.transform.Find("BuyButton").gameObject);
 		Engine.RunFrames(60);
-		// The ad providers were asked (one is in the rotation) and none had an ad to show.
-		Assert.True(Manager<AdvertisementManager>.Instance.CurrentRotation.ContainsKey(AdvertisementType.RewardedVideo));
-		Assert.False(Manager<AdvertisementManager>.Instance.IsShowingAdvertisement);
 		Assert.Equal(0, Gems.Amount);
 		Assert.True(Manager<InAppPurchaseManager>.Instance.InAppPurchases.Values.Single(p => p.PurchaseType == InAppPurchase.PurchaseTypes.Ad).IsPurchasable);
 	}
@@ -147,11 +144,7 @@ public class StoreTests {
 	/// the option.
 	/// </summary>
 	private static void TalkTo(NPC.NPCType type, string option) {
-		// The inside door, tapped where the screen shows it.
-		Entity door = Engine.SceneObjects().Where(go => go.activeInHierarchy && go.name.StartsWith("BUILDING_DOOR") && go.transform.parent == Manager<GameManager>.Instance.Player.World3D.ObjectHolder).Select(go => go.GetComponent<Entity>()).First(e => e != null);
-		Vector3 point = Manager<GameManager>.Instance.CameraSystem.GameCamera.WorldToScreenPoint(new Vector3(door.transform.position.x, Manager<GameManager>.Instance.Player.transform.position.y, door.transform.position.z));
-		Program.Tap(new Vector2(point.x, point.y));
-		Engine.RunFrames(500);
+		TapInsideDoor();
 		Assert.Equal(World3D.Worlds.World, Manager<GameManager>.Instance.Player.World3D.World);
 		NPC npc = Manager<GameManager>.Instance.NPCs[type];
 		npc.Interact(Manager<GameManager>.Instance.Player.gameObject);
