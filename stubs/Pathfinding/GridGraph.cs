@@ -2,9 +2,8 @@
 // world by centre, rotation and node size. A scan tests every node against the colliders on the collision mask
 // (a node is unwalkable where such a collider stands in the column of the collision height above it); an area
 // update tests the nodes in its bounds again; a search finds the shortest walkable way between two points.
-// The height test: a node with no ground (a collider on the height mask's layers: a mesh's triangles, or the box
-// of a collider without any) under it is unwalkable; a graph with no such ground over it at all is walked on its
-// plane. Nodes keep the grid's height.
+// The height test: a node with no ground (the triangles of a mesh collider on the height mask's layers) under it is
+// unwalkable; a graph with no such ground over it at all is walked on its plane. Nodes keep the grid's height.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -128,20 +127,14 @@ namespace Pathfinding {
 				if(!go.activeInHierarchy || (collision.heightMask & (1 << go.layer)) == 0) {
 					continue;
 				}
-				foreach(Collider c in go.GetComponents<Collider>()) {
-					MeshCollider meshCollider = c as MeshCollider;
-					if(!c.enabled || c.isTrigger) {
+				foreach(MeshCollider c in go.GetComponents<MeshCollider>()) {
+					if(!c.enabled || c.isTrigger || c.sharedMesh == null) {
 						continue;
 					}
-					if(meshCollider != null && meshCollider.sharedMesh != null && meshCollider.sharedMesh.triangles.Length > 0) {
-						Vector3[] v = meshCollider.sharedMesh.vertices;
-						int[] t = meshCollider.sharedMesh.triangles;
-						for(int i = 0; i + 2 < t.Length; i += 3) {
-							any |= MarkUnder(ground, toGrid, x0, z0, x1, z1, c.transform.TransformPoint(v[t[i]]), c.transform.TransformPoint(v[t[i + 1]]), c.transform.TransformPoint(v[t[i + 2]]), null);
-						}
-					} else {
-						Bounds box = c.bounds;
-						any |= MarkUnder(ground, toGrid, x0, z0, x1, z1, box.min, box.max, box.min, box);
+					Vector3[] v = c.sharedMesh.vertices;
+					int[] t = c.sharedMesh.triangles;
+					for(int i = 0; i + 2 < t.Length; i += 3) {
+						any |= MarkUnder(ground, toGrid, x0, z0, x1, z1, c.transform.TransformPoint(v[t[i]]), c.transform.TransformPoint(v[t[i + 1]]), c.transform.TransformPoint(v[t[i + 2]]));
 					}
 				}
 			}
@@ -155,8 +148,8 @@ namespace Pathfinding {
 			}
 		}
 
-		/// <summary>Marks the nodes of the range under the triangle a, b, c (or, where a box is given, under the box); true when the shape lies over the grid.</summary>
-		private bool MarkUnder(bool[] ground, Matrix4x4 toGrid, int x0, int z0, int x1, int z1, Vector3 a, Vector3 b, Vector3 c, Bounds? box) {
+		/// <summary>Marks the nodes of the range under the triangle a, b, c; true when the triangle lies over the grid.</summary>
+		private bool MarkUnder(bool[] ground, Matrix4x4 toGrid, int x0, int z0, int x1, int z1, Vector3 a, Vector3 b, Vector3 c) {
 			Vector3 ga = toGrid.MultiplyPoint3x4(a), gb = toGrid.MultiplyPoint3x4(b), gc = toGrid.MultiplyPoint3x4(c);
 			int bx0 = System.Math.Max(0, Mathf.FloorToInt(Mathf.Min(ga.x, Mathf.Min(gb.x, gc.x)))), bx1 = System.Math.Min(width - 1, Mathf.CeilToInt(Mathf.Max(ga.x, Mathf.Max(gb.x, gc.x))));
 			int bz0 = System.Math.Max(0, Mathf.FloorToInt(Mathf.Min(ga.z, Mathf.Min(gb.z, gc.z)))), bz1 = System.Math.Min(depth - 1, Mathf.CeilToInt(Mathf.Max(ga.z, Mathf.Max(gb.z, gc.z))));
@@ -166,7 +159,7 @@ namespace Pathfinding {
 			for(int z = System.Math.Max(z0, bz0); z <= System.Math.Min(z1, bz1); z++) {
 				for(int x = System.Math.Max(x0, bx0); x <= System.Math.Min(x1, bx1); x++) {
 					Vector3 p = NodePosition(x, z);
-					if(box.HasValue ? p.x >= box.Value.min.x && p.x <= box.Value.max.x && p.z >= box.Value.min.z && p.z <= box.Value.max.z : Inside(p, a, b, c)) {
+					if(Inside(p, a, b, c)) {
 						ground[x + z * width] = true;
 					}
 				}

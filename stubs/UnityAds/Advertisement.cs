@@ -1,8 +1,8 @@
-// Stand-in for UnityEngine.Advertisements.Advertisement (the Unity Ads plug-in): this platform has no Unity Ads, so no zone is ever ready and a show ends as failed.
+// Stand-in for UnityEngine.Advertisements.Advertisement (the Unity Ads plug-in): no ad network is reachable, so no ad is available: no zone is ever ready and a show ends as failed.
 namespace UnityEngine.Advertisements {
 	public static class Advertisement {
 		/// <summary>
-		/// Unity Ads runs on phones only; this desktop platform is not supported.
+		/// No ad network is reachable from this phone, so the plug-in does not start: no ad is available.
 		/// </summary>
 		public static bool isSupported {
 			get { return false; }
