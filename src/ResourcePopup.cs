@@ -79,7 +79,7 @@ public class ResourcePopup : Popup
 		cachedTransforms["Resources"].GetComponent<UIGrid>().Reposition();
 
 		indicator.UpdateResources(resources.TotalStacks(), resources.MaxStacks);
-		cachedTransforms["UpgradeButton"].gameObject.SetActive(silo != null && silo.NextStage != null);
+		cachedTransforms["UpgradeButton"].gameObject.SetActive(silo != null && silo.NextStage != null && silo.GameEvent == null);
 	}
 
 	#endregion
