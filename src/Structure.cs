@@ -241,13 +241,6 @@ public class Structure : Entity
 		Transform[] children = new Transform[] { CurrentStage.StructureChild, CurrentStage.StructureInProgressChild, CurrentStage.StructureCollisionChild };
 		InitializeStageObjects(children);
 		stageObjects.Add(stageIndex, children);
-
-		// The collision object is a second copy of the finished object: its door would be a second
-		// door (with a second partner door inside).
-		if (children[2] != null && children[2].FindChild("Door") != null)
-		{
-			Destroy(children[2].FindChild("Door").gameObject);
-		}
 	}
 
 	/// <summary>

@@ -1,4 +1,3 @@
-using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -173,15 +172,7 @@ public class InventoryHouseAndMovementTests {
 		Assert.True(Manager<MenuManager>.Instance.DebugPopups.Assigned);
 		Program.Click("UI Root/DebugPopup/PopupPanel/Content/Options/01_DebugButton");
 		Assert.Equal("[2] Audio log off", GameObject.Find("UI Root/DebugPopup/PopupPanel/Content/Options/01_DebugButton/Title").GetComponent<UILabel>().text);
-		TextWriter console = System.Console.Out;
-		StringWriter log = new StringWriter();
-		System.Console.SetOut(log);
-		try {
-			Program.Click("UI Root/DebugPopup/PopupPanel/Content/Options/01_DebugButton");
-		} finally {
-			System.Console.SetOut(console);
-		}
-		Assert.Equal("Audio log off", log.ToString().Trim());
+		Assert.Equal("Audio log off", StartGameTests.ClickAndLog("UI Root/DebugPopup/PopupPanel/Content/Options/01_DebugButton").Trim());
 		Program.Click("UI Root/DebugPopup/PopupPanel/BackButton");
 		Program.Click("UI Root/DebugPopup/PopupPanel/BackButton");
 		Assert.False(Manager<MenuManager>.Instance.DebugPopups.Assigned);

@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -20,15 +19,7 @@ public class PhoneBuildTests {
 	[Fact]
 	public void AGooglePlayLoginIsRefusedAndTheSaveIsKeptThroughTheCloudLayer() {
 		NewGameInSettings();
-		TextWriter console = System.Console.Out;
-		StringWriter log = new StringWriter();
-		System.Console.SetOut(log);
-		try {
-			Program.Click(Settings + "08_GameCircleSettings/GameCircle/GameCircleButton");
-		} finally {
-			System.Console.SetOut(console);
-		}
-		Assert.Contains("[GooglePlayConnection] sign-in cancelled", log.ToString());
+		Assert.Contains("[GooglePlayConnection] sign-in cancelled", StartGameTests.ClickAndLog(Settings + "08_GameCircleSettings/GameCircle/GameCircleButton"));
 		Assert.Equal("Log in", GameObject.Find(Settings + "08_GameCircleSettings/GameCircle/GameCircleButton/Title").GetComponent<UILabel>().text);
 
 		StartGameTests.Restart();

@@ -84,6 +84,19 @@ public class StartGameTests {
 		Engine.RunFrames(500);
 	}
 
+	/// <summary>A click on the UI object at the path, and what the game printed meanwhile.</summary>
+	internal static string ClickAndLog(string path) {
+		TextWriter console = System.Console.Out;
+		StringWriter log = new StringWriter();
+		System.Console.SetOut(log);
+		try {
+			Program.Click(path);
+		} finally {
+			System.Console.SetOut(console);
+		}
+		return log.ToString();
+	}
+
 	/// <summary>The UI object at the path under UI Root, active or not.</summary>
 	internal static GameObject Find(string path) {
 		return GameObject.Find("UI Root").transform.Find(path).gameObject;
