@@ -78,8 +78,10 @@ public class AdsorbProvider : AdvertisementProvider
 				interstitialAdAvailable = false;
 				Debug.Log ("[Adsorb] OnInterstitialAdDismissed");
 
-				// Interstitials never set adIsShowing and are never resumed here. ShowAd pauses
-				// before showing the interstitial, but this handler calls no ResumeGame.
+				// Interstitials never set adIsShowing. ShowAd pauses before showing the
+				// interstitial, and this handler resumes play.
+				Manager<AdvertisementManager>.Instance.ResumeGame ();
+
 				if (adCancelled != null) {
 						adCancelled ();
 						adCancelled = null;
@@ -90,6 +92,8 @@ public class AdsorbProvider : AdvertisementProvider
 		{
 				interstitialAdAvailable = false;
 				Debug.Log ("[Adsorb] OnInterstitialAdFailed");
+
+				Manager<AdvertisementManager>.Instance.ResumeGame ();
 
 				if (adCancelled != null) {
 						adCancelled ();
