@@ -209,6 +209,8 @@ public class AdvertisementManager : Manager<AdvertisementManager>
 	{
         if (!BuildProfile.Instance.AdvertisementsEnabled) return;
 
+        currentAdsTime += Time.deltaTime;
+
         // Cache the rewarded video ad if we're looping and its enabled.
         if (Manager<GameManager>.Instance.CurrentGameState == GameManager.GameState.INGAME)
         {
@@ -345,8 +347,8 @@ public class AdvertisementManager : Manager<AdvertisementManager>
             Debug.Log(string.Format("[ShowAd] TutorialManager.Instance.TutorialChainActive: {0}", Manager<TutorialManager>.Instance.TutorialChainActive));
         }
 
-		// A forced ad skips AdsEnabled and the interstitial timer. In this file currentAdsTime is
-		// only reset to zero and never grows.
+		// A forced ad skips AdsEnabled and the interstitial timer. currentAdsTime grows in Update
+		// and is reset to zero after an interstitial.
 		if (forced || (AdsEnabled && currentAdsTime >= AdsLoopTime))
 		{
             if (_currentRotation.ContainsKey(type) == false) return;
