@@ -40,6 +40,8 @@ public static class CameraExtensions {
 		// Both targets are reset so that the camera renders to the screen again afterwards.
 		camera.targetTexture = null;
 		RenderTexture.active = null;
+		cameraRenderTexture.Release();
+		Object.Destroy(cameraRenderTexture);
 		
 		return image;
 	}

@@ -117,5 +117,7 @@ namespace UnityEngine {
 			this.width = width;
 			this.height = height;
 		}
+
+		public void Release() {}
 	}
 }
