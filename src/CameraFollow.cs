@@ -288,8 +288,8 @@ public class CameraFollow : MonoBehaviour
                 //If the player leaves the deadzone, follow him instead of  keeping him in the center of the screen (don't move when the player is standing still)
                 var angleToPlayer = followTargetTransform.GetAngleToPosition(targetCameraPosition);
                 // Moving toward the screen centre slows the camera; NaN means no usable angle, and
-                // a factor of 0 divides by zero here.
-                var horizontalViewingAngle = float.IsNaN(angleToPlayer) ? 1 : 1 - speedFactorFacingCenter + (angleToPlayer / (180f * speedFactorFacingCenter));
+                // a factor of 0 means no slowdown.
+                var horizontalViewingAngle = float.IsNaN(angleToPlayer) || speedFactorFacingCenter == 0 ? 1 : 1 - speedFactorFacingCenter + (angleToPlayer / (180f * speedFactorFacingCenter));
 
                 // Check whether the player is far away from the camera, then the camera should move faster, in order to keep track of him.
                 var distanceToTargetSquare = VectorExtensions.Dist(followTargetTransform.position, targetCameraPosition);
@@ -334,10 +334,14 @@ public class CameraFollow : MonoBehaviour
                 LerpCameraToPlayer(speed);
             }
             // Stored after the branches so the next frame can spot a rising edge.
+            if (!wasTalkingToNPC && Manager<GameManager>.Instance.Player.IsMovingInTalkTransition)
+            {
+                timePlayerTalkedToNPC = Time.realtimeSinceStartup;
+            }
             wasTalkingToNPC = Manager<GameManager>.Instance.Player.IsMovingInTalkTransition;
 
             // Apply the positioning to the camera.
-            myTransform.position = targetCameraPosition;
+            myTransform.position = targetCameraPosition + positionOffset;
         }
 
         // Applied in every mode, so focus and intro positions are pulled back by distance times
