@@ -206,16 +206,16 @@ public class ConnectionManager : Manager<ConnectionManager>
 
         if (!HasError(www, "[GetVersion]"))
         {
-            // float.Parse uses the current culture, so a VersionNumber like "1.2" can fail on
-            // devices that use a comma decimal separator.
-            float versionNumber = float.Parse(BuildProfile.Instance.VersionNumber);
+            // float.Parse uses the invariant culture, so a VersionNumber like "1.2" parses the
+            // same on devices that use a comma decimal separator.
+            float versionNumber = float.Parse(BuildProfile.Instance.VersionNumber, System.Globalization.CultureInfo.InvariantCulture);
 
             //Make sure the value does have a conversion
             if (!string.IsNullOrEmpty(www.text))
             {
                 // The server version must be strictly higher than the local one; an equal version
                 // counts as Connected.
-                connectionType = HandleData.StringToFloat(versionNumber, www.text) > versionNumber ? ConnectionTypes.UpdateAvailable : ConnectionTypes.Connected;
+                connectionType = float.Parse(www.text, System.Globalization.CultureInfo.InvariantCulture) > versionNumber ? ConnectionTypes.UpdateAvailable : ConnectionTypes.Connected;
             }
             else
             {
