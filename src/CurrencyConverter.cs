@@ -60,7 +60,7 @@ public class CurrencyConverter {
 
             HandleData.SaveGame();
 
-            ((FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage")).UpdateMessage((toType == Currency.Types.Gems) ? FeedbackMessage.MessageTypes.ExchangeSuccessfulPearls : FeedbackMessage.MessageTypes.ExchangeSuccessfulGems, this.toAmount);
+            ((FeedbackMessage)Manager<MenuManager>.Instance.Get<Message>("FeedbackMessage")).UpdateMessage((toType == Currency.Types.Gems) ? FeedbackMessage.MessageTypes.ExchangeSuccessfulGems : FeedbackMessage.MessageTypes.ExchangeSuccessfulPearls, this.toAmount);
             Manager<MenuManager>.Instance.Set<Message>("FeedbackMessage", MenuManager.TransitionTypes.None, MenuManager.DisableTypes.Disable, MenuManager.EnableTypes.Enable, false);
         }
     }
