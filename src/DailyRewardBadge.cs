@@ -98,7 +98,7 @@ public class DailyRewardBadge : RewardBadge
 			}
 			CachedTransform.localScale = ((!isToday) ? Vector3.one : new Vector3(1.1f, 1.1f, 1.1f));
 		}
-		if (isToday)
+		if (isToday && dailyRewardData != null)
 		{
 			dailyRewardIcon.UpdateIcon(dailyRewardData);
 		}
