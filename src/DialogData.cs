@@ -229,6 +229,11 @@ public class DialogData
     private DialogLine AddAnswerLine(DialogEditorConversation conversation)
     {
         var editorLine = conversation.CurrentLineRead;
+        if (editorLine.Type != DialogEditorLine.Types.AnswerLine)
+        {
+            return null;
+        }
+
         conversation.CurrentLineReadIndex++;
 
         // If it's the last editorline, or the next editorline isn't an answer line means the dialog ends (there is only one)
