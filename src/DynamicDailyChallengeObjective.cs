@@ -33,7 +33,7 @@ public class DynamicDailyChallengeObjective : DailyChallengeObjective {
     protected string GetRandomItemId(List<Item> items) { return items.RandomEntry().ID; }
 
     protected List<DynamicQuestCategory> GetAvailableItemCategories(System.Predicate<Item> match, List<ItemCategoryData> categories) { return categories.IsFilled() ? Manager<QuestManager>.Instance.GetSpecificCategories(match, categories.ToArray()) : Manager<QuestManager>.Instance.GetCategories(match); }
-    protected ItemCategoryData GetRandomItemCategory(List<DynamicQuestCategory> dynamicQuestCategories, List<ItemCategoryData> categories) { return categories.IsFilled() ? categories.Find(delegate(ItemCategoryData c) { return c.Path == dynamicQuestCategories.RandomEntry().Path; }) : new ItemCategoryData(dynamicQuestCategories.RandomEntry().Path); }
+    protected ItemCategoryData GetRandomItemCategory(List<DynamicQuestCategory> dynamicQuestCategories, List<ItemCategoryData> categories) { var path = dynamicQuestCategories.RandomEntry().Path; return categories.IsFilled() ? categories.Find(delegate(ItemCategoryData c) { return c.Path == path; }) : new ItemCategoryData(path); }
 
     /// <summary>
     /// Rolls within the range, rounds to a multiple of roundFactor and never goes below it, e.g.
