@@ -44,7 +44,7 @@ public class DynamicDailyChallengeObjectiveCut : DynamicDailyChallengeObjective
 	public override bool IsValid(Hashtable saveData)
 	{
 		// Only Specific goals need their saved tree to still exist. Category goals always pass.
-		return this.filterType != DynamicDailyChallengeObjectiveCut.FilterTypes.Specific || Manager<GameManager>.Instance.PlantSystem.Categories[PlantData.Categories.Tree].Find((Plant p) => p.ID == saveData.Get("ID")) != null;
+		return (DynamicDailyChallengeObjectiveCut.FilterTypes)HandleData.StringToInt(0, saveData.Get("FilterType")) != DynamicDailyChallengeObjectiveCut.FilterTypes.Specific || Manager<GameManager>.Instance.PlantSystem.Categories[PlantData.Categories.Tree].Find((Plant p) => p.ID == saveData.Get("ID")) != null;
 	}
 
 	protected override void CreateObjective(Hashtable saveData = null)
