@@ -138,7 +138,8 @@ public class DynamicObjective : SavableScriptableObject {
     protected ItemCategoryData GetRandomCategory(List<DynamicQuestCategory> dynamicQuestCategories, List<ItemCategoryData> categories = null) {
         // Given categories, returns the configured entry whose path matches a random pick;
         // otherwise a new category is built from the pick's path.
-        return categories.IsFilled() ? categories.Find(c => c.Path == dynamicQuestCategories.RandomEntry().Path) : new ItemCategoryData(dynamicQuestCategories.RandomEntry().Path);
+        string pickedPath = dynamicQuestCategories.RandomEntry().Path;
+        return categories.IsFilled() ? categories.Find(c => c.Path == pickedPath) : new ItemCategoryData(pickedPath);
     }
     #endregion
 
