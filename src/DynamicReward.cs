@@ -159,6 +159,11 @@ public class DynamicReward : SavableHashtable
 
 	public override Hashtable GetData()
 	{
+		if(reward == null)
+		{
+			CreateReward();
+		}
+
 		// Zero values are left out of the save, and restore reads missing keys as 0.
 		saveData.SetIf("XPReward", reward.XPReward, reward.XPReward > 0);
 		saveData.SetIf("GemReward", reward.GemReward, reward.GemReward > 0);
