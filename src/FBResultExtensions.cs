@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Globalization;
 using Facebook.MiniJSON;
 
 public static class FBResultExtensions
@@ -19,7 +20,7 @@ public static class FBResultExtensions
         var country = user.ContainsKey("locale") ? ((string)user["locale"]).Substring(3) : string.Empty;
         var age = 0;
         if (user.ContainsKey("birthday"))
-            age = TimeData.LocalTime.Year - DateTime.Parse((string)user["birthday"]).Year;
+            age = TimeData.LocalTime.Year - DateTime.Parse((string)user["birthday"], CultureInfo.InvariantCulture).Year;
         var email = user.ContainsKey("email") ? (string)user["email"] : string.Empty;
         var gender = user.ContainsKey("gender") ? (string)user["gender"] == "male" : false;
         return new FBUser(playerName, profileID, email, country, age, gender);

@@ -57,7 +57,7 @@ public static class IGraphResultExtensions {
 		if(data.ContainsKey("birthday")) {
 			// The age is the difference in years only, so it is one too high before this year's
 			// birthday.
-			age = TimeData.LocalTime.Year - System.DateTime.Parse((string)data["birthday"]).Year;
+			age = TimeData.LocalTime.Year - System.DateTime.Parse((string)data["birthday"], System.Globalization.CultureInfo.InvariantCulture).Year;
 		}
 		string email = data.ContainsKey("email") ? (string)data["email"] : string.Empty;
 		bool isMale = data.ContainsKey("gender") && (string)data["gender"] == "male";
