@@ -110,6 +110,10 @@ public class FBUser
                 {
                     Manager<FacebookManager>.Instance.StartCoroutine(DownloadProfilePicture());
                 }
+                else
+                {
+                    pictureLoaded = true;
+                }
                 return;
         }
         FB.API(picture, HttpMethod.GET, ProfilePictureCallBack);
@@ -133,13 +137,18 @@ public class FBUser
         {
             Manager<FacebookManager>.Instance.StartCoroutine(DownloadProfilePicture());
         }
+        else
+        {
+            pictureLoaded = true;
+        }
     }
 
     private void HandleTextureLoaded(Texture2D texture)
     {
-        // A null texture leaves pictureLoaded false.
+        // A null texture is not cached, but pictureLoaded is still set so the waiting load ends.
         if (texture == null)
         {
+            pictureLoaded = true;
             return;
         }
         // Compressed before caching to save memory; false picks normal rather than high-quality
