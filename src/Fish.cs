@@ -289,7 +289,7 @@ public class Fish : MonoBehaviour
             c.a = alphaFactor;
             silhouetteMaterial.SetColor("_TintColor", c);
 
-            if (c.a < 0f)
+            if (c.a <= 0f)
             {
                 ResetFish();
             }

@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>
 /// Fishing from a new game, with the rod given as the quests would: a cast from the shore gets a
 /// bite from the fish near it, the fish is reeled in with its popup and is still in the inventory
-/// after a restart.
+/// after a restart; a bite let go, the fish swims off and comes back.
 /// </summary>
 [Collection("Engine")]
 public class FishingTests {
@@ -49,6 +49,17 @@ public class FishingTests {
 
 		StartGameTests.Restart();
 		Assert.Contains(Game.ItemSystem.Inventory.Objects, i => i.ID == fish);
+
+		// A bite let go: the fish swims off and fades out, then comes back as a new fish.
+		WorldActionsTests.StandAt(71, 40);
+		Cast();
+		for(int i = 0; i < 60 && Game.FishSystem.FishBiting == null; i++) {
+			Engine.RunFrames(60);
+		}
+		Fish escaped = Game.FishSystem.FishBiting;
+		Assert.NotNull(escaped);
+		Engine.RunFrames(600);
+		Assert.Equal(1f, escaped.SilhouetteChild.GetComponent<Renderer>().material.GetColor("_TintColor").a);
 	}
 
 	/// <summary>On the east shore, a cast and the bite reeled in; its popup's Continue. Returns what bit.</summary>
