@@ -86,9 +86,9 @@ public class GoogleCloudSync : CloudSync<GoogleCloudSync>
 
 	public override int GetInt(string key)
 	{
-		// When slot 1 exists, the key is ignored and the first 4 bytes are read in BitConverter's
-		// byte order, the layout SaveToCloud writes.
-		return (!GoogleCloudManager.instance.states.ContainsKey(1)) ? PlayerPrefs.GetInt(key) : BitConverter.ToInt32(GoogleCloudManager.instance.states[1], 0);
+		// When slot 1 exists and no local write for this key is pending, the key is ignored and the
+		// first 4 bytes are read in BitConverter's byte order, the layout SaveToCloud writes.
+		return (!GoogleCloudManager.instance.states.ContainsKey(1) || (slots.ContainsKey(1) && slots[1] == key)) ? PlayerPrefs.GetInt(key) : BitConverter.ToInt32(GoogleCloudManager.instance.states[1], 0);
 	}
 
 	public override void SetString(string key, string value)
