@@ -177,10 +177,10 @@ public class InsectSystem : SavableHashtableSystem {
 		}
 	}
 
-	public Insect SpawnRandomInsect(Insect.InsectTypes type) {
+	public Insect SpawnRandomInsect(Insect.InsectTypes type, Vector3 spawnLocation = default(Vector3), bool overrideOutOfScreen = false) {
 		List<Insect> insects = new List<Insect>(insectComponents.Values).FindAll(i=>i.InsectType == type);
 		if (insects.IsEmpty()) { return null; }
-		return SpawnInsectByObject(insectPrefabs[insects.RandomEntry().InsectName.ToString()]);
+		return SpawnInsectByObject(insectPrefabs[insects.RandomEntry().InsectName.ToString()], spawnLocation, overrideOutOfScreen);
 	}
 
 	public bool SpawnInsectWhileDigging(Vector3 gridPosition) {
@@ -191,7 +191,7 @@ public class InsectSystem : SavableHashtableSystem {
 			if (insect != null) {
 				insect.Reset(GetSpawnPosition(false, gridPosition, true));
 			} else {
-				SpawnRandomInsect(Insect.InsectTypes.CRAWLING);
+				SpawnRandomInsect(Insect.InsectTypes.CRAWLING, gridPosition, true);
 			}
 			return true;
 		}
