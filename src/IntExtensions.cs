@@ -85,7 +85,7 @@ public static class IntExtensions {
 					if (position > 0) {
 						// The lowest group with any digits is followed by a space; higher groups
 						// are followed by ", ".
-						word = string.Format ("{0}{1}{2}", word, thousands [position / 3], (hitUnit) ? " " : ", ");
+						word = string.Format ("{0}{1}{2}", (word.Length > 0) ? word + " " : word, thousands [position / 3], (hitUnit) ? " " : ", ");
 					}
 
 					hitUnit = false;
@@ -168,8 +168,8 @@ public static class IntExtensions {
 			loops++;
 			switch(timeNotation) {
 				case TimeNotations.Seperator: 
-					// The colon comes from a literal, so the seperator parameter is not used here.
-					formatBuilder.AppendRange(formattedTimes[i].ToString("D2"), (i < timeModes.Length - 1 && loops < maxTimeNotations) ? ":": string.Empty);
+					// The seperator parameter is placed between units.
+					formatBuilder.AppendRange(formattedTimes[i].ToString("D2"), (i < timeModes.Length - 1 && loops < maxTimeNotations) ? seperator : string.Empty);
 					break;
 				case TimeNotations.Short:
 					formatBuilder.AppendRange((loops > 1) ? " " : string.Empty, formattedTimes[i].ToString("D2"), LocalizedTimeNotation(timeNotation, timeModes[i], formattedTimes[i]));
