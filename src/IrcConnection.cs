@@ -154,6 +154,7 @@ public class IrcConnection : BaseClass
 				OnChannelJoinedAsClient(receivedData);
 				break;
 			case UserTypes.Server:
+				OnChannelJoinedAsServer(receivedData);
 				break;
 			}
 		}
