@@ -199,10 +199,9 @@ public class ItemBadge : UIObject
     {
         base.Clear();
 
-        if (cachedTransforms.ContainsKey("Selected"))
+        if (cachedTransforms.ContainsKey("Selected") && item != null)
         {
-            // Assumes an item is still assigned; clearing an empty selectable slot would
-            // dereference null.
+            // Selectable slots with an item keep it; empty ones are reset like other badges.
             stacks = item.CurrentStage.InventoryData.HasStacks ? item.CurrentStage.InventoryData.Stacks : 1;
             UpdateInformation(true);
         }
