@@ -138,7 +138,8 @@ public class ItemOutfitData : ItemBaseData
   /* NUTS & BOLTS */
   public override void Optimize()
   {
-    Optimize<ItemClothingData>(ref clothingData);
+    if(outfitType != OutfitTypes.Clothing)
+      Optimize<ItemClothingData>(ref clothingData);
 
     base.Optimize();
   }
