@@ -170,7 +170,7 @@ public class LeaderboardManager : Manager<LeaderboardManager> {
 					// popup.
 					if (googleLeaderboards["leaderboard_daily_challenges_highscores"] == lastLeaderBoardId) {
 						GPScore currentPlayerScore = loadedLeaderBoard.GetCurrentPlayerScore(GPBoardTimeSpan.ALL_TIME, GPCollectionType.GLOBAL);
-						if (currentPlayerScore != null)
+						if (currentPlayerScore != null && currentLabel != null)
 						{
 							currentLabel.text = currentPlayerScore.rank.ToString();
 						}
