@@ -88,6 +88,10 @@ public class MovableButtonFloater : FloaterObject {
 		if(coroutine != null) {
 			StopCoroutine("HandleMovement");
 		}
+
+		if(isHandlingMovement) {
+			StopMovement();
+		}
 	}
 
 	public override void Enable() {
