@@ -359,6 +359,7 @@ public class NotificationManager : Manager<NotificationManager>
     // Cancelling all before rescheduling avoids duplicate Android alarms, since local
     // notifications are registered by delay only.
     SA_Singleton<AndroidNotificationManager>.instance.CancelAllLocalNotifications();
+    scheduledNotificationsSent.RemoveAll(n => n.FireDate <= TimeData.LocalTime);
     scheduledNotificationsSent.ForEach(n => SA_Singleton<AndroidNotificationManager>.instance.ScheduleLocalNotification("Castaway Paradise", n.LocalizedMessage, (int)(n.FireDate - TimeData.LocalTime).TotalSeconds));
     eventNotifications.ForEach(en => en.Sent = false);
     ScheduleEventNotifications();
