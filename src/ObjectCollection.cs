@@ -244,9 +244,9 @@ public class ObjectCollection <T> where T : Entity {
 	/// This is called when picking up a single item instead of collection.
 	/// </summary>
 	public bool ReachedMax(string objectID, int stacks = 1) {
-		if (maxObjects == 0) { return false; }
 		// The stack limit is checked first: 8 stacks held, 3 more and a max of 10 is over.
 		if (maxStacks > 0 && TotalStacks() + stacks > maxStacks) { return true; }
+		if (maxObjects == 0) { return false; }
 
 		// Count number of this type we currently have
 		int _objectCount = GetObjectCount(objects.Count, objectID, stacks);
@@ -265,11 +265,11 @@ public class ObjectCollection <T> where T : Entity {
 			if (stacks <= 0) { break; }
 		}
 
-		// If NumberOfStacks is zero or less, as in the base class, this loop never ends.
+		// If NumberOfStacks is zero or less, as in the base class, each new object holds one stack.
 		while (stacks > 0) {
 			objectCount ++;
 			T temp = Manager<GameManager>.Instance.ItemSystem.Resources.Objects[objectID].Component as T;
-			stacks -= NumberOfStacks(temp);
+			stacks -= Mathf.Max(1, NumberOfStacks(temp));
 		}
 
 		return objectCount;
