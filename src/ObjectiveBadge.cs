@@ -373,7 +373,7 @@ public class ObjectiveBadge : UIObject
                 break;
             case Objective.ObjectiveTypes.Upgrade:
             case Objective.ObjectiveTypes.Unlock:
-                position = Manager<GameManager>.Instance.StructureSystem.Objects.Find(s => s.ID == objective.ID).CachedTransform.position;
+                position = Manager<GameManager>.Instance.StructureSystem.Objects.Find(s => s.ID == objective.RequiredObjectID).CachedTransform.position;
                 break;
             default:
                 // Item objectives jump to the catalogue entry; map objectives close the popup and
