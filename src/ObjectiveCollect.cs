@@ -82,7 +82,7 @@ public class ObjectiveCollect : Objective
         if(removeCollected)
         {
             // Takes up to RequiredAmount objects across matching items. For example, a requirement
-            // of 3 with items of 2 and 5 stacks calls RemoveObject three times on the first item.
+            // of 3 with items of 2 and 5 stacks removes two from the first item and one from the second.
             int removeAmount = RequiredAmount;
             
             foreach (ItemCollection collection in collections)
@@ -91,7 +91,7 @@ public class ObjectiveCollect : Objective
 
                 foreach (Item i in removeItems)
                 {
-                    for(; removeAmount > 0 && i != null; removeAmount--)
+                    for(; removeAmount > 0 && i != null && collection.Objects.Contains(i); removeAmount--)
                     {
                         i.RemoveObject();
                     }
