@@ -16,8 +16,8 @@ public class ObjectiveUpgrade : Objective
 
         if(structurePreview != null)
         {
-            // Uses the structure's own preview rather than a copy, hidden until it is needed.
-            requiredGameObject = structurePreview;
+            // Uses a copy of the structure's preview, hidden until it is needed.
+            requiredGameObject = Object.Instantiate(structurePreview, structurePreview.parent);
             requiredGameObject.gameObject.SetActive(false);
         }
 
@@ -26,7 +26,7 @@ public class ObjectiveUpgrade : Objective
 
     public override void Deactivate()
     {
-        // Destroys the structure's own preview object, not a copy.
+        // Destroys the copy of the structure's preview.
         if(requiredGameObject != null)
             Object.DestroyImmediate(requiredGameObject.gameObject);
 

@@ -101,6 +101,10 @@ namespace UnityEngine {
 			return (T)Instantiate((Object)original, null);
 		}
 
+		public static T Instantiate<T>(T original, Transform parent) where T : Object {
+			return (T)Instantiate((Object)original, parent);
+		}
+
 		/// <summary>
 		/// A copy of a game object with its children and components, made as Unity's serializer makes
 		/// it: each copy is a new object whose serialized fields (public or [SerializeField]; the
