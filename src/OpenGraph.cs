@@ -124,11 +124,11 @@ public class OpenGraph {
     }
 
     public void Get(GraphAction action, FacebookDelegate<IGraphResult> callback, params string[] fields) {
-        Get("me/" + Manager<FacebookManager>.Instance.NamespaceId + ":" + action, callback, fields);
+        Get("me/" + Manager<FacebookManager>.Instance.NamespaceId + ":" + action.ToString().ToLower(), callback, fields);
     }
 
     public void Get(GraphObject obj, FacebookDelegate<IGraphResult> callback, params string[] fields) {
-        Get("me/" + Manager<FacebookManager>.Instance.NamespaceId + ":" + obj, callback, fields);
+        Get("me/" + Manager<FacebookManager>.Instance.NamespaceId + ":" + obj.ToString().ToLower(), callback, fields);
     }
 
     public void Delete(string id, FacebookDelegate<IGraphResult> callback = null) {
@@ -165,7 +165,7 @@ public class OpenGraph {
         // used again.
         Object.DestroyImmediate(Manager<FacebookManager>.Instance.LastScreenshot);
         Manager<FacebookManager>.Instance.LastScreenshot = null;
-        // This is the first of two steps; ImagePosted only stores the returned ids.
+        // This is the first of two steps; ImagePosted stores the returned ids and fetches the image info.
         Post("me/photos", image, ImagePosted);
     }
 
@@ -180,6 +180,9 @@ public class OpenGraph {
             screenshotId = (responseData.TryGetValue("id", out obj) ? obj : null) as string;
             postId = (responseData.TryGetValue("post_id", out obj) ? obj : null) as string;
             Debug.Log(string.Format("[PostStoryScreenShot] Posted. Object:{0}", objectId));
+            if (!string.IsNullOrEmpty(screenshotId)) {
+                Get(screenshotId, ImageInformationAcquired, "images");
+            }
         } else {
             Debug.LogError(string.Format("[PostStoryScreenShot] Failed to deserialize a json response. Object:{0}", objectId));
         }
