@@ -314,6 +314,8 @@ public class Options : SavableHashtable {
         shareMessages = HandleData.StringToBool(true, saveData.Get("ShareMessages"));
 
         adTimers = HandleData.StringToBool(true, saveData.Get("AdTimers"));
+        adRefill = HandleData.StringToBool(true, saveData.Get("AdRefill"));
+        adLastChance = HandleData.StringToBool(true, saveData.Get("AdLastChance"));
 
         defaultIsRunning = HandleData.StringToBool(false, saveData.Get("DefaultIsRunning"));
         enhancableTimers = HandleData.StringToBool(false, saveData.Get("EnhancableTimers"));
@@ -342,6 +344,8 @@ public class Options : SavableHashtable {
         saveData.SetIf("ShareMessages", shareMessages, !shareMessages);
 
         saveData.SetIf("AdTimers", adTimers, !adTimers);
+        saveData.SetIf("AdRefill", adRefill, !adRefill);
+        saveData.SetIf("AdLastChance", adLastChance, !adLastChance);
 
         saveData.SetIf("DefaultIsRunning", defaultIsRunning, defaultIsRunning);
         saveData.SetIf("EnhancableTimers", enhancableTimers, enhancableTimers);
