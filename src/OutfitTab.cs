@@ -131,7 +131,11 @@ public class OutfitTab : StoreTab<CatalogueBadge> {
 	public override void HandleItems(List<Item> items, Item focusedItem = null, bool isStoreFrontCollection = false) {
 		// Swaps catalogue entries for the items held in the item system, and outside store-front
 		// collections also adds any item whose outfit data matches the first entry. items must not
-		// be empty here, because items.First() is called.
+		// be empty here, because items.First() is called, so an empty list returns at once.
+		if (items.IsEmpty()) {
+			return;
+		}
+
 		foreach (Item outfit in Manager<GameManager>.Instance.ItemSystem.Outfits.Objects) {
 			Item itemOutfit = items.Find(i => i.ID == outfit.ID);
 
