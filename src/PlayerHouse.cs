@@ -141,9 +141,6 @@ public class PlayerHouse : SavableArrayList
                     //check to see if we are done
                     if (totalToCreate.IsNeutral()) { break; }
                 }
-
-                // Runs after the positive branch has already subtracted once.
-                totalToCreate -= createCount;
             }
         }
     }
