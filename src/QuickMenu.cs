@@ -396,7 +396,7 @@ public class QuickMenu<T> : UIObject where T : QuickButton
 		else
 		{
 			// D-pad layout leaves button 0 for the wrap copy, so items start at button 1.
-			for (int i=1; i<this.buttonCount; i++)
+			for (int i=1; i<=this.buttonCount; i++)
 			{
 				int itemIndex=i-1;
 				this.buttons[i].UpdateButton((this.items.Count>itemIndex)?this.items[itemIndex]:null);
