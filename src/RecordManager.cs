@@ -274,7 +274,8 @@ public class RecordManager : Manager<RecordManager>
         }
 
         paused = false;
-        StopCoroutine("UpdateLoop");
+        if (recordCoroutine != null)
+            StopCoroutine(recordCoroutine);
         // Cleared so the next StartRecording creates a fresh loop.
         recordCoroutine = null;
         //update
