@@ -206,9 +206,8 @@ public class StructureStageData : StructureBaseData
     {
         get
         {
-            // When pearls are inactive, every stage reports Gems no matter what currency is
-            // configured.
-            return BuildProfile.Instance.PearlsActive ? upgradeCurrencyType : Currency.Types.Gems;
+            // When pearls are inactive, a stage configured in pearls reports Gems instead.
+            return !BuildProfile.Instance.PearlsActive && upgradeCurrencyType == Currency.Types.Pearls ? Currency.Types.Gems : upgradeCurrencyType;
         }
         set
         {
