@@ -2,6 +2,7 @@ using UnityEngine;
 using Prime31;
 using System;
 using System.Collections;
+using System.Globalization;
 
 /// <summary>
 /// This class is in charge of handling the different types of data in the game.
@@ -501,9 +502,9 @@ public static class HandleData
 		
 		string[] values = data.Split(new char[]{','});
 		// Anything but exactly three parts returns original: "1,2,3" gives (1,2,3) and "1,2" gives
-		// original. A non-numeric part makes float.Parse throw, and parsing follows the current
-		// culture.
-		return (values.Length == 3) ? new Vector3(float.Parse(values[0]), float.Parse(values[1]), float.Parse(values[2])) : original;
+		// original. A non-numeric part makes float.Parse throw; parsing uses the invariant culture,
+		// as VectorExtensions writes.
+		return (values.Length == 3) ? new Vector3(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture), float.Parse(values[2], CultureInfo.InvariantCulture)) : original;
 	}
 	/// <summary>
 	/// Converts a vector formatted as: {x}, {y}, in a string, to a vector.
@@ -519,7 +520,7 @@ public static class HandleData
 		string[] values = data.Split(new char[]{','});
 		// Anything but exactly two parts returns original, e.g. "4,5" gives (4,5) and "4" gives
 		// original.
-		return (values.Length == 2) ? new Vector2(float.Parse(values[0]), float.Parse(values[1])) : original;
+		return (values.Length == 2) ? new Vector2(float.Parse(values[0], CultureInfo.InvariantCulture), float.Parse(values[1], CultureInfo.InvariantCulture)) : original;
 	}
 	/// <summary>
 	/// Converts a string to an int.

@@ -37,9 +37,9 @@ public static class VectorExtensions
 	{
 		string json = string.Empty;
 		
-		json += value.x + ",";
-		json += value.y + ",";
-		json += value.z;
+		json += value.x.ToString(CultureInfo.InvariantCulture) + ",";
+		json += value.y.ToString(CultureInfo.InvariantCulture) + ",";
+		json += value.z.ToString(CultureInfo.InvariantCulture);
 		
 		return json;
 	}
@@ -48,7 +48,7 @@ public static class VectorExtensions
 	{
 		string json = string.Empty;
 		
-		json += value.x + ",";
+		json += value.x.ToString(CultureInfo.InvariantCulture) + ",";
 		json += value.y.ToString(CultureInfo.InvariantCulture);
 		
 		return json;
