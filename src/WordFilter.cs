@@ -51,7 +51,7 @@ public class WordFilter : BaseClass {
 		var letters = new string[characters.Length];
 
 		for (int i = 0; i < characters.Length; i++) {
-			letters[i] = characters[i].ToString();
+			letters[i] = Regex.Escape(characters[i].ToString());
 		}
 
 		return letters;
