@@ -46,70 +46,70 @@ public class CatalogueTab:StoreTab<CatalogueBadge>
 		{
 			return;
 		}
-		int num=0;
-		bool flag=false;
-		int num2=0;
+		int badgeIndex=0;
+		bool selected=false;
+		int focusedBadgeIndex=0;
 		List<Item> objectiveItems=Manager<QuestManager>.Instance.GetObjectiveItems;
 		// Only items that can be bought now, whose upgrade is not owned yet and that are available
 		// at their current stage.
 		foreach (Item item in items.FindAll((Item i) => i.Data.IsPurchasable(false, false, false, isStoreFrontCollection) && !i.CurrentStage.OwnsUpgrade && i.CurrentStage.CanUpgrade && i.CurrentStage.IsAvailable(i)))
 		{
-			bool flag2=false;
-			bool flag3=focusedItem!=null && focusedItem.ID==item.ID;
-			bool flag4=false;
+			bool hasBadge=false;
+			bool isFocused=focusedItem!=null && focusedItem.ID==item.ID;
+			bool isCheap=false;
 			if (item.CurrentStage.StoreData.ProcessedCatalogueGemPrice > 0)
 			{
 				// The focused item's gem badge goes to index 0; other items are added in order at
-				// num.
-				InsertPurchase((!flag3) ? num : 0, item, Currency.Types.Gems, item.CurrentStage.StoreData.ProcessedCatalogueGemPrice);
-				flag2=true;
-				num++;
-				if (!flag4)
+				// badgeIndex.
+				InsertPurchase((!isFocused) ? badgeIndex : 0, item, Currency.Types.Gems, item.CurrentStage.StoreData.ProcessedCatalogueGemPrice);
+				hasBadge=true;
+				badgeIndex++;
+				if (!isCheap)
 				{
 					// Cheap items, under 500 gems or under 5 pearls, may also get an ad option.
-					flag4=(item.CurrentStage.StoreData.ProcessedCatalogueGemPrice < 500);
+					isCheap=(item.CurrentStage.StoreData.ProcessedCatalogueGemPrice < 500);
 				}
-				if ((focusedItem==null || flag3) && !flag)
+				if ((focusedItem==null || isFocused) && !selected)
 				{
 					UpdateSelectedItem(item);
 					item.SelectedCurrency=Currency.Types.Gems;
-					flag=true;
+					selected=true;
 					giftButton.UpdateButtonWithItem(item, true, true);
-					// num2 records where the focused item's next badge should go: after the gem
+					// focusedBadgeIndex records where the focused item's next badge should go: after the gem
 					// badge.
-					num2=1;
+					focusedBadgeIndex=1;
 				}
 			}
 			// A pearl badge is added when the item has no gem price, or when it also meets the
 			// purchasable, level and unlock checks.
-			if (item.CurrentStage.StoreData.ProcessedCataloguePearlPrice > 0 && (!flag2 || (item.CurrentStage.Purchasable && item.CurrentStage.InformationData.IsRequiredLevel && item.CurrentStage.InformationData.IsUnlocked)))
+			if (item.CurrentStage.StoreData.ProcessedCataloguePearlPrice > 0 && (!hasBadge || (item.CurrentStage.Purchasable && item.CurrentStage.InformationData.IsRequiredLevel && item.CurrentStage.InformationData.IsUnlocked)))
 			{
-				InsertPurchase((!flag3) ? num : num2, item, Currency.Types.Pearls, item.CurrentStage.StoreData.ProcessedCataloguePearlPrice);
-				flag2=true;
-				num++;
-				if (!flag4)
+				InsertPurchase((!isFocused) ? badgeIndex : focusedBadgeIndex, item, Currency.Types.Pearls, item.CurrentStage.StoreData.ProcessedCataloguePearlPrice);
+				hasBadge=true;
+				badgeIndex++;
+				if (!isCheap)
 				{
-					flag4=(item.CurrentStage.StoreData.ProcessedCataloguePearlPrice < 5);
+					isCheap=(item.CurrentStage.StoreData.ProcessedCataloguePearlPrice < 5);
 				}
-				if ((focusedItem==null || flag3) && !flag)
+				if ((focusedItem==null || isFocused) && !selected)
 				{
 					UpdateSelectedItem(item);
 					item.SelectedCurrency=Currency.Types.Pearls;
-					flag=true;
+					selected=true;
 					giftButton.UpdateButtonWithItem(item, true, true);
-					num2=2;
+					focusedBadgeIndex=2;
 				}
 			}
 			// The ad badge appears only for cheap items that are quest objectives, and only when a
 			// rewarded video is ready.
-			if (flag4 && objectiveItems.Contains(item) && Manager<AdvertisementManager>.Instance.HasRewardedVideo() && item.Data.IsPurchasable(true, true))
+			if (isCheap && objectiveItems.Contains(item) && Manager<AdvertisementManager>.Instance.HasRewardedVideo() && item.Data.IsPurchasable(true, true))
 			{
-				InsertPurchase((!flag3) ? num : 0, item, Currency.Types.Ad, 0);
-				num++;
-				if ((focusedItem==null || flag3) && !flag)
+				InsertPurchase((!isFocused) ? badgeIndex : 0, item, Currency.Types.Ad, 0);
+				badgeIndex++;
+				if ((focusedItem==null || isFocused) && !selected)
 				{
 					UpdateSelectedItem(item);
-					flag=true;
+					selected=true;
 					giftButton.UpdateButtonWithItem(null, true, true);
 				}
 				// This runs even if another badge was already selected, so the ad becomes the
