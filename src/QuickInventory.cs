@@ -350,19 +350,19 @@ public class QuickInventory : QuickMenu<QuickInventoryButton>
 		// slots are used.
 		if (!Manager<TutorialManager>.Instance.IntroTutorial&&this.items.Count<this.buttonCount&&this.autoFillCategories.ContainsKey(this.filterType))
 		{
-			int num=Mathf.FloorToInt((float)(this.buttonCount-this.items.Count)/(float)this.autoFillCategories[this.filterType].Count);
-			foreach (string current in this.autoFillCategories[this.filterType])
+			int perCategory=Mathf.FloorToInt((float)(this.buttonCount-this.items.Count)/(float)this.autoFillCategories[this.filterType].Count);
+			foreach (string categoryName in this.autoFillCategories[this.filterType])
 			{
-				CatalogueCategory category=((CatalogueTab)Manager<MenuManager>.Instance.InventoryPopup.Tabs[InventoryPopup.TabPaths.CatalogueTab]).GetCategory(current);
+				CatalogueCategory category=((CatalogueTab)Manager<MenuManager>.Instance.InventoryPopup.Tabs[InventoryPopup.TabPaths.CatalogueTab]).GetCategory(categoryName);
 				// Skips items already in the bar by ID, so an owned item is not offered again from
 				// the shop.
 				List<Item> list=category.Items.FindAll((Item i) => Manager<TutorialManager>.Instance.IsItemAllowed(i)&&i.Data.IsPurchasable(false, true, true, false)&&this.items.Find((Item i2) => i2.ID==i.ID)==null&&Manager<TutorialManager>.Instance.ShowItem(i));
-				int num2=0;
+				int added=0;
 				// The tutorial clause keeps adding while the first hidden tutorial ID is still in
 				// the list, beyond the per-category quota.
-				while ((list.IsFilled<Item>()&&(num2<num||(current==this.autoFillCategories[this.filterType].Last<string>()&&this.items.Count<this.buttonCount)))||(Manager<TutorialManager>.Instance.IsTutorialActive&&Manager<TutorialManager>.Instance.TutorialInfo.ShowItems&&!Manager<TutorialManager>.Instance.TutorialInfo.HideQuickInventoryObjectIDs.IsEmpty<string>()&&list.Contains(list.Find((Item i) => i.ID==Manager<TutorialManager>.Instance.TutorialInfo.HideQuickInventoryObjectIDs[0]))))
+				while ((list.IsFilled<Item>()&&(added<perCategory||(categoryName==this.autoFillCategories[this.filterType].Last<string>()&&this.items.Count<this.buttonCount)))||(Manager<TutorialManager>.Instance.IsTutorialActive&&Manager<TutorialManager>.Instance.TutorialInfo.ShowItems&&!Manager<TutorialManager>.Instance.TutorialInfo.HideQuickInventoryObjectIDs.IsEmpty<string>()&&list.Contains(list.Find((Item i) => i.ID==Manager<TutorialManager>.Instance.TutorialInfo.HideQuickInventoryObjectIDs[0]))))
 				{
-					num2++;
+					added++;
 					// Picks at random, so top-up contents and order differ between rebuilds.
 					this.items.Add(list.RandomEntry<Item>());
 					list.Remove(this.items.Last<Item>());
@@ -438,8 +438,8 @@ public class QuickInventory : QuickMenu<QuickInventoryButton>
 	{
 		// A non-null result means the item merged into an existing stack, so only that stack's
 		// button needs refreshing.
-		Item item2=item.Data.Collection.StackObject(item.Data.ID, true);
-		if (item2==null)
+		Item stack=item.Data.Collection.StackObject(item.Data.ID, true);
+		if (stack==null)
 		{
 			Item resource=item.Resource.Component;
 			// A button still showing the shop entry this item came from is swapped to the owned
@@ -466,7 +466,7 @@ public class QuickInventory : QuickMenu<QuickInventoryButton>
 		}
 		else
 		{
-			this.UpdateButton(item2);
+			this.UpdateButton(stack);
 		}
 		this.UpdateKamcord();
 	}
@@ -503,10 +503,10 @@ public class QuickInventory : QuickMenu<QuickInventoryButton>
 		// shown there is nothing to remove.
 		if (item.IsQuickPurchasable)
 		{
-			Item item2=this.items.Find((Item i) => !i.IsQuickPurchasable&&i.ID==item.ID);
-			if (item2!=null)
+			Item ownedItem=this.items.Find((Item i) => !i.IsQuickPurchasable&&i.ID==item.ID);
+			if (ownedItem!=null)
 			{
-				item=item2;
+				item=ownedItem;
 			}
 			else
 			{
@@ -600,21 +600,21 @@ public class QuickInventory : QuickMenu<QuickInventoryButton>
 	/// </summary>
 	private int SortOutside(Item a, Item b)
 	{
-		int num=b.CurrentStage.IsDecoration.CompareTo(a.CurrentStage.IsDecoration);
-		if (num==0)
+		int order=b.CurrentStage.IsDecoration.CompareTo(a.CurrentStage.IsDecoration);
+		if (order==0)
 		{
 			return a.CurrentStage.IsFurniture.CompareTo(b.CurrentStage.IsFurniture);
 		}
-		return num;
+		return order;
 	}
 	
 	private int SortInside(Item a, Item b)
 	{
-		int num=b.CurrentStage.IsDecoration.CompareTo(a.CurrentStage.IsDecoration);
-		if (num==0)
+		int order=b.CurrentStage.IsDecoration.CompareTo(a.CurrentStage.IsDecoration);
+		if (order==0)
 		{
 			return b.CurrentStage.IsFurniture.CompareTo(a.CurrentStage.IsFurniture);
 		}
-		return num;
+		return order;
 	}
 }
