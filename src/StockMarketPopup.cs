@@ -93,9 +93,9 @@ public class StockMarketPopup:Popup
 		SetStockIcon(stockMarket.Name);
 		// Owning any shares of this market switches the popup to the sell view; only one of the
 		// two views is active at a time.
-		bool flag=Manager<StockManager>.Instance.GetStockByID(stockMarket.ID).Amount.IsPositive();
-		cachedTransforms["BuyStockContent"].gameObject.SetActive(!flag);
-		cachedTransforms["SellStockContent"].gameObject.SetActive(flag);
+		bool ownsShares=Manager<StockManager>.Instance.GetStockByID(stockMarket.ID).Amount.IsPositive();
+		cachedTransforms["BuyStockContent"].gameObject.SetActive(!ownsShares);
+		cachedTransforms["SellStockContent"].gameObject.SetActive(ownsShares);
 		StartCoroutine("UpdateStockInfo");
 	}
 
@@ -112,11 +112,11 @@ public class StockMarketPopup:Popup
 	public void IncAmount()
 	{
 		Stock stockByID=Manager<StockManager>.Instance.GetStockByID(stockMarket.ID);
-		// If the shares owned already reach the cap, num is zero or less and the amount is pinned
+		// If the shares owned already reach the cap, room is zero or less and the amount is pinned
 		// there.
-		int num=stockByID.MaxOwnedStocks-stockByID.Amount;
+		int room=stockByID.MaxOwnedStocks-stockByID.Amount;
 		amount++;
-		amount=Mathf.Min(amount, num);
+		amount=Mathf.Min(amount, room);
 		UpdateAmount();
 	}
 
@@ -137,10 +137,10 @@ public class StockMarketPopup:Popup
 		{
 			return;
 		}
-		int num=amount*stockMarket.CurrentValue;
+		int price=amount*stockMarket.CurrentValue;
 		PlayerData playerData=Manager<DataManager>.Instance.PlayerData;
 		// Stock is added only when the gem transaction succeeds; otherwise nothing changes.
-		if (playerData.Currency.Gems.HandleTransaction(num))
+		if (playerData.Currency.Gems.HandleTransaction(price))
 		{
 			Manager<StockManager>.Instance.GetStockByID(stockMarket.ID).AddStock(amount);
 			// The graph's baseline is moved to the new average buy price before the popup redraws
@@ -162,16 +162,16 @@ public class StockMarketPopup:Popup
 	public void SellStocks()
 	{
 		Stock stockByID=Manager<StockManager>.Instance.GetStockByID(stockMarket.ID);
-		int num=stockByID.Amount*stockMarket.CurrentValue;
-		Manager<StockManager>.Instance.GemsReceivedInSession+=num;
+		int gems=stockByID.Amount*stockMarket.CurrentValue;
+		Manager<StockManager>.Instance.GemsReceivedInSession+=gems;
 		PlayerData playerData=Manager<DataManager>.Instance.PlayerData;
-		playerData.Currency.Gems.Add(num);
+		playerData.Currency.Gems.Add(gems);
 		// Profit is (current value minus average buy price) times amount; for example, (50 - 40) *
 		// 3 = 30. If the build profile forces profit, it is instead 1.2 times the amount paid,
 		// such as 40 * 3 * 1.2 = 144.
-		int num2=BuildProfile.Instance.AlwaysProfitAtTheStockMarket?(int)((float)stockByID.AverageBuyPrice*(float)stockByID.Amount*1.2f):(stockMarket.CurrentValue-stockByID.AverageBuyPrice)*stockByID.Amount;
-		Manager<AchievementsManager>.Instance.HandleStockMarketProfit(num2);
-		Manager<DailyChallengeManager>.Instance.UpdateObjectives(DailyChallengeObjective.ObjectiveTypes.StockMarketProfit, DailyChallengeObjective.UpdateTypes.Add, num2);
+		int profit=BuildProfile.Instance.AlwaysProfitAtTheStockMarket?(int)((float)stockByID.AverageBuyPrice*(float)stockByID.Amount*1.2f):(stockMarket.CurrentValue-stockByID.AverageBuyPrice)*stockByID.Amount;
+		Manager<AchievementsManager>.Instance.HandleStockMarketProfit(profit);
+		Manager<DailyChallengeManager>.Instance.UpdateObjectives(DailyChallengeObjective.ObjectiveTypes.StockMarketProfit, DailyChallengeObjective.UpdateTypes.Add, profit);
 		// Removing the shares must come after the profit is worked out, because profit reads
 		// Amount and AverageBuyPrice.
 		stockByID.RemoveStock(stockByID.Amount);
@@ -206,9 +206,9 @@ public class StockMarketPopup:Popup
 
 	private void UpdateAmount()
 	{
-		int num=amount*stockMarket.CurrentValue;
+		int price=amount*stockMarket.CurrentValue;
 		amountLabel.text=amount.ToString();
-		priceLabel.text=num.ToString();
+		priceLabel.text=price.ToString();
 		buyStockButton.UpdateState(amount.IsPositive()?Button.States.Normal:Button.States.Disabled);
 	}
 
@@ -219,12 +219,12 @@ public class StockMarketPopup:Popup
 		sellingPriceLabel.text=(stockMarket.CurrentValue*stockByID.Amount).ToString();
 		// Same profit rule as SellStocks; the label shows the absolute value, and the sign picks
 		// the profit or loss wording and colour.
-		int num=BuildProfile.Instance.AlwaysProfitAtTheStockMarket?(int)((float)stockByID.AverageBuyPrice*(float)stockByID.Amount*1.2f):(stockMarket.CurrentValue-stockByID.AverageBuyPrice)*stockByID.Amount;
-		profitLabel.text=Mathf.Abs(num).ToString();
-		string text=(num>=0)?"PROFIT":"LOSS";
-		sellContentLocalizedObject.UpdateLabel(string.Empty, sellContentLocalizedObject.GetString(text).ToLower());
-		totalLocalizedObject.UpdateLabel(string.Empty, totalLocalizedObject.GetString(text).ToUpper());
-		profitLabel.color=((num>=0)?profitColor:lossColor);
+		int profit=BuildProfile.Instance.AlwaysProfitAtTheStockMarket?(int)((float)stockByID.AverageBuyPrice*(float)stockByID.Amount*1.2f):(stockMarket.CurrentValue-stockByID.AverageBuyPrice)*stockByID.Amount;
+		profitLabel.text=Mathf.Abs(profit).ToString();
+		string key=(profit>=0)?"PROFIT":"LOSS";
+		sellContentLocalizedObject.UpdateLabel(string.Empty, sellContentLocalizedObject.GetString(key).ToLower());
+		totalLocalizedObject.UpdateLabel(string.Empty, totalLocalizedObject.GetString(key).ToUpper());
+		profitLabel.color=((profit>=0)?profitColor:lossColor);
 		profitLabel.cachedTransform.parent.GetComponent<CenterContent>().Center();
 	}
 
@@ -240,9 +240,9 @@ public class StockMarketPopup:Popup
 
 	private void UpdateMesh()
 	{
-		MeshFilter component=cachedTransforms["GraphVisual"].GetComponent<MeshFilter>();
+		MeshFilter graphFilter=cachedTransforms["GraphVisual"].GetComponent<MeshFilter>();
 		// Shares the market graph's mesh rather than building a separate one.
-		component.mesh=stockMarket.StockGraph.Visual.GetComponent<MeshFilter>().mesh;
+		graphFilter.mesh=stockMarket.StockGraph.Visual.GetComponent<MeshFilter>().mesh;
 	}
 
 	private void SetStockIcon(string iconName)
@@ -260,47 +260,47 @@ public class StockMarketPopup:Popup
 		{
 			return;
 		}
-		MeshFilter component=cachedTransforms["GraphVisual"].GetComponent<MeshFilter>();
+		MeshFilter graphFilter=cachedTransforms["GraphVisual"].GetComponent<MeshFilter>();
 		// Puts the pen at the second-to-last vertex of the graph mesh, which gives the height of
 		// the newest point plus the line width.
-		cachedTransforms["GraphicsPen"].localPosition=new Vector3(cachedTransforms["GraphicsPen"].localPosition.x, penStartHeight+component.mesh.vertices[component.mesh.vertices.Length-2].y+StockGraphVisual.LINE_WIDTH, cachedTransforms["GraphicsPen"].localPosition.z);
+		cachedTransforms["GraphicsPen"].localPosition=new Vector3(cachedTransforms["GraphicsPen"].localPosition.x, penStartHeight+graphFilter.mesh.vertices[graphFilter.mesh.vertices.Length-2].y+StockGraphVisual.LINE_WIDTH, cachedTransforms["GraphicsPen"].localPosition.z);
 	}
 
 	private void UpdateBaseLine()
 	{
 		// The 0.9 maps the min-to-max range onto the graph height, so the baseline sits at 0.9 *
 		// (avg - min) / (max - min) above its start.
-		float num=0.9f;
+		float graphHeight=0.9f;
 		int averageBuyPrice=Manager<StockManager>.Instance.GetStockByID(stockMarket.ID).AverageBuyPrice;
 		// Zero average buy price means no shares are held, so the baseline is hidden and kept at
 		// its start height.
 		cachedTransforms["BaseLine"].gameObject.SetActive(averageBuyPrice!=0);
-		float num2=baselineStartHeight;
+		float baseLineHeight=baselineStartHeight;
 		if (averageBuyPrice!=0)
 		{
 			// Example: min 20, max 120, average 70 gives 0.9 / 100 * 50 = 0.45 above the start
 			// height.
-			num2=baselineStartHeight+num/(float)(stockMarket.MaxValue-stockMarket.MinValue)*(float)(averageBuyPrice-stockMarket.MinValue);
+			baseLineHeight=baselineStartHeight+graphHeight/(float)(stockMarket.MaxValue-stockMarket.MinValue)*(float)(averageBuyPrice-stockMarket.MinValue);
 		}
-		cachedTransforms["BaseLine"].localPosition=new Vector3(cachedTransforms["BaseLine"].localPosition.x, num2+StockGraphVisual.LINE_WIDTH, cachedTransforms["BaseLine"].localPosition.z);
-		MeshFilter component=cachedTransforms["BaseLine"].GetComponent<MeshFilter>();
-		Vector2[] array=new Vector2[component.mesh.uv.Length];
+		cachedTransforms["BaseLine"].localPosition=new Vector3(cachedTransforms["BaseLine"].localPosition.x, baseLineHeight+StockGraphVisual.LINE_WIDTH, cachedTransforms["BaseLine"].localPosition.z);
+		MeshFilter baseLineFilter=cachedTransforms["BaseLine"].GetComponent<MeshFilter>();
+		Vector2[] uvs=new Vector2[baseLineFilter.mesh.uv.Length];
 		// Swaps the baseline's UVs between two atlas regions depending on whether the current
 		// price is below the average buy price; this needs a four-vertex mesh.
 		if (stockMarket.CurrentValue<averageBuyPrice)
 		{
-			array[0]=new Vector2(0f, 0.3125f);
-			array[1]=new Vector2(0.0625f, 0.3125f);
-			array[2]=new Vector2(0.0625f, 0.25f);
-			array[3]=new Vector2(0f, 0.25f);
+			uvs[0]=new Vector2(0f, 0.3125f);
+			uvs[1]=new Vector2(0.0625f, 0.3125f);
+			uvs[2]=new Vector2(0.0625f, 0.25f);
+			uvs[3]=new Vector2(0f, 0.25f);
 		}
 		else
 		{
-			array[0]=new Vector2(0.5f, 0.4375f);
-			array[1]=new Vector2(0.5625f, 0.4375f);
-			array[2]=new Vector2(0.5625f, 0.375f);
-			array[3]=new Vector2(0.5f, 0.375f);
+			uvs[0]=new Vector2(0.5f, 0.4375f);
+			uvs[1]=new Vector2(0.5625f, 0.4375f);
+			uvs[2]=new Vector2(0.5625f, 0.375f);
+			uvs[3]=new Vector2(0.5f, 0.375f);
 		}
-		component.mesh.uv=array;
+		baseLineFilter.mesh.uv=uvs;
 	}
 }
