@@ -33,16 +33,16 @@ public class ActionDamaging : CharacterAction
 				targetEntity = objectTileData.EntityObject;
 				// Projected damage after this hit, clamped to HitPoints so the label never shows
 				// more than the total, e.g. 8 + 5 against 10 HP reads "10 / 10".
-				int num = targetEntity.DamageTaken + character.EquipedItem.CurrentStage.EquipmentData.DamagePerHit;
-				if (num > targetEntity.HitPoints)
+				int damage = targetEntity.DamageTaken + character.EquipedItem.CurrentStage.EquipmentData.DamagePerHit;
+				if (damage > targetEntity.HitPoints)
 				{
-					num = targetEntity.HitPoints;
+					damage = targetEntity.HitPoints;
 				}
 				counterProgressBarFloater = targetEntity.FloaterData.Add(FloaterObjects.FloaterTypes.CounterProgressBarFloater, "COUNTERPROGRESSBARFLOATER", ButtonFloater.ButtonFloaterTypes.Action) as CounterProgressBarFloater;
-				counterProgressBarFloater.UpdateLabels("DAMAGING", num + " / " + targetEntity.HitPoints);
+				counterProgressBarFloater.UpdateLabels("DAMAGING", damage + " / " + targetEntity.HitPoints);
 				// The bar animates from the current fraction to the projected fraction over the
 				// same length as the action.
-				counterProgressBarFloater.StartProgress((float)targetEntity.DamageTaken / (float)targetEntity.HitPoints, (float)num / (float)targetEntity.HitPoints, length);
+				counterProgressBarFloater.StartProgress((float)targetEntity.DamageTaken / (float)targetEntity.HitPoints, (float)damage / (float)targetEntity.HitPoints, length);
 			}
 		}
 		else

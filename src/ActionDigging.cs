@@ -63,7 +63,7 @@ public class ActionDigging : CharacterAction
 	public override void Handle()
 	{
 		ObjectTileData objectTileData = Manager<GameManager>.Instance.ExteriorWorldData.ObjectTileDataLayer[Mathf.RoundToInt(targetPosition.x), Mathf.RoundToInt(targetPosition.z)];
-		bool flag = false;
+		bool stump = false;
 		if (digState == DigStates.Open)
 		{
 			// Digging at a hole with a buried item reveals it and returns early, skipping the dig
@@ -82,7 +82,7 @@ public class ActionDigging : CharacterAction
 				GameResources.InitAnimation("stump_destroy", AnimateObject.AnimationMode.DestroyPlant, objectTileData.EntityObject.Plant.gameObject);
 				if (objectTileData.EntityObject.Plant.CurrentStage.Category == PlantData.Categories.TreeStump)
 				{
-					flag = true;
+					stump = true;
 					Manager<AudioManager>.Instance.Play("shovel-gat-stump");
 				}
 				// Only adult plants yield their resource item; it is created at the tile and the
@@ -95,7 +95,7 @@ public class ActionDigging : CharacterAction
 			}
 			Manager<DataManager>.Instance.HandleDiggingEvent(targetPosition);
 			// The new hole is created hidden, at height index 0.
-			Manager<GameManager>.Instance.HoleSystem.CreateHole("BASIC_HOLE", Mathf.RoundToInt(targetPosition.x), Mathf.RoundToInt(targetPosition.z), 0, show: false, flag);
+			Manager<GameManager>.Instance.HoleSystem.CreateHole("BASIC_HOLE", Mathf.RoundToInt(targetPosition.x), Mathf.RoundToInt(targetPosition.z), 0, show: false, stump);
 		}
 		else if (objectTileData != null && objectTileData.HoleObject != null)
 		{

@@ -189,7 +189,7 @@ public class ActionFishing : CharacterAction
 		{
 			// SetLocalRecord's result feeds the popup negated; isNewRecord is always passed as
 			// true.
-			bool flag = Manager<LeaderboardManager>.Instance.SetLocalRecord(fishItem.ID, Manager<GameManager>.Instance.FishSystem.FishBiting.FishLength, ItemCollectableData.CollectableTypes.Fish);
+			bool newRecord = Manager<LeaderboardManager>.Instance.SetLocalRecord(fishItem.ID, Manager<GameManager>.Instance.FishSystem.FishBiting.FishLength, ItemCollectableData.CollectableTypes.Fish);
 			Manager<NotificationManager>.Instance.AddStoryNotification(StoryNotification.NotificationType.CaughtFish, Manager<GameManager>.Instance.FishSystem.CaughtFishInSession);
 			Manager<QuestManager>.Instance.UpdateObjectives(Objective.ObjectiveTypes.Catch, Objective.UpdateTypes.Add, fishItem);
 			Manager<DailyChallengeManager>.Instance.UpdateObjectives(DailyChallengeObjective.ObjectiveTypes.Catch, DailyChallengeObjective.UpdateTypes.Add, 1, fishItem);
@@ -198,7 +198,7 @@ public class ActionFishing : CharacterAction
 				Manager<LevelManager>.Instance.AddXP(fishItem.CurrentStage.CollectableData.XP);
 			}
 			Manager<MenuManager>.Instance.Set<Popup>("FishCaughtPopup");
-			((FishCaughtPopup)Manager<MenuManager>.Instance.Get<Popup>("FishCaughtPopup")).UpdatePanel(fishItem, isNewRecord: true, !flag);
+			((FishCaughtPopup)Manager<MenuManager>.Instance.Get<Popup>("FishCaughtPopup")).UpdatePanel(fishItem, isNewRecord: true, !newRecord);
 			Manager<MenuManager>.Instance.InGameMenu.HandleFishing(false);
 			Manager<GameManager>.Instance.Player.CharacterActions.TargetPosition = Vector3.zero;
 			character.EquipedItem.GetAnimation().Play("fishcancel");

@@ -244,9 +244,9 @@ public class FullTouchControls : Controls {
 
       if (!keyPressed) {
         // Keys 1 to 8 map to KeyCode 49 to 56 and pick the equipment action with the same number.
-        for (int num = 1; num < 9; num++) {
-          if (Input.GetKeyUp((KeyCode)(48 + num))) {
-            Manager<MenuManager>.Instance.QuickEquipment.UpdateEquipment(Manager<MenuManager>.Instance.QuickEquipment.FindButton((ItemEquipmentData.Actions)num));
+        for (int number = 1; number < 9; number++) {
+          if (Input.GetKeyUp(KeyCode.Alpha0 + number)) {
+            Manager<MenuManager>.Instance.QuickEquipment.UpdateEquipment(Manager<MenuManager>.Instance.QuickEquipment.FindButton((ItemEquipmentData.Actions)number));
           }
         }
 

@@ -15,20 +15,18 @@ public class NativeSharing : SA_Singleton<NativeSharing>
 	public NativeSharing()
 	{
 		this.SharePlatformsInstalled = new Dictionary<NativeSharing.SharePlatform, bool>();
-		Dictionary<NativeSharing.SharePlatform, string> dictionary = new Dictionary<NativeSharing.SharePlatform, string>();
-		dictionary.Add(NativeSharing.SharePlatform.AllApps, string.Empty);
-		this.SharePlatforms = dictionary;
+		this.SharePlatforms = new Dictionary<NativeSharing.SharePlatform, string>();
+		this.SharePlatforms.Add(NativeSharing.SharePlatform.AllApps, string.Empty);
 	}
 
 	public void Start()
 	{
 		// Start adds each entry once; a second call would throw on the duplicate key.
-		foreach (KeyValuePair<NativeSharing.SharePlatform, string> current in this.SharePlatforms)
+		foreach (KeyValuePair<NativeSharing.SharePlatform, string> entry in this.SharePlatforms)
 		{
-			NativeSharing.SharePlatform key = current.Key;
-			if (key == NativeSharing.SharePlatform.AllApps)
+			if (entry.Key == NativeSharing.SharePlatform.AllApps)
 			{
-				this.SharePlatformsInstalled.Add(current.Key, true);
+				this.SharePlatformsInstalled.Add(entry.Key, true);
 			}
 		}
 	}
@@ -43,22 +41,22 @@ public class NativeSharing : SA_Singleton<NativeSharing>
 
 	public static void Share(NativeSharing.SharePlatform platform, string caption, string content, Texture2D texture = null)
 	{
-		string text = string.Empty;
+		string packageNamePattern = string.Empty;
 		// Sharing needs an entry in both dictionaries; Start adds the installed entries, so calls
 		// made before it share nothing.
-		if (SA_Singleton<NativeSharing>.instance.SharePlatforms.TryGetValue(platform, out text))
+		if (SA_Singleton<NativeSharing>.instance.SharePlatforms.TryGetValue(platform, out packageNamePattern))
 		{
-			bool flag = false;
-			if (SA_Singleton<NativeSharing>.instance.SharePlatformsInstalled.TryGetValue(platform, out flag))
+			bool installed = false;
+			if (SA_Singleton<NativeSharing>.instance.SharePlatformsInstalled.TryGetValue(platform, out installed))
 			{
 				// A null texture selects the text-only share intent.
 				if (texture != null)
 				{
-					AndroidSocialGate.StartShareIntent(caption, content, texture, text);
+					AndroidSocialGate.StartShareIntent(caption, content, texture, packageNamePattern);
 				}
 				else
 				{
-					AndroidSocialGate.StartShareIntent(caption, content, text);
+					AndroidSocialGate.StartShareIntent(caption, content, packageNamePattern);
 				}
 			}
 		}
