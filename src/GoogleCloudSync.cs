@@ -106,47 +106,47 @@ public class GoogleCloudSync : CloudSync<GoogleCloudSync>
 
 	public override string GetString(string key)
 	{
-		string text = ((!GoogleCloudManager.instance.states.ContainsKey(0)) ? string.Empty : global::System.Text.Encoding.UTF8.GetString(GoogleCloudManager.instance.states[0]));
-		string @string = PlayerPrefs.GetString(key, string.Empty);
+		string cloudData = ((!GoogleCloudManager.instance.states.ContainsKey(0)) ? string.Empty : global::System.Text.Encoding.UTF8.GetString(GoogleCloudManager.instance.states[0]));
+		string localData = PlayerPrefs.GetString(key, string.Empty);
 		// Both copies must be JSON with a "Date" field. A missing Date converts to
 		// DateTime.MinValue, and text that cannot be parsed as a date throws.
-		if (!string.IsNullOrEmpty(text) && !string.IsNullOrEmpty(@string))
+		if (!string.IsNullOrEmpty(cloudData) && !string.IsNullOrEmpty(localData))
 		{
-			Hashtable hashtable = Json.decode(text).ToHashtable();
-			Hashtable hashtable2 = Json.decode(@string).ToHashtable();
-			DateTime dateTime = Convert.ToDateTime(hashtable["Date"]);
-			DateTime dateTime2 = Convert.ToDateTime(hashtable2["Date"]);
+			Hashtable cloudSave = Json.decode(cloudData).ToHashtable();
+			Hashtable localSave = Json.decode(localData).ToHashtable();
+			DateTime cloudDate = Convert.ToDateTime(cloudSave["Date"]);
+			DateTime localDate = Convert.ToDateTime(localSave["Date"]);
 			// For example, cloud ticks 200 against local 100 returns the cloud copy without
 			// writing it into PlayerPrefs.
-			if (dateTime.Ticks > dateTime2.Ticks)
+			if (cloudDate.Ticks > localDate.Ticks)
 			{
 				Debug.Log("[GoogleCloudSync] Loading cloud data since local data is out of date");
-				return text;
+				return cloudData;
 			}
 			// A newer local copy is pushed to slot 0 so the cloud catches up. When the dates are
 			// equal, the cloud copy wins.
-			if (dateTime.Ticks < dateTime2.Ticks)
+			if (cloudDate.Ticks < localDate.Ticks)
 			{
-				GoogleCloudManager.instance.updateState(0, global::System.Text.Encoding.UTF8.GetBytes(@string));
+				GoogleCloudManager.instance.updateState(0, global::System.Text.Encoding.UTF8.GetBytes(localData));
 				Debug.Log("[GoogleCloudSync] (GetString) Saved to cloud because local is newer than cloud data");
-				return @string;
+				return localData;
 			}
 			Debug.Log("[GoogleCloudSync] (GetString) Loading from the cloud. (local and cloud are the same)");
-			return text;
+			return cloudData;
 		}
 		// Only the cloud has data, so it is returned as is and PlayerPrefs is left untouched.
-		if (!string.IsNullOrEmpty(text))
+		if (!string.IsNullOrEmpty(cloudData))
 		{
 			Debug.Log("[GoogleCloudSync] (GetString) Loading cloud data since no local");
-			return text;
+			return cloudData;
 		}
 		// When both copies are empty, an empty string is returned.
-		if (!string.IsNullOrEmpty(@string))
+		if (!string.IsNullOrEmpty(localData))
 		{
-			GoogleCloudManager.instance.updateState(0, global::System.Text.Encoding.UTF8.GetBytes(@string));
+			GoogleCloudManager.instance.updateState(0, global::System.Text.Encoding.UTF8.GetBytes(localData));
 			Debug.Log("[GoogleCloudSync] (GetString) Saved to cloud because cloud data doesn't exist");
 		}
-		return @string;
+		return localData;
 	}
 
 	public override bool HasKey(string key)
