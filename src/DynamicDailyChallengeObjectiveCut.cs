@@ -52,7 +52,7 @@ public class DynamicDailyChallengeObjectiveCut : DynamicDailyChallengeObjective
 		base.CreateObjective(null);
 		// Unlike Collect and Decorate, the filter type is drawn here with no availability check,
 		// because trees always exist once cutting equipment is usable.
-		this.filterType = ((!saveData.IsFilled()) ? new List<DynamicDailyChallengeObjectiveCut.FilterTypes>(Enum.GetValues(typeof(DynamicDailyChallengeObjectiveCut.FilterTypes)) as DynamicDailyChallengeObjectiveCut.FilterTypes[]).RandomEntry<DynamicDailyChallengeObjectiveCut.FilterTypes>() : ((DynamicDailyChallengeObjectiveCut.FilterTypes)((int)HandleData.StringToInt(0, saveData.Get("FilterType")))));
+		this.filterType = ((!saveData.IsFilled()) ? new List<DynamicDailyChallengeObjectiveCut.FilterTypes>(Enum.GetValues(typeof(DynamicDailyChallengeObjectiveCut.FilterTypes)) as DynamicDailyChallengeObjectiveCut.FilterTypes[]).RandomEntry<DynamicDailyChallengeObjectiveCut.FilterTypes>() : ((DynamicDailyChallengeObjectiveCut.FilterTypes)HandleData.StringToInt(0, saveData.Get("FilterType"))));
 		if (this.filterType == DynamicDailyChallengeObjectiveCut.FilterTypes.Specific)
 		{
 			this.id = (saveData.IsFilled() ? saveData.Get("ID") : Manager<GameManager>.Instance.PlantSystem.Categories[PlantData.Categories.Tree].RandomEntry<Plant>().ID);
