@@ -245,7 +245,7 @@ public class XPAnimation : AnimationObject
 
 		currentXP = targetXP;
 
-		// The bar is always reset to 0 once the fill ends, whatever the final percentage.
+		// 0 makes the bar read the level manager's own percentage once the fill ends.
 		Manager<MenuManager>.Instance.InGameMenu.XPBar.UpdateBar(0.0f);
 	}
 
