@@ -146,10 +146,6 @@ public class OutfitTab : StoreTab<CatalogueBadge> {
 			}
 		}
 
-		if (items.IsEmpty()) {
-			return;
-		}
-
 		if (focusedItem != null) {
 			focusedItem = items.Find(i => i.ID == focusedItem.ID);
 		}
