@@ -27,8 +27,8 @@ public class ActionHarvesting : CharacterAction
 
 	public override void Handle()
 	{
-		// The entity may be gone by Handle; rewards run only if it exists, but the tutorial check
-		// still reads targetEntity.ID.
+		// The entity may be gone by Handle; rewards run only if it exists, and the tutorial check
+		// then gets no ID.
 		if (targetEntity != null)
 		{
 			Manager<LevelManager>.Instance.AddXP(targetEntity.Plant.CurrentStage.HarvestXP);
@@ -44,7 +44,7 @@ public class ActionHarvesting : CharacterAction
 			Manager<AudioManager>.Instance.Play("crop-harvest");
 			Manager<AchievementsManager>.Instance.HandleCropHarvested();
 		}
-		Manager<TutorialManager>.Instance.CheckConditions(TutorialStep.Condition.Action, TutorialStepCompleteConditionAction.ActionTypes.Harvesting, null, targetEntity.ID);
+		Manager<TutorialManager>.Instance.CheckConditions(TutorialStep.Condition.Action, TutorialStepCompleteConditionAction.ActionTypes.Harvesting, null, targetEntity != null ? targetEntity.ID : null);
 		base.Handle();
 	}
 }
