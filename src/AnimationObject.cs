@@ -54,13 +54,13 @@ public class AnimationObject : UIObject
 	}
 
 	/// <summary>
-	/// The occupied state is set after the coroutine starts. If HandleAnimation completes without
-	/// yielding, Disable has already freed the object, and this line marks it Occupied again.
+	/// The occupied state is set before the coroutine starts, so an animation that completes
+	/// without yielding is freed by Disable and stays free.
 	/// </summary>
 	public virtual void StartAnimation()
 	{
-		coroutine = StartCoroutine(HandleAnimation());
 		occupationState = OccupationStates.Occupied;
+		coroutine = StartCoroutine(HandleAnimation());
 	}
 
 	public virtual IEnumerator HandleAnimation()
