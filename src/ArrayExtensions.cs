@@ -1,8 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Arrays are fixed-size, so Add and RemoveAt return a new array; callers must use the returned
-/// value.
+/// Arrays are fixed-size, so Add, Remove and RemoveAt return a new array; callers must use the
+/// returned value.
 /// </summary>
 public static class ArrayExtensions {
 	public static T[] Add<T>(this T[] array, T value) {
@@ -17,13 +17,13 @@ public static class ArrayExtensions {
 		return combinedArray;
 	}
 
-    public static void Remove<T>(this T[] array, T value) {
+    public static T[] Remove<T>(this T[] array, T value) {
         for (int i = 0; i < array.Length; i++) {
             if (array[i].Equals(value)) {
-                RemoveAt(array, i);
-                return;
+                return RemoveAt(array, i);
             }
         }
+        return array;
     }
 	
 	/// <summary>
