@@ -19,11 +19,11 @@ public class CollectableData : SavableArrayList {
         get { return new List<CollectableObject>(this.collectables.Values).Find(c => !c.Donated) == null; }
     }
 
-    public void Add(string id) {
+    public void Add(string id, ItemCollectableData.CollectableTypes collectableType) {
 
         if (!this.collectables.ContainsKey(id)) {
 
-            this.collectables.Add(id, new CollectableObject(id));
+            this.collectables.Add(id, new CollectableObject(id, collectableType));
         }
     }
 

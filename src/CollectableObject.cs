@@ -13,8 +13,9 @@ public class CollectableObject : SavableHashtable {
 	private string id = string.Empty;
 	private ItemCollectableData.CollectableTypes collectableType = ItemCollectableData.CollectableTypes.Bug;
 
-	public CollectableObject(string id){
+	public CollectableObject(string id, ItemCollectableData.CollectableTypes collectableType){
 		this.id = id;
+		this.collectableType = collectableType;
 	}
 
 	public CollectableObject(string id, Collectable collectable){
@@ -37,8 +38,7 @@ public class CollectableObject : SavableHashtable {
 	/// </summary>
 	public void Donate() {
 		donated = true;
-		// The achievement is reported with the type fixed at construction, which is always Bug
-		// here.
+		// The achievement is reported with the collectable's type, given at construction.
 		Manager<AchievementsManager>.Instance.HandleDonateAchievement(collectableType, false);
 		if (collectable != null) { collectable.Toggle(donated); }
 	}

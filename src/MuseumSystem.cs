@@ -53,7 +53,7 @@ public class MuseumSystem : MonoBehaviour
 			ItemStageData stage = data.Component.CurrentStage;
 			if (stage.InformationData.Category == ItemInformationData.Categories.Collectable && stage.CollectableData != null)
 			{
-				collectables[stage.CollectableData.CollectableType].Add(data.ID);
+				collectables[stage.CollectableData.CollectableType].Add(data.ID, stage.CollectableData.CollectableType);
 			}
 		}
 	}

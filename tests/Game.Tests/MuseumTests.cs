@@ -87,6 +87,12 @@ public class MuseumTests {
 		Assert.True(Complete("SHELL_DISPLAY"));
 		Assert.False(Complete("FISH_DISPLAY"));
 		Assert.False(Complete("BUG_DISPLAY"));
+		// Each donation counts for its own kind's achievement.
+		HandleData.SaveGame();
+		string save = PlayerPrefs.GetString(HandleData.SAVE_ID);
+		Assert.Contains("DonatedShell", save);
+		Assert.Contains("DonatedFish", save);
+		Assert.DoesNotContain("DonatedBug", save);
 		CloseDonatePopup();
 
 		// In by the museum's door, tapped from beside the Squirrel, then its floater.
