@@ -478,7 +478,7 @@ public class Fish : MonoBehaviour
     	if(foodDetected)
     	{
             // If the registered food object is the same one, or if the food is the bobber (which is less interesting), ignore
-    	    if(_foodObject == foodObject || foodObject == null || foodObject.name == "Bobber(Clone)")
+    	    if(_foodObject == foodObject || foodObject == null || _foodObject.name == "Bobber(Clone)")
     	    {
     		    return; 
     	    }

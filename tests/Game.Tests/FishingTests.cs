@@ -7,7 +7,7 @@ using Xunit;
 /// <summary>
 /// Fishing from a new game, with the rod given as the quests would: a cast from the shore gets a
 /// bite from the fish near it, the fish is reeled in with its popup and is still in the inventory
-/// after a restart; a bite let go, the fish swims off and comes back.
+/// after a restart; a bite let go, the fish swims off and comes back; fish food draws a fish away from the bobber.
 /// </summary>
 [Collection("Engine")]
 public class FishingTests {
@@ -60,6 +60,30 @@ public class FishingTests {
 		Assert.NotNull(escaped);
 		Engine.RunFrames(600);
 		Assert.Equal(1f, escaped.SilhouetteChild.GetComponent<Renderer>().material.GetColor("_TintColor").a);
+	}
+
+	[Fact]
+	public void AFishSwimmingToTheBobberTurnsToFishFoodThrownIn() {
+		UnityEngine.Random.InitState(0);
+		StartGameTests.NewGameAfterIntro(StartGameTests.TempPrefs());
+		Game.ItemSystem.CreateStoredItem("FISHING_ROD");
+		Game.ItemSystem.CreateStoredItem("FISH_FOOD_BASIC");
+		WorldActionsTests.StandAt(71, 40);
+		Cast();
+		Fish fish = null;
+		for(int i = 0; i < 700 && fish == null; i++) {
+			Engine.RunFrames(5);
+			fish = Engine.SceneObjects().Select(go => go.GetComponent<Fish>()).FirstOrDefault(f => f != null && f.FoodObject != null);
+		}
+		Assert.Equal("Bobber(Clone)", fish.FoodObject.name);
+		// The food, chosen in the quick inventory and thrown in by the bobber, is what the fish goes for.
+		QuickInventory quick = Manager<MenuManager>.Instance.QuickInventory;
+		quick.ToggleQuickMenu();
+		Engine.RunFrames(30);
+		quick.FindButton("FISH_FOOD_BASIC").SelectButton();
+		quick.UseSelection();
+		Engine.RunFrames(20);
+		Assert.Equal("FishFood", fish.FoodObject.name);
 	}
 
 	/// <summary>On the east shore, a cast and the bite reeled in; its popup's Continue. Returns what bit.</summary>
