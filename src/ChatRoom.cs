@@ -63,8 +63,8 @@ public class ChatRoom : BaseClass
 	public int UserLimit { get { return userLimit + numberOfOperators; } }
 
 	/// <summary>
-	/// The shown count is the larger of users and limit, for example 40 users with limit 100 shows
-	/// "100/100".
+	/// IntExtensions.Max caps the users at the limit, for example 40 users with limit 100 shows
+	/// "40/100" and 120 shows "100/100".
 	/// </summary>
 	public string NumberOfUsersFormatted { get { return string.Format("{0}/{1}", numberOfUsers.Max(userLimit), userLimit); } }
 	#endregion
